@@ -1,0 +1,9 @@
+using _Microsoft.Android.Resource.Designer;
+
+namespace PowerSnap
+{
+    public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant
+    {
+
+    }
+}

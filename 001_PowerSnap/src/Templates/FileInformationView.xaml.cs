@@ -1,0 +1,9 @@
+namespace PowerSnap.Templates;
+
+public partial class FileInformationView : ContentView
+{
+    public FileInformationView()
+    {
+        InitializeComponent();
+    }
+}

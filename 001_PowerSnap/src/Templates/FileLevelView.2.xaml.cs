@@ -1,0 +1,7 @@
+using PowerSnap.Controls;
+
+namespace PowerSnap.Templates;
+
+public partial class FileLevelView : ContentView
+{
+}

@@ -1,0 +1,8 @@
+namespace PowerSnap.Templates {
+    public partial class MessageView : global::Microsoft.Maui.Controls.ContentView {
+        
+        public MessageView() {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace PowerSnap.Templates;
+
+public partial class ProgressView : ContentView
+{
+    public ProgressView()
+    {
+        InitializeComponent();
+    }
+}

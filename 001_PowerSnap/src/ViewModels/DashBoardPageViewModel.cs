@@ -1,0 +1,1030 @@
+using Renvetor.ElneLia.Mobile.Core.Messages;
+using System;
+using System.Runtime.CompilerServices;
+using Renvetor.ElneLia.Mobile.Core.ViewModels;
+using Renvetor.ElneLia.Mobile.Helpers.Helpers;
+using Renvetor.ELLETEC.Mobile.Core.Helpers;
+using Renvetor.ElneLia.Mobile.Core.Infrastructure.Constants;
+using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
+using Renvetor.ElneLia.Mobile.Models.Models;
+using Renvetor.ELLETEC.Mobile.Core.Analytics;
+using System.Threading.Tasks;
+using Renvetor.ElneLia.Mobile.Core.Messages.Models;
+using Microsoft.Maui.Graphics;
+using System.Collections.ObjectModel;
+using System.Collections.Generic;
+using Renvetor.ElneLia.Mobile.Core.Infrastructure.Constants.Deeplinking;
+using Renvetor.ElneLia.Mobile.Core.Services;
+using Renvetor.ElneLia.Mobile.Core.Services.Response;
+using CommunityToolkit.Mvvm.Messaging;
+using CommunityToolkit.Maui.Alerts;
+using System.Windows.Input;
+
+using Microsoft.Maui.Controls;
+using Renvetor.Common.Infrastructure.Constants;
+using Microsoft.Maui.Layouts;
+using Microsoft.Maui.Devices;
+using Renvetor.ElneLia.Mobile.Core.Extensions;
+using Renvetor.ElneLia.Mobile.Models.Enums.Constants;
+using Renvetor.ELLETEC.Mobile.Core.Services;
+
+namespace PowerSnap.ViewModels
+{
+    public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
+    {
+
+        #region Private Variables
+        private ObservableCollection<Quotes> _quotesList;
+
+        public ObservableCollection<Quotes> QuotesList
+        {
+            get => _quotesList;
+            set
+            {
+                // ObservableCollection compares by reference, so reassigning the same instance
+                // raises nothing. In-place adds and removals reach the view through the
+                // collection's own change events instead.
+                if (Equals(_quotesList, value))
+                {
+                    return;
+                }
+
+                _quotesList = value;
+                RaisePropertyChanged(nameof(QuotesList));
+            }
+        }
+
+        private ObservableCollection<FileCardListResponse> _fileList;
+
+        public ObservableCollection<FileCardListResponse> FileList
+        {
+            get => _fileList;
+            set
+            {
+                if (Equals(_fileList, value))
+                {
+                    return;
+                }
+
+                _fileList = value;
+                RaisePropertyChanged(nameof(FileList));
+            }
+        }
+
+        private string _fileError;
+
+        public string FileError
+        {
+            get => _fileError;
+            set
+            {
+                // Ordinal comparison treats null and an empty string as different, so going from
+                // null to "" still raises a change.
+                if (string.Equals(_fileError, value, StringComparison.Ordinal))
+                {
+                    return;
+                }
+
+                _fileError = value;
+                RaisePropertyChanged(nameof(FileError));
+            }
+        }
+        private ObservableCollection<FileCardListResponse> _collectionList;
+        public ObservableCollection<FileCardListResponse> CollectionList
+        {
+            get => _collectionList;
+            set
+            {
+                if (Equals(_collectionList, value))
+                {
+                    return;
+                }
+                _collectionList = value;
+                RaisePropertyChanged(nameof(CollectionList));
+            }
+        }
+
+
+
+        private Rect _textAbsoulteLayoutBounds;
+        public Rect TextAbsoulteLayoutBounds
+        {
+            get => _textAbsoulteLayoutBounds;
+            set
+            {
+                // Rect compares by value, so assigning bounds with the same X, Y, Width and Height
+                // raises nothing.
+                if (_textAbsoulteLayoutBounds == value)
+                    return;
+
+                _textAbsoulteLayoutBounds = value;
+                RaisePropertyChanged(nameof(TextAbsoulteLayoutBounds));
+            }
+        }
+
+        private Rect _imageAbsoulteLayoutBounds;
+        public Rect ImageAbsoulteLayoutBounds
+        {
+            get => _imageAbsoulteLayoutBounds;
+            set
+            {
+                if (_imageAbsoulteLayoutBounds == value)
+                    return;
+
+                _imageAbsoulteLayoutBounds = value;
+                RaisePropertyChanged(nameof(ImageAbsoulteLayoutBounds));
+            }
+        }
+
+        private Rect _companyImageAbsoulteLayoutBounds;
+        public Rect CompanyImageAbsoulteLayoutBounds
+        {
+            get => _companyImageAbsoulteLayoutBounds;
+            set
+            {
+                if (_companyImageAbsoulteLayoutBounds == value)
+                    return;
+
+                _companyImageAbsoulteLayoutBounds = value;
+                RaisePropertyChanged(nameof(CompanyImageAbsoulteLayoutBounds));
+            }
+        }
+
+        private bool _isTabVisible;
+        public bool IsTabVisible
+        {
+            get
+            {
+                return _isTabVisible;
+            }
+            set
+            {
+                if (_isTabVisible == value)
+                {
+                    return;
+                }
+                _isTabVisible = value;
+                // IsCalculatorVisible is computed from this flag and IsQuotesVisible. A binding on
+                // it updates only because both setters raise it here.
+                RaisePropertyChanged(nameof(IsCalculatorVisible));
+                RaisePropertyChanged(nameof(IsTabVisible));
+            }
+        }
+
+        private bool _isQuotesVisible;
+        public bool IsQuotesVisible
+        {
+            get
+            {
+                return _isQuotesVisible;
+            }
+            set
+            {
+                if (_isQuotesVisible == value)
+                {
+                    return;
+                }
+                _isQuotesVisible = value;
+                RaisePropertyChanged(nameof(IsCalculatorVisible));
+                RaisePropertyChanged(nameof(IsQuotesVisible));
+
+            }
+        }
+
+        private int _collectionListCount;
+
+        public int CollectionListCount
+        {
+            get => _collectionListCount;
+            set
+            {
+                if (_collectionListCount == value)
+                    return;
+
+                _collectionListCount = value;
+                RaisePropertyChanged(nameof(CollectionListCount));
+            }
+        }
+
+        private bool _isRefreshing;
+
+        public bool IsRefreshing
+        {
+            get => _isRefreshing;
+            set
+            {
+                if (_isRefreshing == value)
+                    return;
+
+                _isRefreshing = value;
+                RaisePropertyChanged(nameof(IsRefreshing));
+            }
+        }
+
+        private int _itemThreshold;
+
+        public int ItemThreshold
+        {
+            get => _itemThreshold;
+            set
+            {
+                if (_itemThreshold == value)
+                    return;
+
+                _itemThreshold = value;
+                RaisePropertyChanged(nameof(ItemThreshold));
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// constructor
+        /// </summary>
+        public DashBoardPageViewModel()
+        {
+            // Order matters: properties and commands are created before InitMessageRegistrations,
+            // so a message handled as soon as registration completes finds every command already
+            // assigned.
+            InitVariables();
+            InitProperties();
+            RegisterCommands();
+            InitMessageRegistrations();
+            // The backing fields are written directly because nothing is bound yet, so the filters
+            // start at Today and MyFiles without raising change events.
+            _selectedDatesValue = ElneLiaStrings.Today;
+            _selectedFilesValue = ElneLiaStrings.MyFiles;
+            IsViewLoading = true;
+        }
+
+        /// <summary>
+        /// Initialises classwide variables required
+        /// </summary>
+        public override void InitVariables()
+        {
+
+        }
+
+        private ObservableCollection<ScrollableHeaderItemModel> _headers;
+
+        public ObservableCollection<ScrollableHeaderItemModel> Headers
+        {
+            get => _headers;
+            set
+            {
+                if (Equals(_headers, value))
+                    return;
+
+                _headers = value;
+                RaisePropertyChanged(nameof(Headers));
+            }
+        }
+
+        private List<OutputFields> _allCalculatorOutputData;
+
+        public List<OutputFields> AllCalculatorOutputData
+        {
+            get => _allCalculatorOutputData;
+            set
+            {
+                // List<T> raises no collection-change events, so the view sees new contents only
+                // when a different list instance is assigned here.
+                if (Equals(_allCalculatorOutputData, value))
+                    return;
+
+                _allCalculatorOutputData = value;
+                RaisePropertyChanged(nameof(AllCalculatorOutputData));
+            }
+        }
+
+        private string _token;
+
+        public string Token
+        {
+            get => _token;
+            set
+            {
+                if (string.Equals(_token, value, StringComparison.Ordinal))
+                    return;
+
+                _token = value;
+                RaisePropertyChanged(nameof(Token));
+            }
+        }
+
+        private string _estSalesPrice;
+
+        public string EstSalesPrice
+        {
+            get => _estSalesPrice;
+            set
+            {
+                if (string.Equals(_estSalesPrice, value, StringComparison.Ordinal))
+                    return;
+
+                _estSalesPrice = value;
+                RaisePropertyChanged(nameof(EstSalesPrice));
+            }
+        }
+
+        private ObservableCollection<CompareModel> _listOfCompareHeader;
+
+        public ObservableCollection<CompareModel> ListOfCompareHeader
+        {
+            get => _listOfCompareHeader;
+            set
+            {
+                if (Equals(_listOfCompareHeader, value))
+                    return;
+
+                _listOfCompareHeader = value;
+                RaisePropertyChanged(nameof(ListOfCompareHeader));
+            }
+        }
+
+
+        /// <summary>
+        /// Creates the tap commands. Runs from the constructor before RegisterCommands, so each
+        /// command exists before a binding first reads it.
+        /// </summary>
+        public override void InitProperties()
+        {
+            // Goes through the setter, so the change from the default false reaches any binding
+            // made before this runs.
+            DashBoardViewIsVisible = true;
+            LeftButtonClickCommand = new CustomDelegateTimerCommand(OnLeftButtonClick);
+            RightButtonClickCommand = new CustomDelegateTimerCommand(OnRightButtonClick);
+            ViewCalculatorCommand = new CustomDelegateTimerCommand(OnViewCalculatorClicked);
+            StartOrderCommand = new CustomDelegateTimerCommand(DashBoardRedirectToStartOrder);
+            MoreOptionTappedCommand = new CustomDelegateTimerCommand<Quotes>(OnMoreOptionTapped);
+            SampleMoreOptionTappedCommand = new CustomDelegateTimerCommand(OnSampleMoreOptionTapped);
+            SampleQuoteOutPagePageClickedCommand = new CustomDelegateTimerCommand(OnSampleQuoteOutPagePageClickedCommand);
+            // Unlike the commands around it, this is a plain MAUI Command<string>, so the card
+            // must pass a string parameter.
+            SavedQuoteCardTappedCommand = new Command<string>(OnSavedCardTapped);
+            FetchFileDetailCommand = new CustomDelegateTimerCommand<FileCardListResponse>(OnFileDetailsCardTapped);
+            TeamsVerifyCodeTappedCommand = new CustomDelegateTimerCommand<string>(VerifyCodeButtonTapped);
+            TeamsResendCodeTappedCommand = new CustomDelegateTimerCommand(ResendCodeButtonTapped);
+            TeamsAskTomorrowTappedCommand = new CustomDelegateTimerCommand(AskMeTomorrowButtonTapped);
+            TeamsDeclineInviteTappedCommand = new CustomDelegateTimerCommand(DeclineInviteButtonTapped);
+            TeamsCancelButtonTappedCommand = new CustomDelegateTimerCommand(CancelMoreOptions);
+
+        }
+
+        public override void InitMessageRegistrations()
+        {
+            // Register<T>(this) uses the IRecipient<T> overload, so this class must implement
+            // IRecipient for each message type registered here. The messenger holds the view model
+            // through a weak reference, so registering does not keep the page's view model alive.
+            WeakReferenceMessenger.Default.Register<CollectionRefreshMessage>(this);
+            WeakReferenceMessenger.Default.Register<CollectionCellDataMessage>(this);
+            // The base flag is read once, while the constructor runs. Changing it later neither
+            // adds nor removes the language-change registration.
+            if (IsRegisterForRefreshBasedOnNavigation)
+                WeakReferenceMessenger.Default.Register<ActiveLanguageCulterChangedMessage>(this);
+
+        }
+
+        /// <summary>
+        /// Named Registrations Of ViewModels Which are Called From MesageReceivers
+        /// </summary>
+        public override void InitNamedRegistrations()
+        {
+
+        }
+
+        private ICommand _loadMoreCollectionData;
+
+        public ICommand LoadMoreCollectionData
+        {
+            get => _loadMoreCollectionData;
+            set
+            {
+                if (Equals(_loadMoreCollectionData, value))
+                    return;
+
+                _loadMoreCollectionData = value;
+                RaisePropertyChanged(nameof(LoadMoreCollectionData));
+            }
+        }
+
+        private ICommand _loadQuotesCollectionData;
+
+        public ICommand LoadQuotesCollectionData
+        {
+            get => _loadQuotesCollectionData;
+            set
+            {
+                if (Equals(_loadQuotesCollectionData, value))
+                    return;
+
+                _loadQuotesCollectionData = value;
+                RaisePropertyChanged(nameof(LoadQuotesCollectionData));
+            }
+        }
+
+        /// <summary>
+        /// Creates the list, refresh and filter commands. Runs from the constructor after
+        /// InitProperties and before message registration.
+        /// </summary>
+        public override void RegisterCommands()
+        {
+            // ListType is read when the command runs, not when it is created, so a load-more
+            // always uses the list type current at that moment. Command does not disable itself
+            // while the async lambda runs, so a second trigger can start another load before the
+            // first ends. The lambda runs as async void, so its exceptions never reach the caller.
+            LoadMoreCollectionData = new Command(async () => await LoadCollectionData(ListType));
+            LoadQuotesCollectionData = new Command(async () => await LoadQuotesData());
+            RefreshCollectionCommand = new CustomDelegateTimerCommand(DashBoardRefreshCollection);
+            FilterTappedCommand = new CustomDelegateTimerCommand(OnFilterTapped);
+            DashBoardMoreTappedCommand = new CustomDelegateTimerCommand(OnDashBoardMoreTapped);
+        }
+
+        /// <summary>
+        /// As async void, this returns to the caller at the first await. base.OnViewAppearing runs
+        /// only after the connectivity check completes, and an exception here is not observed by
+        /// the caller.
+        /// </summary>
+        public override async void OnViewAppearing()
+        {
+            // The returned status is discarded; only the check's own effects are used here.
+            _ = await CheckConnectivityStatus();
+            base.OnViewAppearing();
+        }
+
+
+        public override void OnViewDisappearing()
+        {
+            base.OnViewDisappearing();
+
+        }
+
+
+        private bool _isFileList;
+        public bool IsFileList
+        {
+            get => _isFileList;
+            set
+            {
+                if (_isFileList == value)
+                    return;
+
+                _isFileList = value;
+                RaisePropertyChanged(nameof(IsFileList));
+            }
+        }
+
+        private bool _isQuotesPresent;
+
+        public bool IsQuotesPresent
+        {
+            get => _isQuotesPresent;
+            set
+            {
+                if (_isQuotesPresent == value)
+                    return;
+
+                _isQuotesPresent = value;
+                RaisePropertyChanged(nameof(IsQuotesPresent));
+            }
+        }
+
+        private bool _dashBoardViewIsVisible;
+        public bool DashBoardViewIsVisible
+        {
+            get => _dashBoardViewIsVisible;
+            set
+            {
+                if (_dashBoardViewIsVisible == value)
+                    return;
+
+                _dashBoardViewIsVisible = value;
+                RaisePropertyChanged(nameof(DashBoardViewIsVisible));
+            }
+        }
+
+        bool _botIconVisible;
+
+        public bool Is_BotIconVisable
+        {
+            get { return _botIconVisible; }
+            set
+            {
+                _botIconVisible = value;
+            }
+        }
+
+
+        /// <summary>
+        /// Has no backing field and is recomputed on every read, e.g. tab hidden and quotes visible
+        /// gives true, both hidden gives false. Any new input to this expression needs its own
+        /// setter to raise IsCalculatorVisible.
+        /// </summary>
+        public bool IsCalculatorVisible
+        {
+            get { return (IsTabVisible || IsQuotesVisible); }
+        }
+
+
+        private ObservableCollection<ScrollableHeaderItemModel> _fileDetailsHeader;
+        public ObservableCollection<ScrollableHeaderItemModel> FileDetailsHeader
+        {
+            get => _fileDetailsHeader;
+            set
+            {
+                if (Equals(_fileDetailsHeader, value))
+                    return;
+
+                _fileDetailsHeader = value;
+                RaisePropertyChanged(nameof(FileDetailsHeader));
+            }
+        }
+
+        private bool _isSharedWithMeSelected;
+
+        public bool IsSharedWithMeSelected
+        {
+            get => _isSharedWithMeSelected;
+            set
+            {
+                if (_isSharedWithMeSelected == value)
+                    return;
+
+                _isSharedWithMeSelected = value;
+                RaisePropertyChanged(nameof(IsSharedWithMeSelected));
+            }
+        }
+
+        private bool _isLeftTab;
+
+        public bool IsLeftTab
+        {
+            get => _isLeftTab;
+            set
+            {
+                if (_isLeftTab == value)
+                    return;
+
+                _isLeftTab = value;
+                RaisePropertyChanged(nameof(IsLeftTab));
+            }
+        }
+
+        private bool _isRightTab;
+
+        public bool IsRightTab
+        {
+            get => _isRightTab;
+            set
+            {
+                if (_isRightTab == value)
+                    return;
+
+                _isRightTab = value;
+                RaisePropertyChanged(nameof(IsRightTab));
+            }
+        }
+
+        private string _listType;
+
+        public string ListType
+        {
+            get => _listType;
+            set
+            {
+                if (string.Equals(_listType, value, StringComparison.Ordinal))
+                    return;
+
+                _listType = value;
+                RaisePropertyChanged(nameof(ListType));
+            }
+        }
+
+        private CustomDelegateTimerCommand _sampleQuoteOutPagePageClickedCommand;
+
+        public CustomDelegateTimerCommand SampleQuoteOutPagePageClickedCommand
+        {
+            get => _sampleQuoteOutPagePageClickedCommand;
+            set
+            {
+                if (Equals(_sampleQuoteOutPagePageClickedCommand, value))
+                    return;
+
+                _sampleQuoteOutPagePageClickedCommand = value;
+                RaisePropertyChanged(nameof(SampleQuoteOutPagePageClickedCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _leftButtonClickCommand;
+
+        public CustomDelegateTimerCommand LeftButtonClickCommand
+        {
+            get => _leftButtonClickCommand;
+            set
+            {
+                if (Equals(_leftButtonClickCommand, value))
+                    return;
+
+                _leftButtonClickCommand = value;
+                RaisePropertyChanged(nameof(LeftButtonClickCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _rightButtonClickCommand;
+
+        public CustomDelegateTimerCommand RightButtonClickCommand
+        {
+            get => _rightButtonClickCommand;
+            set
+            {
+                if (Equals(_rightButtonClickCommand, value))
+                    return;
+
+                _rightButtonClickCommand = value;
+                RaisePropertyChanged(nameof(RightButtonClickCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _viewCalculatorCommand;
+
+        public CustomDelegateTimerCommand ViewCalculatorCommand
+        {
+            get => _viewCalculatorCommand;
+            set
+            {
+                if (Equals(_viewCalculatorCommand, value))
+                    return;
+
+                _viewCalculatorCommand = value;
+                RaisePropertyChanged(nameof(ViewCalculatorCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _startOrderCommand;
+
+        public CustomDelegateTimerCommand StartOrderCommand
+        {
+            get => _startOrderCommand;
+            set
+            {
+                if (Equals(_startOrderCommand, value))
+                    return;
+
+                _startOrderCommand = value;
+                RaisePropertyChanged(nameof(StartOrderCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand<Quotes> _moreOptionTappedCommand;
+
+        public CustomDelegateTimerCommand<Quotes> MoreOptionTappedCommand
+        {
+            get => _moreOptionTappedCommand;
+            set
+            {
+                if (Equals(_moreOptionTappedCommand, value))
+                    return;
+
+                _moreOptionTappedCommand = value;
+                RaisePropertyChanged(nameof(MoreOptionTappedCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _sampleMoreOptionTappedCommand;
+
+        public CustomDelegateTimerCommand SampleMoreOptionTappedCommand
+        {
+            get => _sampleMoreOptionTappedCommand;
+            set
+            {
+                if (Equals(_sampleMoreOptionTappedCommand, value))
+                    return;
+
+                _sampleMoreOptionTappedCommand = value;
+                RaisePropertyChanged(nameof(SampleMoreOptionTappedCommand));
+            }
+        }
+
+
+        private Command<string> _savedQuoteCardTappedCommand;
+
+
+        public Command<string> SavedQuoteCardTappedCommand
+        {
+            get => _savedQuoteCardTappedCommand;
+            set
+            {
+                if (Equals(_savedQuoteCardTappedCommand, value))
+                    return;
+
+                _savedQuoteCardTappedCommand = value;
+                RaisePropertyChanged(nameof(SavedQuoteCardTappedCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand<FileCardListResponse> _fetchFileDetailCommand;
+
+        public CustomDelegateTimerCommand<FileCardListResponse> FetchFileDetailCommand
+        {
+            get => _fetchFileDetailCommand;
+            set
+            {
+                if (Equals(_fetchFileDetailCommand, value))
+                    return;
+
+                _fetchFileDetailCommand = value;
+                RaisePropertyChanged(nameof(FetchFileDetailCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand<string> _teamsVerifyCodeTappedCommand;
+
+        public CustomDelegateTimerCommand<string> TeamsVerifyCodeTappedCommand
+        {
+            get => _teamsVerifyCodeTappedCommand;
+            set
+            {
+                if (Equals(_teamsVerifyCodeTappedCommand, value))
+                    return;
+
+                _teamsVerifyCodeTappedCommand = value;
+                RaisePropertyChanged(nameof(TeamsVerifyCodeTappedCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _teamsResendCodeTappedCommand;
+
+        public CustomDelegateTimerCommand TeamsResendCodeTappedCommand
+        {
+            get => _teamsResendCodeTappedCommand;
+            set
+            {
+                if (Equals(_teamsResendCodeTappedCommand, value))
+                    return;
+
+                _teamsResendCodeTappedCommand = value;
+                RaisePropertyChanged(nameof(TeamsResendCodeTappedCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _teamsAskTomorrowTappedCommand;
+
+        public CustomDelegateTimerCommand TeamsAskTomorrowTappedCommand
+        {
+            get => _teamsAskTomorrowTappedCommand;
+            set
+            {
+                if (Equals(_teamsAskTomorrowTappedCommand, value))
+                    return;
+
+                _teamsAskTomorrowTappedCommand = value;
+                RaisePropertyChanged(nameof(TeamsAskTomorrowTappedCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _teamsDeclineInviteTappedCommand;
+
+        public CustomDelegateTimerCommand TeamsDeclineInviteTappedCommand
+        {
+            get => _teamsDeclineInviteTappedCommand;
+            set
+            {
+                if (Equals(_teamsDeclineInviteTappedCommand, value))
+                    return;
+
+                _teamsDeclineInviteTappedCommand = value;
+                RaisePropertyChanged(nameof(TeamsDeclineInviteTappedCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _teamsCancelButtonTappedCommand;
+
+        public CustomDelegateTimerCommand TeamsCancelButtonTappedCommand
+        {
+            get => _teamsCancelButtonTappedCommand;
+            set
+            {
+                if (Equals(_teamsCancelButtonTappedCommand, value))
+                    return;
+
+                _teamsCancelButtonTappedCommand = value;
+                RaisePropertyChanged(nameof(TeamsCancelButtonTappedCommand));
+            }
+        }
+
+
+
+        private bool GetQuotesCalled = false;
+        private string _selectedFileId;
+        private bool _isFileDetailsLoading;
+        private bool _isSharedInfoLoaded;
+        private List<FilesSharedInfo> _filesSharedInfoList;
+
+        public override void OnPageAppearing()
+        {
+            // GetFIRSettings runs once each time _isgetFirCalled is set. The flag is cleared only
+            // after the call, so a synchronous throw leaves it set and the next appearance tries
+            // again.
+            if (_isgetFirCalled)
+            {
+                GetFIRSettings();
+
+                _isgetFirCalled = false;
+            }
+            // Not awaited, unlike OnViewAppearing, so base.OnPageAppearing runs at once while the
+            // check is still in progress.
+            _ = CheckConnectivityStatus();
+            base.OnPageAppearing();
+        }
+
+        public async Task LoadToolBarData()
+        {
+        }
+
+        /// <summary>
+        /// Shell passes navigation query parameters here. None are read, so values given in a route
+        /// to this page have no effect on it.
+        /// </summary>
+        public void ApplyQueryAttributes(IDictionary<string, object> query)
+        {
+        }
+
+        /// <summary>
+        /// Plain auto-property with no change notification, so a command assigned after the page
+        /// has bound is not seen by the view.
+        /// </summary>
+        public ICommand FetchCollectionData { get; set; }
+
+        private CustomDelegateTimerCommand _refreshCollectionCommand;
+
+        public CustomDelegateTimerCommand RefreshCollectionCommand
+        {
+
+            get => _refreshCollectionCommand;
+            set
+            {
+                if (Equals(_refreshCollectionCommand, value))
+                    return;
+
+                _refreshCollectionCommand = value;
+                RaisePropertyChanged(nameof(RefreshCollectionCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _filterTappedCommand;
+
+        public CustomDelegateTimerCommand FilterTappedCommand
+        {
+
+            get => _filterTappedCommand;
+            set
+            {
+                if (Equals(_filterTappedCommand, value))
+                    return;
+
+                _filterTappedCommand = value;
+                RaisePropertyChanged(nameof(FilterTappedCommand));
+            }
+        }
+
+        private CustomDelegateTimerCommand _dashBoardMoreTappedCommand;
+
+        public CustomDelegateTimerCommand DashBoardMoreTappedCommand
+        {
+            get => _dashBoardMoreTappedCommand;
+            set
+            {
+                if (Equals(_dashBoardMoreTappedCommand, value))
+                {
+                    return;
+                }
+                _dashBoardMoreTappedCommand = value;
+                RaisePropertyChanged(nameof(DashBoardMoreTappedCommand));
+            }
+        }
+
+        private bool _isTeamsInviteShown;
+        private bool _isTeamsPopupOpen;
+
+        private bool _isResendEnabled;
+        private string _teamsInviteCode;
+
+        private CustomDelegateTimerCommand _floatButtonTappedCommand;
+        public CustomDelegateTimerCommand FloatButtonTappedCommand
+        {
+            get => _floatButtonTappedCommand;
+            set
+            {
+                if (Equals(_floatButtonTappedCommand, value))
+                {
+                    return;
+                }
+                _floatButtonTappedCommand = value;
+                RaisePropertyChanged(nameof(FloatButtonTappedCommand));
+            }
+        }
+
+        private string _selectedDatesValue;
+
+        public string SelectedDatesValue
+        {
+            get => _selectedDatesValue;
+            set
+            {
+                if (string.Equals(_selectedDatesValue, value, StringComparison.Ordinal))
+                    return;
+
+                _selectedDatesValue = value;
+                RaisePropertyChanged(nameof(SelectedDatesValue));
+            }
+        }
+
+        private string _selectedFilesValue;
+
+        public string SelectedFilesValue
+        {
+            get => _selectedFilesValue;
+            set
+            {
+                if (string.Equals(_selectedFilesValue, value, StringComparison.Ordinal))
+                    return;
+
+                _selectedFilesValue = value;
+                RaisePropertyChanged(nameof(SelectedFilesValue));
+            }
+        }
+
+        private ObservableCollection<FilterModel> _dateFilterList;
+
+        private ObservableCollection<FilterModel> _fileFilterList;
+
+        private List<TeamsPendingInvite> _teamsPendingInviteList;
+
+        public List<TeamsPendingInvite> TeamsPendingInviteList
+        {
+            get => _teamsPendingInviteList;
+            set
+            {
+                // Adding to or removing from the existing list raises nothing. Assign a new list
+                // for the view to pick up changed invites.
+                if (Equals(_teamsPendingInviteList, value))
+                    return;
+
+                _teamsPendingInviteList = value;
+                RaisePropertyChanged(nameof(TeamsPendingInviteList));
+            }
+        }
+
+        private TeamsPendingInvite _selectedPendingInvite;
+
+
+
+        private CustomDelegateTimerCommand<string> _firstInviteCommand;
+
+
+        private CustomDelegateTimerCommand<string> _secondInviteCommand;
+
+        private CustomDelegateTimerCommand<string> _thirdInviteCommand;
+        private string _selectedDateFilterKey;
+        private string _selectedFileFilterKey;
+        private bool _isFilterApplied;
+
+        private int _pageNumber;
+        private bool _isLoadingMore;
+
+        private bool _hasMoreItems;
+
+        private string _searchText;
+
+
+
+
+        private CustomDelegateTimerCommand<FileCardListResponse> _fileMoreOptionTappedCommand;
+
+
+        private bool _isFileListLoaded = false;
+
+        private bool _isQuotesListLoaded = false;
+
+
+        private ICommand _scrolledCommand;
+
+        private bool _isCollectionLoading = false;
+
+        private bool _isQuotesLoading = false;
+
+        private bool _isFilterPopupOpen = false;
+
+        private int _quotesPageNumber;
+
+        /// <summary>
+        /// Plain auto-property: writing it raises no change event, so nothing bound to it updates.
+        /// </summary>
+        public int CollectionListPosition { get; set; } = 0;
+
+        private double _screenWidth;
+
+        private double _screenHeight;
+
+        private double _headerHeight;
+    }
+}

@@ -1,0 +1,12 @@
+using PowerSnap.Infrastructure;
+
+namespace PowerSnap.Views
+{
+    public partial class CompareCalculatorOutputPage : BaseContentPage
+    {
+        public CompareCalculatorOutputPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

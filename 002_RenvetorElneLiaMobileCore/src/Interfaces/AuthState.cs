@@ -1,0 +1,9 @@
+namespace Renvetor.ElneLia.Mobile.Core.Interfaces;
+
+public enum AuthState
+{
+    LoginRequired,
+    Valid,
+    OtpRequired,
+    AuthRequired
+}

@@ -1,0 +1,7 @@
+namespace Renvetor.ElneLia.Mobile.Core.Interfaces
+{
+    public interface IAuthManager
+    {
+        AuthState GetAuthState();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Renvetor.ElneLia.Mobile.Data {
+    public class Resource : global::_Microsoft.Android.Resource.Designer.Resource {
+        public Resource() {
+        }
+    }
+}

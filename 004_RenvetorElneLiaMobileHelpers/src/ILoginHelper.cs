@@ -1,0 +1,7 @@
+namespace Renvetor.ElneLia.Mobile.Helpers
+{
+    public interface ILoginHelper
+    {
+        bool IsSmsFactor(string idToken);
+    }
+}

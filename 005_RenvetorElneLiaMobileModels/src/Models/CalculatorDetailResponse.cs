@@ -1,0 +1,7 @@
+namespace Renvetor.ElneLia.Mobile.Models.Models
+{
+    public class CalculatorDetailResponse
+    {
+        public CalculatorDetails Calculator { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using Microsoft.Maui.Controls.Xaml;
+using Renvetor.ELLETEC.Core.Interface;
+using Renvetor.ELLETEC.Core;
+using Renvetor.ElneLia.Mobile.Core.Helpers;
+using Renvetor.ElneLia.Mobile.Shared.Converters;
+
+namespace Renvetor.ElneLia.Mobile.Shared.ChatBotTemplate
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SentByUserViewCell : Grid
+    {
+        public SentByUserViewCell()
+        {
+            InitializeComponent();
+        }
+    }
+}
