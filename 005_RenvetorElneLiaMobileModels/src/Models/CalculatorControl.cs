@@ -3,7 +3,7 @@ using Renvetor.ELLETEC.Mobile.Core.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using static Renvetor.ElneLia.Mobile.Models.Enums;
+using Renvetor.ElneLia.Mobile.Models.Enums;
 
 namespace Renvetor.ElneLia.Mobile.Models.Models
 {

@@ -1,6 +1,6 @@
 using Renvetor.ELLETEC.Core.Model;
 using System.Collections.Generic;
-using static Renvetor.ElneLia.Mobile.Models.Enums;
+using Renvetor.ElneLia.Mobile.Models.Enums;
 
 namespace Renvetor.ElneLia.Mobile.Models.Models
 {

@@ -1,7 +1,7 @@
 using Renvetor.ELLETEC.Core.Model;
 using Renvetor.ElneLia.Mobile.Models.Converters;
 using System.Text.Json.Serialization;
-using static Renvetor.ElneLia.Mobile.Models.Enums;
+using Renvetor.ElneLia.Mobile.Models.Enums;
 
 namespace Renvetor.ElneLia.Mobile.Models.Models
 {

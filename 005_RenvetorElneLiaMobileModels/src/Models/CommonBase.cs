@@ -1,4 +1,4 @@
-using static Renvetor.ElneLia.Mobile.Models.Enums;
+using Renvetor.ElneLia.Mobile.Models.Enums;
 
 namespace Renvetor.ElneLia.Mobile.Models.Models
 {

@@ -1,0 +1,15 @@
+using System;
+
+namespace Renvetor.ELLETEC.Core.Model
+{
+    /// <summary>
+    /// Base of the models that carry a person's name.
+    /// </summary>
+    [Serializable]
+    public class MemberBase : IMember
+    {
+        public string FirstName { get; set; }
+
+        public string LastName { get; set; }
+    }
+}
