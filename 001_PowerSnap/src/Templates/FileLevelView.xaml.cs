@@ -1,11 +1,7 @@
-using CommunityToolkit.Maui.Animations;
-using CommunityToolkit.Maui.Core.Extensions;
-using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Controls.Internals;
 using PowerSnap.ViewModels;
 using System.Diagnostics;
-using TraceSourceLogger;
 
 namespace PowerSnap.Templates;
 

@@ -1,7 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using PowerSnap.Data.Models.Remote.PlanCustomersAndProspects;
-using PowerSnap.ViewModels.Contacts.Segment;
 
 namespace PowerSnap.Templates;
 

@@ -4,21 +4,13 @@ using PowerSnap.Infrastructure;
 using PowerSnap.Template;
 using PowerSnap.Templates;
 using PowerSnap.ViewModels;
-using PowerSnap.Views.Popups;
 using Renvetor.ELLETEC.Mobile.Core.Models;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
 using Plugin.Fingerprint.Abstractions;
-using CommunityToolkit.Maui.Animations;
-using CommunityToolkit.Maui.Views;
 
 public partial class AdditionalDocsPage : BaseContentPage
 {
-	public AdditionalDocsPage()
-	{
-		InitializeComponent();
-	}
-
 	private DataTemplate CreateAttachedDocTemplate()
 	{
 		// The factory runs once per cell.

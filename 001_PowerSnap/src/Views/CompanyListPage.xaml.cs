@@ -229,7 +229,7 @@ public partial class CompanyListPage : BaseContentPage
         {
             AutomationId = "CompanyListPageNextButon",
             Text = "NEXT",
-            Visual = VisualMarker.Material,
+            Visual = VisualMarker.Default,
             Margin = new Thickness(0, 5, 0, 0),
             BackgroundColor = Color.FromArgb("#5FAF24"),
             TextColor = Colors.White,

@@ -2,9 +2,12 @@ using PowerSnap.Infrastructure;
 
 namespace PowerSnap.Views
 {
-    public partial class CompareCalculatorOutputPage : BaseContentPage
+    /// <summary>
+    /// One compared output line (CompareModel): its value in each scenario.
+    /// </summary>
+    public partial class CompareCalculatorOutputCard : ContentView
     {
-        public CompareCalculatorOutputPage()
+        public CompareCalculatorOutputCard()
         {
             InitializeComponent();
         }

@@ -1,9 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
 using PowerSnap.Helpers;
 using PowerSnap.Infrastructure;
-using PowerSnap.Messaging.Messages;
-using PowerSnap.Models;
-using PowerSnap.ViewModel;
 
 namespace PowerSnap.Views
 {
@@ -12,6 +9,14 @@ namespace PowerSnap.Views
         public CompareCalculatorOutputPage()
         {
             InitializeComponent();
+        }
+
+        private void ScrollVw_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (DeviceInfo.Platform == DevicePlatform.iOS)
+            {
+                ((IView)ScrollVw)?.InvalidateMeasure();
+            }
         }
     }
 }

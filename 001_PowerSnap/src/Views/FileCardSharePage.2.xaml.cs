@@ -4,9 +4,11 @@ namespace PowerSnap.Views;
 
 public partial class FileCardSharePage : Infrastructure.BaseContentPage
 {
-    public FileCardSharePage()
+    /// <summary>
+    /// One attached document, whose cell reaches the page's view model through ParentContext.
+    /// </summary>
+    private object LoadAttachedDocCell()
     {
-        InitializeComponent();
         DataTemplate selectedTemplate = new(() =>
         {
             var cell = new Templates.AttachedDocCell();
@@ -15,5 +17,6 @@ public partial class FileCardSharePage : Infrastructure.BaseContentPage
             cell.SetBinding(Templates.AttachedDocCell.ParentContextProperty, new Binding("BindingContext", source: FileCardSharePageView));
             return cell;
         });
+        return selectedTemplate.CreateContent();
     }
 }

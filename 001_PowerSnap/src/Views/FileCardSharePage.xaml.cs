@@ -4,9 +4,9 @@ using Microsoft.Maui.Layouts;
 using PowerSnap.Controls;
 using PowerSnap.Infrastructure;
 using PowerSnap.Template;
-using PowerSnap.ViewModel;
-using PowerSnap.Resources.Strings;
 using Renvetor.ElneLia.Mobile.Shared.Controls;
+using MaterialFrame = PowerSnap.Controls.MaterialFrame;
+using BorderlessMaterialEntry = PowerSnap.Controls.BorderlessMaterialEntry;
 
 namespace PowerSnap.Views;
 
@@ -20,12 +20,10 @@ public partial class FileCardSharePage : BaseContentPage
 
 	/// <summary>
 	/// Initializes a new instance of the <see cref="FileCardSharePage"/> class.
-	/// Initialize ViewModel
 	/// </summary>
 	public FileCardSharePage()
 	{
 		InitializeComponent();
-		BindingContext = new FileCardSharePageViewModel();
 	}
 
     public void EnableChipWithAnimation()
@@ -204,7 +202,7 @@ public partial class FileCardSharePage : BaseContentPage
         toEmailEntry.SetValue(BorderlessMaterialEntry.FontSizeProperty, 14);
         toEmailEntry.SetBinding(BorderlessMaterialEntry.EntryUnfocusedCommandProperty, "EmailIdEnterUnfocusedCommand");
         toEmailEntry.SetBinding(BorderlessMaterialEntry.EntryTextChangedCommandProperty, "EmailIdEnterTextChangedCommand");
-        toEmailEntry.Visual = VisualMarker.Material;
+        toEmailEntry.Visual = VisualMarker.Default;
         toEmailStack.Children.Add(toEmailEntry);
         contactsRefreshView.Content = toEmailStack;
         toEmailFrame.Content = contactsRefreshView;
@@ -269,7 +267,7 @@ public partial class FileCardSharePage : BaseContentPage
         };
 
         subjectEntry.AutomationId = "AdditionalDocPageSubjectEntry";
-        subjectEntry.Visual = VisualMarker.Material;
+        subjectEntry.Visual = VisualMarker.Default;
         subjectEntry.SetValue(BorderlessMaterialEntry.FontSizeProperty, 15);
         subjectEntry.SetBinding(BorderlessMaterialEntry.TextProperty, "SubjectValue", BindingMode.TwoWay);
         subjectEntry.SetBinding(BorderlessMaterialEntry.EntryUnfocusedCommandProperty, "SubjectUnfocusedCommand");
@@ -303,7 +301,7 @@ public partial class FileCardSharePage : BaseContentPage
         var messageEditor = new CustomEditorPage
         {
             AutomationId = "FileCardSharePageMessageEditor",
-            Visual = VisualMarker.Material,
+            Visual = VisualMarker.Default,
             HeightRequest = 200,
             Margin = new Thickness(5, 0, 0, 0),
             BackgroundColor = Colors.Transparent,
