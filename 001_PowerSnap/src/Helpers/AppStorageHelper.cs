@@ -30,6 +30,14 @@ public static class AppStorageHelper
     }
 
 
+    /// <summary>
+    /// True when the user has turned biometric sign-in on; otherwise no decision (null).
+    /// </summary>
+    public static bool? GetBiometrics(IPowerSnapApiServices services)
+    {
+        return services.AppCache.State.UserInfo?.BiometricEnabled == true ? true : null;
+    }
+
     public static async Task SaveCompanyInfo(IPowerSnapApiServices _services, List<Calculator> calculators, List<DocInfo> documentList)
     {
         _services.AppCache.State.CompanyCalculators = calculators ?? new List<Calculator>();

@@ -437,7 +437,7 @@ namespace PowerSnap.ViewModels
                     AppStorageHelper.SaveSelectedCompany(this._services, this.CompanyDetails.CompanyName);
                     if (query.TryGetValue(nameof(ResetTabs), out _))
                     {
-                        _ = this.ResetTabs();
+                        this.ResetTabs();
                     }
                 }
             }
@@ -445,14 +445,6 @@ namespace PowerSnap.ViewModels
             {
                 this.HandleUIError(exc, true, ViewModelError.ErrorAction.Ignore);
             }
-        }
-
-        /// <inheritdoc/>
-        public override async Task OnShellNavigatingIn(string sender, ShellNavigatingEventArgs args)
-        {
-            await base.OnShellNavigatingIn(sender, args);
-            var action = this.ResolveAction<ProfileActions>();
-            await action.PerformAsync(vm => { this.ResolveViewModel(vm); });
         }
 
         /// <summary>
@@ -466,11 +458,6 @@ namespace PowerSnap.ViewModels
             vm.CompanyGuid = this.CompanyGuid;
         }
 
-        /// <inheritdoc/>
-        public override async Task OnShellNavigatingOut(string sender, ShellNavigatingEventArgs args)
-        {
-            await base.OnShellNavigatingOut(sender, args);
-        }
         #endregion
     }
 }

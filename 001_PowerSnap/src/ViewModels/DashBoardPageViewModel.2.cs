@@ -39,6 +39,40 @@ namespace PowerSnap.ViewModels
     {
         private readonly int collectionsize = 20;
 
+        // Backing fields of the properties below.
+        private TeamsPendingInvite cfx;
+        private CustomDelegateTimerCommand<string> cfy;
+        private CustomDelegateTimerCommand<string> cfz;
+        private CustomDelegateTimerCommand<string> cga;
+        private ObservableCollection<FilterModel> cgb;
+        private ObservableCollection<FilterModel> cgc;
+        private string cgd;
+        private string cge;
+        private bool cgf;
+        private int cgg;
+        private bool cgh;
+        private bool cgi;
+        private string cgj;
+        private CustomDelegateTimerCommand<FileCardListResponse> cgk;
+        private bool cgm;
+        private bool cgn;
+        private ICommand cgo;
+        private bool cgp;
+        private bool cgq;
+        private bool cgr;
+        private int cgs;
+        private double cgu;
+        private double cgv;
+        private double cgw;
+        private string cgy;
+        private bool cgz;
+        private bool cha;
+        private List<FilesSharedInfo> chb;
+        private bool chc;
+        private bool chd;
+        private bool che;
+        private string chf;
+
         public TeamsPendingInvite SelectedPendingInvite
         {
             get => cfx;
@@ -442,6 +476,11 @@ namespace PowerSnap.ViewModels
         public DashBoardPageViewModel(IPowerSnapApiServices services, IAppSettings appSettings) :
             base(services, appSettings)
         {
+            // The filters start at Today and My Files until the saved ones are read.
+            _selectedDatesValue = ElneLiaStrings.Today;
+            _selectedFilesValue = ElneLiaStrings.MyFiles;
+            IsViewLoading = true;
+            DashBoardViewIsVisible = true;
             try
             {
                 // Quote state and the threshold are reset before the filter lists and commands are
@@ -513,6 +552,7 @@ namespace PowerSnap.ViewModels
             var _currentUriStr = args.Current?.Location?.OriginalString;
 
             await HandleSubscribe(_currentUriStr);
+            await OnNavigatedTo(sender, args);
 
         }
 

@@ -5,6 +5,7 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 using Plugin.StoreReview;
 using PowerSnap.Helpers;
+using PowerSnap.Messages;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.RestClient.Models;
@@ -320,6 +321,7 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
 
     protected override async Task OnShellNavigatingOut(string sender, ShellNavigatingEventArgs args)
     {
+        await OnNavigatingTo(sender, args);
         var _currentReferralUri = DeepLinkReferralHelper.GetCurrentReferralUri();
         if ((_services.AppCache.State.CompanyFeature == CompanyFeature.ELLETECAgentQuotePro) && (!string.IsNullOrEmpty(_services.AppCache.State.FilePageIndicator)) && (!string.IsNullOrEmpty(SelectedFileItem?.FileNumber)) && (args.Current.Location.ToString().Contains("dashboardpage")))
         {

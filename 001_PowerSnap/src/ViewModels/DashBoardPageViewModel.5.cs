@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Text.Json;
 using MoreLinq;
-using PowerSnap.Constants;
 using PowerSnap.Delegates;
 using PowerSnap.Enums;
 using PowerSnap.Helpers;

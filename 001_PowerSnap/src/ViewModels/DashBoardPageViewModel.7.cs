@@ -1,6 +1,5 @@
 using Mopups.Interfaces;
 using Mopups.Services;
-using PowerSnap.Constants;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Services.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Requests;

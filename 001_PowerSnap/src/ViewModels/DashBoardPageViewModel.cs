@@ -237,33 +237,6 @@ namespace PowerSnap.ViewModels
         }
         #endregion
 
-        /// <summary>
-        /// constructor
-        /// </summary>
-        public DashBoardPageViewModel()
-        {
-            // Order matters: properties and commands are created before InitMessageRegistrations,
-            // so a message handled as soon as registration completes finds every command already
-            // assigned.
-            InitVariables();
-            InitProperties();
-            RegisterCommands();
-            InitMessageRegistrations();
-            // The backing fields are written directly because nothing is bound yet, so the filters
-            // start at Today and MyFiles without raising change events.
-            _selectedDatesValue = ElneLiaStrings.Today;
-            _selectedFilesValue = ElneLiaStrings.MyFiles;
-            IsViewLoading = true;
-        }
-
-        /// <summary>
-        /// Initialises classwide variables required
-        /// </summary>
-        public override void InitVariables()
-        {
-
-        }
-
         private ObservableCollection<ScrollableHeaderItemModel> _headers;
 
         public ObservableCollection<ScrollableHeaderItemModel> Headers
@@ -342,56 +315,6 @@ namespace PowerSnap.ViewModels
         }
 
 
-        /// <summary>
-        /// Creates the tap commands. Runs from the constructor before RegisterCommands, so each
-        /// command exists before a binding first reads it.
-        /// </summary>
-        public override void InitProperties()
-        {
-            // Goes through the setter, so the change from the default false reaches any binding
-            // made before this runs.
-            DashBoardViewIsVisible = true;
-            LeftButtonClickCommand = new CustomDelegateTimerCommand(OnLeftButtonClick);
-            RightButtonClickCommand = new CustomDelegateTimerCommand(OnRightButtonClick);
-            ViewCalculatorCommand = new CustomDelegateTimerCommand(OnViewCalculatorClicked);
-            StartOrderCommand = new CustomDelegateTimerCommand(DashBoardRedirectToStartOrder);
-            MoreOptionTappedCommand = new CustomDelegateTimerCommand<Quotes>(OnMoreOptionTapped);
-            SampleMoreOptionTappedCommand = new CustomDelegateTimerCommand(OnSampleMoreOptionTapped);
-            SampleQuoteOutPagePageClickedCommand = new CustomDelegateTimerCommand(OnSampleQuoteOutPagePageClickedCommand);
-            // Unlike the commands around it, this is a plain MAUI Command<string>, so the card
-            // must pass a string parameter.
-            SavedQuoteCardTappedCommand = new Command<string>(OnSavedCardTapped);
-            FetchFileDetailCommand = new CustomDelegateTimerCommand<FileCardListResponse>(OnFileDetailsCardTapped);
-            TeamsVerifyCodeTappedCommand = new CustomDelegateTimerCommand<string>(VerifyCodeButtonTapped);
-            TeamsResendCodeTappedCommand = new CustomDelegateTimerCommand(ResendCodeButtonTapped);
-            TeamsAskTomorrowTappedCommand = new CustomDelegateTimerCommand(AskMeTomorrowButtonTapped);
-            TeamsDeclineInviteTappedCommand = new CustomDelegateTimerCommand(DeclineInviteButtonTapped);
-            TeamsCancelButtonTappedCommand = new CustomDelegateTimerCommand(CancelMoreOptions);
-
-        }
-
-        public override void InitMessageRegistrations()
-        {
-            // Register<T>(this) uses the IRecipient<T> overload, so this class must implement
-            // IRecipient for each message type registered here. The messenger holds the view model
-            // through a weak reference, so registering does not keep the page's view model alive.
-            WeakReferenceMessenger.Default.Register<CollectionRefreshMessage>(this);
-            WeakReferenceMessenger.Default.Register<CollectionCellDataMessage>(this);
-            // The base flag is read once, while the constructor runs. Changing it later neither
-            // adds nor removes the language-change registration.
-            if (IsRegisterForRefreshBasedOnNavigation)
-                WeakReferenceMessenger.Default.Register<ActiveLanguageCulterChangedMessage>(this);
-
-        }
-
-        /// <summary>
-        /// Named Registrations Of ViewModels Which are Called From MesageReceivers
-        /// </summary>
-        public override void InitNamedRegistrations()
-        {
-
-        }
-
         private ICommand _loadMoreCollectionData;
 
         public ICommand LoadMoreCollectionData
@@ -422,41 +345,6 @@ namespace PowerSnap.ViewModels
             }
         }
 
-        /// <summary>
-        /// Creates the list, refresh and filter commands. Runs from the constructor after
-        /// InitProperties and before message registration.
-        /// </summary>
-        public override void RegisterCommands()
-        {
-            // ListType is read when the command runs, not when it is created, so a load-more
-            // always uses the list type current at that moment. Command does not disable itself
-            // while the async lambda runs, so a second trigger can start another load before the
-            // first ends. The lambda runs as async void, so its exceptions never reach the caller.
-            LoadMoreCollectionData = new Command(async () => await LoadCollectionData(ListType));
-            LoadQuotesCollectionData = new Command(async () => await LoadQuotesData());
-            RefreshCollectionCommand = new CustomDelegateTimerCommand(DashBoardRefreshCollection);
-            FilterTappedCommand = new CustomDelegateTimerCommand(OnFilterTapped);
-            DashBoardMoreTappedCommand = new CustomDelegateTimerCommand(OnDashBoardMoreTapped);
-        }
-
-        /// <summary>
-        /// As async void, this returns to the caller at the first await. base.OnViewAppearing runs
-        /// only after the connectivity check completes, and an exception here is not observed by
-        /// the caller.
-        /// </summary>
-        public override async void OnViewAppearing()
-        {
-            // The returned status is discarded; only the check's own effects are used here.
-            _ = await CheckConnectivityStatus();
-            base.OnViewAppearing();
-        }
-
-
-        public override void OnViewDisappearing()
-        {
-            base.OnViewDisappearing();
-
-        }
 
 
         private bool _isFileList;
@@ -819,32 +707,7 @@ namespace PowerSnap.ViewModels
         private bool _isSharedInfoLoaded;
         private List<FilesSharedInfo> _filesSharedInfoList;
 
-        public override void OnPageAppearing()
-        {
-            // GetFIRSettings runs once each time _isgetFirCalled is set. The flag is cleared only
-            // after the call, so a synchronous throw leaves it set and the next appearance tries
-            // again.
-            if (_isgetFirCalled)
-            {
-                GetFIRSettings();
-
-                _isgetFirCalled = false;
-            }
-            // Not awaited, unlike OnViewAppearing, so base.OnPageAppearing runs at once while the
-            // check is still in progress.
-            _ = CheckConnectivityStatus();
-            base.OnPageAppearing();
-        }
-
         public async Task LoadToolBarData()
-        {
-        }
-
-        /// <summary>
-        /// Shell passes navigation query parameters here. None are read, so values given in a route
-        /// to this page have no effect on it.
-        /// </summary>
-        public void ApplyQueryAttributes(IDictionary<string, object> query)
         {
         }
 
@@ -1026,5 +889,148 @@ namespace PowerSnap.ViewModels
         private double _screenHeight;
 
         private double _headerHeight;
+
+        #region Members the other parts use
+
+        private bool _isViewLoading;
+
+        public bool IsViewLoading
+        {
+            get => _isViewLoading;
+            set
+            {
+                if (_isViewLoading == value)
+                    return;
+
+                _isViewLoading = value;
+                RaisePropertyChanged(nameof(IsViewLoading));
+            }
+        }
+
+        /// <summary>
+        /// Opens the Files tab. A signed-in user gets the pending invites and files; otherwise the phone is verified
+        /// again, the token is refreshed with biometrics, or the user goes to the login confirmation page.
+        /// </summary>
+        private async Task FilesTabTapped()
+        {
+            var authState = AuthManager.GetAuthState();
+            if (authState == AuthState.Authenticated)
+            {
+                AppStorageHelper.SaveFilesTabVisitedBit(_services, true);
+                AppStorageHelper.FileTabVisitedDate(_services, DateTime.Now);
+                if (_services.AppCache.State.CompanyFeature != CompanyFeature.Hide)
+                {
+                    AppSpinner.ShowLoading(false);
+                    await GetTeamsPendingInvite();
+                    AppSpinner.HideLoading();
+                }
+                else
+                {
+                    ShowQuotesOnly();
+                }
+                return;
+            }
+
+            LastVisitedPage = "DashBoardPage";
+            IsNavigateToLogin = true;
+            if (authState == AuthState.OtpRequired)
+            {
+                await NavigateToOtpPage(LastVisitedPage, false);
+                return;
+            }
+
+            var state = _services.AppCache.State;
+            if (!state.IsEmailChanged && !state.IsPhoneChanged && !string.IsNullOrEmpty(state.AuthInfo?.RefreshToken)
+                && BiometricHelper.GetBiometricStatus() == BiometricStatus.Allowed && state.BiometricSkipped)
+            {
+                await RefreshTokenUsingBiometric();
+                return;
+            }
+
+            await ThreadingHelpers.InvokeOnMainThreadAsync(NavigateToLoginConfirmationPage);
+        }
+
+        /// <summary>
+        /// Shows on the Files tab the user's unread total over all file cards.
+        /// </summary>
+        private async Task GetFileTabCount()
+        {
+            if (AuthManager.GetAuthState() != AuthState.Authenticated || _services.AppCache.State.UserInfo == null)
+            {
+                TotalBadgeNotificationCountVisible = false;
+                return;
+            }
+
+            var response = await _services.FileService.GetTotalBadgeCountByUser(App.DeviceDensity, App.DeviceType, _services.AppCache.State.UserInfo);
+            if (response.Data.Item1 != null)
+            {
+                UpdatedTotalBadgeCount = response.Data.Item1.TotalBadgeCount;
+                TotalBadgeCount = UpdatedTotalBadgeCount;
+                TotalBadgeNotificationCountVisible = TotalBadgeCount > 0;
+                App.BadgeCount = TotalBadgeCount;
+                UpdateBadgeCount(TotalBadgeCount);
+            }
+        }
+
+        private Task NavigateToSpecificTab()
+        {
+            SwitchToFilesTab();
+            return Task.CompletedTask;
+        }
+
+        private Task NavigateToLoginConfirmationPage()
+        {
+            TrackEventDetails("files_tab", "Redirected to Login Confirmation Page");
+            var user = _services.AppCache.State.UserInfo;
+            var navigationParameter = new Dictionary<string, object>
+            {
+                { "LoginConfirmationEmail", user.Email },
+                { "LoginConfirmationPhone", user.Phone },
+                { "BiometricToggled", user.BiometricEnabled },
+                { "FingerPrintColor", (user.EmailValidated && user.PhoneValidated && _services.AppCache.State.BiometricSkipped) ? Application.Current.Resources["backgroundColorString"].ToString() : "#808080" },
+                { "IsBiometricSwitchVisible", user.BiometricEnabled }
+            };
+            return AppNavigationService.NavigateToAsync("LoginConfirmationPage", navigationParameter, true);
+        }
+
+        /// <summary>
+        /// The floating action button shows when the company's profile turns it on and it has actions.
+        /// </summary>
+        private void FloatingButtonVisibility(CompanyProfileDetail companyProfileDetail)
+        {
+            IsFloatingButtonVisible = companyProfileDetail.ShowFloatingActionButton
+                && CompanyDetails.FloatingActionButtonList?.Count > 0;
+        }
+
+        /// <summary>
+        /// A company without floating actions gets the one that opens the feedback page.
+        /// </summary>
+        private void LoadDefaultFloatingButtonList()
+        {
+            if (CompanyDetails.FloatingActionButtonList?.Count > 0)
+                return;
+            CompanyDetails.FloatingActionButtonList = new List<FloatingActionButton>
+            {
+                new FloatingActionButton { FloatingActionId = 1, LabelName = "Send us your feedback", LabelIcon = "\uf086", ViewType = "PageView", PageName = "SendUsFeedbackPage" }
+            };
+            IsFloatingButtonVisible = true;
+        }
+
+        /// <summary>
+        /// Reports the file card that a push notification opened.
+        /// </summary>
+        private Task GetFileDetailsScreenEvent()
+        {
+            if (!string.IsNullOrEmpty(App.OrderRefNum))
+                TrackEventDetails("file_details_screen", App.OrderRefNum, "user_id", _services.AppCache.State.UserInfo?.UserId);
+            return Task.CompletedTask;
+        }
+
+        private Task GetSampleQuoteExpirationDays()
+        {
+            return Task.CompletedTask;
+        }
+
+        #endregion
     }
 }

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using Renvetor.ELLETEC.Mobile.Core.Models;
+
+namespace Renvetor.ElneLia.Mobile.Models.Models
+{
+    /// <summary>
+    /// One message of the start-order chat: the bot's text, its answer buttons, or a file the user sent.
+    /// </summary>
+    public class BotMessageModel : ModelBase
+    {
+        private bool _botContentVisibility;
+
+        public string ActivityId { get; set; }
+        public string Content { get; set; }
+        public DateTime Time { get; set; }
+        public bool ISent { get; set; }
+        public string ContentType { get; set; }
+        public List<ButtonClass> ButtonCollection { get; set; }
+        public bool FileVisibility { get; set; }
+        public string FileName { get; set; }
+        public string AutomationId { get; set; }
+
+        public bool BotContentVisibility
+        {
+            get => _botContentVisibility;
+            set
+            {
+                _botContentVisibility = value;
+                RaisePropertyChanged(nameof(BotContentVisibility));
+            }
+        }
+    }
+}
