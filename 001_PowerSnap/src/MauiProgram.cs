@@ -7,6 +7,26 @@ using PowerSnap.Platforms.Renderer;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Maui.Controls.Compatibility.Hosting;
 using Microsoft.Maui.Platform;
+using PowerSnap.Helpers;
+using PowerSnap.Helpers.Auth;
+using PowerSnap.Interfaces;
+using PowerSnap.Platforms;
+using PowerSnap.Services;
+using PowerSnap.ViewModels;
+using PowerSnap.ViewModels.ChatBot;
+using PowerSnap.ViewModels.Infrastructure;
+using Renvetor.ELLETEC.Core.Interface;
+using Renvetor.ELLETEC.Mobile.Core.Interfaces;
+using Renvetor.ELLETEC.Mobile.Core.Services;
+using Renvetor.ELLETEC.RestClient;
+using Renvetor.ELLETEC.RestClient.Interfaces;
+using Renvetor.ElneLia.Mobile.Core.Interfaces;
+using Renvetor.ElneLia.Mobile.Core.Models;
+using Renvetor.ElneLia.Mobile.Core.Services;
+using Renvetor.ElneLia.Mobile.Core.Services.Infrastructure;
+using Renvetor.ElneLia.Mobile.Core.Services.Interfaces;
+using Renvetor.ElneLia.Mobile.Helpers;
+using Renvetor.ElneLia.Mobile.Shared.Providers;
 
 namespace PowerSnap
 {
@@ -68,7 +88,119 @@ namespace PowerSnap
                 handlers.AddCompatibilityRenderer(typeof(Renvetor.ElneLia.Mobile.Shared.Controls.PdfView), typeof(PowerSnap.Platforms.PdfViewRenderer));
             });
 
+            builder.RegisterCommonServices();
+            builder.RegisterAppServices();
+
             return builder.Build();
+        }
+
+        /// <summary>
+        /// The settings, the REST client, the cache, the API services and every view model and page that something
+        /// resolves.
+        /// </summary>
+        private static MauiAppBuilder RegisterAppServices(this MauiAppBuilder builder)
+        {
+            var services = builder.Services;
+
+            using (var settingsStream = typeof(MauiProgram).Assembly.GetManifestResourceStream("PowerSnap.appsettings.json"))
+            {
+                services.AddSingleton<IAppSettings>(AppSettingsLoader.Load(settingsStream));
+            }
+
+            services.AddSingleton<IRestConfiguration>(provider =>
+            {
+                var apiConfiguration = new ApiConfiguration(provider.GetRequiredService<IAppSettings>());
+                return new RestConfiguration
+                {
+                    ApiConfiguration = apiConfiguration,
+                    UrlRewriteProvider = new UrlRewriteProvider(apiConfiguration)
+                };
+            });
+            services.AddSingleton<IRestClient, RestClient>();
+            services.AddSingleton<IAppCacheService<ClientState>, AppCacheService<ClientState>>();
+
+            services.AddSingleton<IUserService, UserService>();
+            services.AddSingleton<ICompanyService, CompanyService>();
+            services.AddSingleton<ICalculatorService, CalculatorService>();
+            services.AddSingleton<IFileService, FileService>();
+            services.AddSingleton<ILoginService, LoginService>();
+            services.AddSingleton<IOtpService, OtpService>();
+            services.AddSingleton<IChatBotService, ChatBotService>();
+            services.AddSingleton<IAppRatingService, AppRatingService>();
+            services.AddSingleton<ITeamsService, TeamsService>();
+            services.AddSingleton<IQuoteService, QuoteService>();
+            services.AddSingleton<PowerSnapApiServices>();
+            services.AddSingleton<IPowerSnapApiServices>(provider => provider.GetRequiredService<PowerSnapApiServices>());
+            services.AddSingleton<IServiceBase>(provider => provider.GetRequiredService<PowerSnapApiServices>());
+
+            services.AddSingleton<IErrorService, ErrorService>();
+            services.AddSingleton<IAnalyticsService, AnalyticsService>();
+            services.AddSingleton<IAppLogger, AppLogger>();
+            services.AddSingleton<ILogger>(provider => provider.GetRequiredService<IAppLogger>());
+            services.AddSingleton<IAuthManager, AuthManager>();
+            services.AddSingleton<ILoginHelper, LoginHelper>();
+            services.AddSingleton<AuthClient>();
+            services.AddSingleton<ILoginProvider, LoginProvider>();
+            services.AddSingleton<IMainViewModel, MainViewModel>();
+
+            // One instance of each view model: the pages bind to the Locator's and navigation hands values to the same.
+            services.AddSingleton<AppShellViewModel>();
+            services.AddSingleton<LoginPageViewModel>();
+            services.AddSingleton<ProfilePageViewModel>();
+            services.AddSingleton<CompanyListPageViewModel>();
+            services.AddSingleton<InputPageViewModel>();
+            services.AddSingleton<SetCommissionPageViewModel>();
+            services.AddSingleton<CalculatorOutputPageViewModel>();
+            services.AddSingleton<StaticCalcOutputPageViewModel>();
+            services.AddSingleton<DashBoardPageViewModel>();
+            services.AddSingleton<ProfilePhotoEditPageViewModel>();
+            services.AddSingleton<LoginConfirmationPageViewModel>();
+            services.AddSingleton<FileCardOutputPageViewModel>();
+            services.AddSingleton<FileCardSharePageViewModel>();
+            services.AddSingleton<VerifyOtpPageViewModel>();
+            services.AddSingleton<LoginNewUserPageViewModel>();
+            services.AddSingleton<EmailQuotePageViewModel>();
+            services.AddSingleton<ChatBotPageViewModel>();
+            services.AddSingleton<ChatbotPdfViewerViewModel>();
+            services.AddSingleton<AppRatingViewModel>();
+            services.AddSingleton<AddTeamMatePageViewModel>();
+            services.AddSingleton<TeamsScreenViewModel>();
+            services.AddSingleton<WelcomeLaunchPageViewModel>();
+            services.AddSingleton<AdditionalDocsPageViewModel>();
+            services.AddSingleton<AboutPageViewModel>();
+            services.AddSingleton<SendUsFeedbackPageViewModel>();
+            services.AddSingleton<PrivacyTouPageViewModel>();
+            services.AddSingleton<NotificationSettingsPageViewModel>();
+            services.AddSingleton<CompareCalculatorOutputPageViewModel>();
+
+            // The pages that ViewModelLocator.RegisterRoutes routes.
+            services.AddTransient<Views.LoginPage>();
+            services.AddTransient<Views.CompanyListPage>();
+            services.AddTransient<Views.ProfilePage>();
+            services.AddTransient<Views.ProfilePhotoEditPage>();
+            services.AddTransient<Views.InputPage>();
+            services.AddTransient<Views.StaticCalcOutputPage>();
+            services.AddTransient<Views.SetCommissionPage>();
+            services.AddTransient<Views.CalculatorOutputPage>();
+            services.AddTransient<Views.DashBoardPage>();
+            services.AddTransient<Views.AdditionalDocsPage>();
+            services.AddTransient<Views.AboutPage>();
+            services.AddTransient<Views.SendUsFeedbackPage>();
+            services.AddTransient<Views.SampleQuoteOutputPage>();
+            services.AddTransient<Views.PrivacyTOUPage>();
+            services.AddTransient<Views.EmailQuotePage>();
+            services.AddTransient<Views.FileCardOutputPage>();
+            services.AddTransient<Views.FileCardSharePage>();
+            services.AddTransient<Views.NotificationSettingsPage>();
+            services.AddTransient<Views.LoginConfirmationPage>();
+            services.AddTransient<Views.LoginNewUserPage>();
+            services.AddTransient<Views.VerifyOtpPage>();
+            services.AddTransient<Views.CompareCalculatorOutputPage>();
+            services.AddTransient<Views.TeamsScreen>();
+            services.AddTransient<Views.WelcomeLaunchPage>();
+            services.AddTransient<Views.AddTeamMatePage>();
+
+            return builder;
         }
     }
 }

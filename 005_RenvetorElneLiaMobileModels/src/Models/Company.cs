@@ -45,5 +45,7 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
         public List<DocInfo> DocList { get; set; }
 
         public List<FloatingActionButton> FloatingActionButtonList { get; set; }
+
+        public CompanyProfileDetail CompanyProfileDetail { get; set; } = new CompanyProfileDetail();
     }
 }
