@@ -3,7 +3,6 @@ using PowerSnap.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Graphics;
 using Colors = Microsoft.Maui.Graphics.Colors;
-using PowerSnap.Models;
 using PowerSnap.ViewModels;
 
 namespace PowerSnap.Template

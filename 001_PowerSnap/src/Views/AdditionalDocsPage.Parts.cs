@@ -1,5 +1,6 @@
 using PowerSnap.Controls;
 using PowerSnap.Templates;
+using PowerSnap.ViewModels;
 
 namespace PowerSnap.Views;
 
@@ -10,6 +11,13 @@ public partial class AdditionalDocsPage
     private BorderlessMaterialEntry SubjectTextFld;
     private Button SendButton;
     private BoxView boxview;
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        if (BindingContext is AdditionalDocsPageViewModel vm)
+            vm.OnScrollToBottom = animated => ScrollVw.ScrollToAsync(0, ScrollVw.ContentSize.Height, animated);
+    }
 
     /// <summary>
     /// One attached document, whose cell reaches the page's view model through ParentContext.

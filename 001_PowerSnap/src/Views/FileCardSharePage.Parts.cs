@@ -13,7 +13,11 @@ public partial class FileCardSharePage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        Viewmodel?.OnPageLoad();
+        if (Viewmodel == null)
+            return;
+
+        Viewmodel.OnScrollToBottom = animated => ScrollVw.ScrollToAsync(0, ScrollVw.ContentSize.Height, animated);
+        Viewmodel.OnPageLoad();
     }
 
     /// <summary>

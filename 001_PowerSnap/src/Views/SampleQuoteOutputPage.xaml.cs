@@ -33,4 +33,9 @@ public partial class SampleQuoteOutputPage : BaseContentPage
 
         }
     }
+
+    private async void BackTapped(object sender, TappedEventArgs e)
+    {
+        await Shell.Current.GoToAsync("..");
+    }
 }

@@ -1,0 +1,11 @@
+using PowerSnap.Infrastructure;
+
+namespace PowerSnap.Views;
+
+public partial class SetCommissionPage : BaseContentPage
+{
+    public SetCommissionPage()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+using PowerSnap.Infrastructure;
+
+namespace PowerSnap.Views;
+
+public partial class TeamsScreen : BaseContentPage
+{
+    public TeamsScreen()
+    {
+        InitializeComponent();
+    }
+}
