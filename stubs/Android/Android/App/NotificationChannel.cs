@@ -1,0 +1,21 @@
+// Stand-in for the phone: a notification channel.
+namespace Android.App
+{
+    public class NotificationChannel
+    {
+        public NotificationChannel(string id, string name, NotificationImportance importance)
+        {
+            Id = id;
+            Name = name;
+            Importance = importance;
+        }
+
+        public string Id { get; }
+
+        public string Name { get; }
+
+        public NotificationImportance Importance { get; }
+
+        public string Description { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the phone: a context that takes its resources from the base context it is attached to.
+using Android.Content.Res;
+
+namespace Android.Content
+{
+    public class ContextWrapper : Context
+    {
+        public Context BaseContext { get; private set; }
+
+        protected virtual void AttachBaseContext(Context @base)
+        {
+            BaseContext = @base;
+            Resources = @base.Resources;
+        }
+    }
+}
