@@ -3,9 +3,13 @@ using CommunityToolkit.Mvvm.Messaging.Messages;
 using PowerSnap.Controls;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+#if ANDROID
 using PowerSnap.Platforms.Renderer;
+#endif
 using Microsoft.Extensions.Configuration;
+#if ANDROID
 using Microsoft.Maui.Controls.Compatibility.Hosting;
+#endif
 using Microsoft.Maui.Platform;
 
 namespace PowerSnap
@@ -25,6 +29,7 @@ namespace PowerSnap
                 })
                 .ConfigureMauiHandlers(handlers =>
                 {
+#if ANDROID
                     handlers.AddCompatibilityRenderer(typeof(CustomPicker), typeof(CustomPickerHandler));
                     handlers.AddCompatibilityRenderer(typeof(Renvetor.ElneLia.Mobile.Shared.Renderers.BorderlessEntry), typeof(BorderlessEntryRenderer));
                     handlers.AddHandler(typeof(CompanyAreaFrame), typeof(CompanyAreaFrameRenderer));
@@ -32,8 +37,10 @@ namespace PowerSnap
                     handlers.AddHandler(typeof(Renvetor.ElneLia.Mobile.Shared.Controls.BorderLessCustomEntry), typeof(BorderLessCustomEntryRenderer));
                     handlers.AddHandler(typeof(PowerSnap.Controls.ShadowFrame), typeof(ShadowFrameRenderer));
                     handlers.AddHandler(typeof(Renvetor.ElneLia.Mobile.Shared.Controls.CustomFrame), typeof(PowerSnap.Platforms.CustomFrameRenderer));
+#endif
                 });
 
+#if ANDROID
             Microsoft.Maui.Handlers.DatePickerHandler.Mapper.AppendToMapping("CustomDatePicker", (handler, view) =>
             {
                 var datepicker = view as PowerSnap.Controls.CustomDatePicker;
@@ -57,15 +64,20 @@ namespace PowerSnap
             {
                 handler.PlatformView.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Microsoft.Maui.Controls.Compatibility.Platform.Android.ColorExtensions.ToAndroid(Microsoft.Maui.Graphics.Colors.Transparent));
             });
+#endif
 
             builder.ConfigureEffects(effects =>
             {
+#if ANDROID
                 effects.Add<PowerSnap.Controls.CommonTouchEffect, PowerSnap.Platforms.TouchEffect> ();
+#endif
             });
 
             builder.ConfigureMauiHandlers(handlers =>
             {
+#if ANDROID
                 handlers.AddCompatibilityRenderer(typeof(Renvetor.ElneLia.Mobile.Shared.Controls.PdfView), typeof(PowerSnap.Platforms.PdfViewRenderer));
+#endif
             });
 
             return builder.Build();

@@ -32,8 +32,11 @@ namespace Android.App
             Intent = intent;
         }
 
+        internal static Activity Current { get; private set; }
+
         internal void PerformCreate(Bundle savedInstanceState)
         {
+            Current = this;
             OnCreate(savedInstanceState);
         }
 
