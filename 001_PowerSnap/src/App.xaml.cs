@@ -61,6 +61,11 @@ namespace PowerSnap
 
         public static List<string> DynamicPopupVisitedPages { get; set; }
 
+        /// <summary>
+        /// The Android package name; the names of the app's preference and cache files start with it.
+        /// </summary>
+        public static string PackageName { get; } = "renvetor.elletec.calculator.mobile";
+
         private static string _deviceDensity;
         private readonly IProgressSpinner _spinner;
 

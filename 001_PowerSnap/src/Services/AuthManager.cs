@@ -16,10 +16,15 @@ namespace PowerSnap.Services
             _services = services;
         }
 
+        /// <summary>
+        /// The phone must be verified again by a one-time code when the device's verification is missing or older than
+        /// the company allows; the user must sign in again when there is no token, when a service answered that the
+        /// token expired (the sign-in flags are then cleared), or when the token's own expiry has passed.
+        /// </summary>
         public AuthState GetAuthState()
         {
             var state = _services.AppCache.State;
-            if (!state.IsPhoneAuthenticated
+            if (!state.IsPhoneNumberAuthorized
                 || (App.UserAuthenticatedExpiryInMinutes > 0
                     && (DateTime.Now - state.UserAuthenticatedDate).TotalMinutes > App.UserAuthenticatedExpiryInMinutes))
             {
@@ -27,7 +32,7 @@ namespace PowerSnap.Services
             }
 
             var accessToken = state.AuthInfo?.AccessToken;
-            if (string.IsNullOrEmpty(accessToken) || IsExpired(accessToken))
+            if (string.IsNullOrEmpty(accessToken) || !state.IsEmailAuthenticated || IsExpired(accessToken))
             {
                 return AuthState.LoginRequired;
             }

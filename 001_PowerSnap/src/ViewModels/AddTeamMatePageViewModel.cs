@@ -13,10 +13,12 @@ using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
+using Contact = Renvetor.ElneLia.Mobile.Models.Models.Contact;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using static PowerSnap.Helpers.AppStorageHelper;
 using static MoreLinq.Extensions.ForEachExtension;
 using Renvetor.ELLETEC.Core.Common;
+using PowerSnap.Platforms;
 
 #if ANDROID
 using PowerSnap.Droid.Helpers;
@@ -1379,21 +1381,21 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             // Calling the combined endpoint to get the sliced files, with statuses Open (combines open and applied), Closed (combines closed and completed), Cancelled
             
             //Issue fix with populating files which have handle files
-            var fileResponse = await _services.FileService.GetCombinedFiles(selectedFileScale: _services.AppCache.State.SelectedTeamMateFilesValue,
-                                                                              selectedTimeline: _services.AppCache.State.SelectedTeamMateDatesValue,
-                                                                              fromPastDeals: false,
+            var fileResponse = await _services.FileService.GetCombinedFiles(status: _services.AppCache.State.SelectedTeamMateFilesValue,
+                                                                              period: _services.AppCache.State.SelectedTeamMateDatesValue,
+                                                                              isShared: false,
                                                                               accessToken: _services.AppCache.State.AuthInfo.AccessToken,
                                                                               tenantType: _services.AppCache.State.CurrentTenantDetails.TenantType,
-                                                                              _services.AppCache.State.UserInfo);
+                                                                              _services.AppCache.State.UserInfo, null);
             
             if (fileResponse.Data.Item1 == null)
             {
-                fileResponse = await _services.FileService.GetCombinedFiles(selectedFileScale: _services.AppCache.State.SelectedTeamMateFilesValue,
-                                                                                  selectedTimeline: _services.AppCache.State.SelectedTeamMateDatesValue,
-                                                                                  fromPastDeals: false,
+                fileResponse = await _services.FileService.GetCombinedFiles(status: _services.AppCache.State.SelectedTeamMateFilesValue,
+                                                                                  period: _services.AppCache.State.SelectedTeamMateDatesValue,
+                                                                                  isShared: false,
                                                                                   accessToken: _services.AppCache.State.AuthInfo.AccessToken,
                                                                                   tenantType: _services.AppCache.State.CurrentTenantDetails.TenantType,
-                                                                                  _services.AppCache.State.UserInfo);
+                                                                                  _services.AppCache.State.UserInfo, null);
 
             }
 
@@ -2441,6 +2443,20 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
         {
             AppLogger.LogException(e);
         }
+    }
+
+    /// <summary>The step (StepI, StepII or StepIII) to return to after a sign-in or a one-time code.</summary>
+    public string AddteamMateLastScreen { get; set; }
+
+    /// <summary>The Teams tab (Full Access or File Level) the invite is for.</summary>
+    public string TeamsSelectedTab { get; set; }
+
+    /// <summary>
+    /// After the one-time code the flow comes back to this page, which reopens the remembered step.
+    /// </summary>
+    private void TeamScreenNavigation()
+    {
+        LastVisitedPage = "AddTeamMate";
     }
 
     private async Task TokenExpiredNavigation()

@@ -22,7 +22,7 @@ using Microsoft.Maui.Platform;
 using Application = Microsoft.Maui.Controls.Application;
 using Command = Microsoft.Maui.Controls.Command;
 using Contact = Renvetor.ElneLia.Mobile.Models.Models.Contact;
-#if __ANDROID__
+#if !__IOS__
 using Android.App;
 using PowerSnap.Platforms;
 #elif __IOS__ || MACCATALYST
@@ -745,7 +745,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                     App.CurrentEntry?.Unfocus();
                 }
                 IsClickedOnLoadContacts = true;
-#if __ANDROID__
+#if !__IOS__
                 ContactServiceDroid contactStatus = new ContactServiceDroid();
                 var hasPermission = await contactStatus.CheckContactPermissionStatus();
 #elif __IOS__
@@ -768,7 +768,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                     AppSpinner.ShowLoading();
 
                 
-#if __ANDROID__
+#if !__IOS__
 
 
                 var contactList = await contactStatus.RetrieveContactsAsync();

@@ -41,6 +41,11 @@ namespace PowerSnap.ViewModels
             set { if (Equals(_companylist, value)) return; _companylist = value; RaisePropertyChanged(); }
         }
 
+        /// <summary>
+        /// The user whose company is chosen; the login and profile pages pass it.
+        /// </summary>
+        public User UserDetails { get; set; }
+
         public Company? SelectedCompany
         {
             get => _selectedCompany;

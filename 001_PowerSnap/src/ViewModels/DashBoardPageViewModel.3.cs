@@ -323,7 +323,7 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
     {
         await OnNavigatingTo(sender, args);
         var _currentReferralUri = DeepLinkReferralHelper.GetCurrentReferralUri();
-        if ((_services.AppCache.State.CompanyFeature == CompanyFeature.ELLETECAgentQuotePro) && (!string.IsNullOrEmpty(_services.AppCache.State.FilePageIndicator)) && (!string.IsNullOrEmpty(SelectedFileItem?.FileNumber)) && (args.Current.Location.ToString().Contains("dashboardpage")))
+        if ((_services.AppCache.State.CompanyFeature == CompanyFeature.ELLETECAgentQuotePro) && (!string.IsNullOrEmpty(_services.AppCache.State.FilePageIndicator)) && (!string.IsNullOrEmpty(SelectedFileItem?.FileDetailInfo?.FileNumber)) && (args.Current.Location.ToString().Contains("dashboardpage")))
         {
             EventAggregator.PublishAsync(new IntentDeepLinkRefreshEvent(_services.AppCache.State.FilePageIndicator, _currentReferralUri));
         }

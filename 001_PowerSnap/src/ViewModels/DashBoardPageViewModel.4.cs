@@ -78,7 +78,7 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
                 AppSpinner.ShowLoading();
             }
 
-            var quotesListResponse = await _services.QuoteService.GetQuotes("list", _services.AppCache.State.UserInfo.UserId, _services.AppCache.State.UserInfo.CompanyCode, QuoteSet);
+            var quotesListResponse = await _services.QuoteService.GetQuotes("list", _services.AppCache.State.UserInfo.UserId, _services.AppCache.State.UserInfo.CompanyCode, QuoteSet, null);
 
             if (quotesListResponse.Status == ServiceStatus.Error)
             {

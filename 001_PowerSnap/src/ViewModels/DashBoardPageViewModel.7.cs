@@ -40,7 +40,7 @@ namespace PowerSnap.ViewModels
                                                                                           (bool)_services.AppCache.State.IsSharedWithMeSelected,
                                                                                               _services.AppCache.State.AuthInfo.AccessToken,
                                                                                               _services.AppCache.State.CurrentTenantDetails.TenantType,
-                                                                                              userInfo: _services.AppCache.State.UserInfo);
+                                                                                              user: _services.AppCache.State.UserInfo);
 
                 if (response.Data.Item1 != null)
                 {

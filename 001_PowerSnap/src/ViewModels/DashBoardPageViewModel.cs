@@ -27,6 +27,9 @@ using Microsoft.Maui.Devices;
 using Renvetor.ElneLia.Mobile.Core.Extensions;
 using Renvetor.ElneLia.Mobile.Models.Enums.Constants;
 using Renvetor.ELLETEC.Mobile.Core.Services;
+using PowerSnap.Helpers;
+using Renvetor.ElneLia.Mobile.Core.Interfaces;
+using Renvetor.ElneLia.Mobile.Models.Enums;
 
 namespace PowerSnap.ViewModels
 {

@@ -7,6 +7,7 @@ using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
+using Contact = Renvetor.ElneLia.Mobile.Models.Models.Contact;
 using System;
 using System.Collections.Generic;
 using System.Linq;

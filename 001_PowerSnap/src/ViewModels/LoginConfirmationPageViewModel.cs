@@ -108,6 +108,19 @@ namespace PowerSnap.ViewModels
                 RaisePropertyChanged(nameof(BiometricToggleCommand));
             }
         }
+        private bool _isBiometricSwitchVisible;
+
+        /// <summary>Whether the biometric sign-in switch shows: the caller passes the user's biometric setting.</summary>
+        public bool IsBiometricSwitchVisible
+        {
+            get => _isBiometricSwitchVisible;
+            set
+            {
+                _isBiometricSwitchVisible = value;
+                RaisePropertyChanged(nameof(IsBiometricSwitchVisible));
+            }
+        }
+
         private CustomDelegateTimerCommand biometricReLaunchCommand;
 
         public CustomDelegateTimerCommand BiometricReLaunchCommand

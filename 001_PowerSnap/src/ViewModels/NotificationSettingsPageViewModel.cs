@@ -354,6 +354,9 @@ public class NotificationSettingsPageViewModel : ViewModelBase, IQueryAttributab
         return Task.CompletedTask;
     }
 
+    /// <summary>Whether the device lets the app show notifications, read before each switch changes.</summary>
+    public bool DeviceNotificationSettingsEnabled { get; set; }
+
     private bool _individualSwitchToggled;
     private bool _overAllToggled;
     private bool _popupOpened;

@@ -1187,7 +1187,7 @@ namespace PowerSnap.ViewModels
         }
         private async Task NavigateCompanyList()
         {
-            AppLogger.LogInfo(nameof(LoginViewModel), "Info", "GetCompany called from NavigateCompanyList");
+            AppLogger.LogInfo("LoginViewModel", "Info", "GetCompany called from NavigateCompanyList");
             var response = await _services.CompanyService.GetCompanyList();
             if (!string.IsNullOrEmpty(response.ErrorMessage) && response.ErrorMessage.Contains("AppVersionError") && response.Data.Item2)
             {

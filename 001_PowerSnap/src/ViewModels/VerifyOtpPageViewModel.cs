@@ -681,6 +681,43 @@ namespace PowerSnap.ViewModels
             return Task.CompletedTask;
         }
 
+        private bool _isValidateErrorMessageVisible;
+        private string _validateErrorMessage;
+
+        public bool IsValidateErrorMessageVisible
+        {
+            get => _isValidateErrorMessageVisible;
+            set
+            {
+                if (_isValidateErrorMessageVisible == value)
+                    return;
+                _isValidateErrorMessageVisible = value;
+                RaisePropertyChanged(nameof(IsValidateErrorMessageVisible));
+            }
+        }
+
+        public string ValidateErrorMessage
+        {
+            get => _validateErrorMessage;
+            set
+            {
+                if (string.Equals(_validateErrorMessage, value, StringComparison.Ordinal))
+                    return;
+                _validateErrorMessage = value;
+                RaisePropertyChanged(nameof(ValidateErrorMessage));
+            }
+        }
+
+        /// <summary>
+        /// Shows the message under the code entry; ClearErrors hides it.
+        /// </summary>
+        private void ShowError(string message)
+        {
+            AppSpinner.HideLoading();
+            ValidateErrorMessage = message;
+            IsValidateErrorMessageVisible = !string.IsNullOrEmpty(message);
+        }
+
         private void ClearErrors()
         {
             IsValidateErrorMessageVisible = false;

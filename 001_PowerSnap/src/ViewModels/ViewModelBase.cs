@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.CompilerServices;
@@ -34,6 +35,8 @@ public abstract class ViewModelBase : INotifyPropertyChanged
     private bool _biometricToggled;
     private bool _isLoginNewUserPage;
     private static bool _isEnableEntry;
+    private bool _isDropdownVisible;
+    private ObservableCollection<PropertyAddress> _propertyAddressList = new ObservableCollection<PropertyAddress>();
 
     protected ViewModelBase(IPowerSnapApiServices services, IAppSettings appSettings)
     {
@@ -74,7 +77,7 @@ public abstract class ViewModelBase : INotifyPropertyChanged
     public static string LastVisitedPage { get; set; }
 
     /// <summary>The file card opened last: the dashboard sets it, the file card page reads and updates its badges.</summary>
-    public static FileCardListResponse SelectedFileItem { get; set; }
+    public static FileCardDetailResponse SelectedFileItem { get; set; }
 
     /// <summary>The unread total over all file cards, lowered as the user opens badges.</summary>
     public static int UpdatedTotalBadgeCount { get; set; }
@@ -154,6 +157,30 @@ public abstract class ViewModelBase : INotifyPropertyChanged
         {
             _isEnableEntry = value;
             RaisePropertyChanged(nameof(IsEnableEntry));
+        }
+    }
+
+    /// <summary>Whether the address look-up's list of matches shows.</summary>
+    public bool IsDropdownVisible
+    {
+        get => _isDropdownVisible;
+        set
+        {
+            if (_isDropdownVisible == value)
+                return;
+            _isDropdownVisible = value;
+            RaisePropertyChanged(nameof(IsDropdownVisible));
+        }
+    }
+
+    /// <summary>The addresses the look-up found for the text typed so far.</summary>
+    public ObservableCollection<PropertyAddress> PropertyAddressList
+    {
+        get => _propertyAddressList;
+        set
+        {
+            _propertyAddressList = value;
+            RaisePropertyChanged(nameof(PropertyAddressList));
         }
     }
 
@@ -287,9 +314,40 @@ public abstract class ViewModelBase : INotifyPropertyChanged
         return source == null ? default : JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(source));
     }
 
-    protected static string CustomTernaryOperator(bool condition, string trueValue, string falseValue)
+    protected static T CustomTernaryOperator<T>(bool condition, T trueValue, T falseValue)
     {
         return condition ? trueValue : falseValue;
+    }
+
+    #endregion
+
+    #region Address look-up and chat
+
+    /// <summary>
+    /// Takes the address the user picked from the look-up: the list closes and the address is kept for the order.
+    /// </summary>
+    protected void PropertyAddressChosen(PropertyAddress propertyAddress)
+    {
+        IsDropdownVisible = false;
+        PropertyAddressList = new ObservableCollection<PropertyAddress>();
+        if (propertyAddress != null)
+            App.PropertyAddress = propertyAddress.DisplayAddress;
+    }
+
+    /// <summary>
+    /// Forgets the finished or closed chat: its conversation, order details and attached file.
+    /// </summary>
+    protected void ClearData()
+    {
+        PowerSnap.ViewModels.ChatBot.BotConnectorService.ConversationId = null;
+        PowerSnap.ViewModels.ChatBot.BotConnectorService.WaterMark = string.Empty;
+        PowerSnap.ViewModels.ChatBot.BotConnectorService.OrderDetail = new OrderDetails();
+        PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.FileName = null;
+        PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.Base64EncodedStreamString = string.Empty;
+        PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.DocumentEmailUniqueNumber = string.Empty;
+        PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.IsFileUploaded = false;
+        PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.IsBotOrderSubmit = false;
+        App.PropertyAddress = string.Empty;
     }
 
     #endregion
@@ -374,8 +432,8 @@ public abstract class ViewModelBase : INotifyPropertyChanged
     }
 
     /// <summary>Puts the commissions into the calculator's inputs of the same names.</summary>
-    protected async Task<(List<CalculatorControl>, List<CalculatorControl>)> AssignCommissionValueinList(
-        List<CalculatorControl> inputControls, List<CalculatorControl> additionalInputControls)
+    protected async Task<(ObservableCollection<CalculatorControl>, ObservableCollection<CalculatorControl>)> AssignCommissionValueinList(
+        ObservableCollection<CalculatorControl> inputControls, ObservableCollection<CalculatorControl> additionalInputControls)
     {
         var (buyers, sellers, total, others) = await FetchCommissionValue();
         var values = new Dictionary<string, string>

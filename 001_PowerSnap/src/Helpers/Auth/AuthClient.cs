@@ -1,6 +1,7 @@
 using IdentityModel.Client;
 using IdentityModel.OidcClient;
 using IdentityModel.OidcClient.Browser;
+using IBrowser = IdentityModel.OidcClient.Browser.IBrowser;
 using Renvetor.ELLETEC.Core.Interface;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 
@@ -34,8 +35,8 @@ public class AuthClient
 
             var loginRequest = new LoginRequest();
 #pragma warning disable CS8604 // Possible null reference argument.
-            loginRequest.FrontChannelExtraParameters.Add("login_hint", email, ParameterReplaceBehavior.Replace);
-            loginRequest.FrontChannelExtraParameters.Add("prompt", "login", ParameterReplaceBehavior.Replace);
+            loginRequest.FrontChannelExtraParameters.Add("login_hint", email, ParameterReplaceBehavior.All);
+            loginRequest.FrontChannelExtraParameters.Add("prompt", "login", ParameterReplaceBehavior.All);
 #pragma warning restore CS8604 // Possible null reference argument.
 
             var issuerName = $"{tenantTypeResponse.TenantTypeInfo.OrgUri}/oauth2/{tenantTypeResponse.TenantTypeInfo.AuthorizationServerId}";

@@ -1,5 +1,6 @@
 using IdentityModel.Client;
 using IdentityModel.OidcClient.Browser;
+using IBrowser = IdentityModel.OidcClient.Browser.IBrowser;
 
 namespace PowerSnap.Helpers.Auth;
 

@@ -29,6 +29,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Controls;
 using Renvetor.ElneLia.Mobile.Models.Extensions;
 using PowerSnap.Helpers;
+using Constants = Renvetor.ElneLia.Mobile.Models.Models.Constants;
 using Microsoft.Azure.NotificationHubs.Messaging;
 
 public class ChatBotPageViewModel : ViewModelBase
@@ -398,6 +399,67 @@ public class ChatBotPageViewModel : ViewModelBase
     public static string PdfFilePath { get; set; } = string.Empty;
     public static bool IsSubscribed { get; set; } = false;
     public static bool IsPropertyAddress { get; set; } = false;
+
+    private ObservableCollection<BotMessageModel> _botMessages = new ObservableCollection<BotMessageModel>();
+    private bool _isBotTypingEnable;
+    private bool _isEnableGridEntry;
+    private bool _isPropertyAddressEntry;
+    private bool _isQuoteStatePresent;
+
+    /// <summary>The conversation shown in the chat; the cache keeps it while the chat is minimised.</summary>
+    public ObservableCollection<BotMessageModel> BotMessages
+    {
+        get => _botMessages;
+        set
+        {
+            _botMessages = value;
+            RaisePropertyChanged(nameof(BotMessages));
+        }
+    }
+
+    /// <summary>True while the bot is answering: the typing indicator shows.</summary>
+    public bool IsBotTypingEnable
+    {
+        get => _isBotTypingEnable;
+        set
+        {
+            _isBotTypingEnable = value;
+            RaisePropertyChanged(nameof(IsBotTypingEnable));
+        }
+    }
+
+    /// <summary>Whether the answer buttons and the text entry take input.</summary>
+    public bool IsEnableGridEntry
+    {
+        get => _isEnableGridEntry;
+        set
+        {
+            _isEnableGridEntry = value;
+            RaisePropertyChanged(nameof(IsEnableGridEntry));
+        }
+    }
+
+    /// <summary>True while the bot asks for the property address: the address look-up entry shows.</summary>
+    public bool IsPropertyAddressEntry
+    {
+        get => _isPropertyAddressEntry;
+        set
+        {
+            _isPropertyAddressEntry = value;
+            RaisePropertyChanged(nameof(IsPropertyAddressEntry));
+        }
+    }
+
+    /// <summary>True while the bot asks whether the quote's state is the property's.</summary>
+    public bool IsQuoteStatePresent
+    {
+        get => _isQuoteStatePresent;
+        set
+        {
+            _isQuoteStatePresent = value;
+            RaisePropertyChanged(nameof(IsQuoteStatePresent));
+        }
+    }
     #endregion
 
     #region Properties
