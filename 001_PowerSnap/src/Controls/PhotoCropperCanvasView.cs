@@ -61,7 +61,7 @@ public class PhotoCropperCanvasView : ContentView
         }
     }
 
-    private double Scale => Width > 0 && Height > 0 ? Math.Min(Width / _bitmap.Width, Height / _bitmap.Height) : 0;
+    private double DisplayScale => Width > 0 && Height > 0 ? Math.Min(Width / _bitmap.Width, Height / _bitmap.Height) : 0;
 
     private void OnPanUpdated(object sender, PanUpdatedEventArgs e)
     {
@@ -69,10 +69,10 @@ public class PhotoCropperCanvasView : ContentView
         {
             _panStartRect = _cropRect;
         }
-        else if (e.StatusType == GestureStatus.Running && Scale > 0)
+        else if (e.StatusType == GestureStatus.Running && DisplayScale > 0)
         {
-            var dx = (int)(e.TotalX / Scale);
-            var dy = (int)(e.TotalY / Scale);
+            var dx = (int)(e.TotalX / DisplayScale);
+            var dy = (int)(e.TotalY / DisplayScale);
             dx = Math.Clamp(dx, -_panStartRect.Left, _bitmap.Width - _panStartRect.Right);
             dy = Math.Clamp(dy, -_panStartRect.Top, _bitmap.Height - _panStartRect.Bottom);
             _cropRect = new SKRectI(_panStartRect.Left + dx, _panStartRect.Top + dy, _panStartRect.Right + dx, _panStartRect.Bottom + dy);
@@ -82,7 +82,7 @@ public class PhotoCropperCanvasView : ContentView
 
     private void PlaceViews(Image image)
     {
-        var scale = Scale;
+        var scale = DisplayScale;
         var offsetX = (Width - _bitmap.Width * scale) / 2;
         var offsetY = (Height - _bitmap.Height * scale) / 2;
         AbsoluteLayout.SetLayoutBounds(image, new Rect(offsetX, offsetY, _bitmap.Width * scale, _bitmap.Height * scale));

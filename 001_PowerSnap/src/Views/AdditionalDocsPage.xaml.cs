@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
-using PowerSnap.Constants;
 using PowerSnap.Controls;
 using PowerSnap.Infrastructure;
 using PowerSnap.Template;

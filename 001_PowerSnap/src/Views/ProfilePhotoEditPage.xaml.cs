@@ -7,8 +7,6 @@ using System.Linq;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
-using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 using PowerSnap.Controls;
 using PhotoCropperCanvasView = PowerSnap.Controls.PhotoCropperCanvasView;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
