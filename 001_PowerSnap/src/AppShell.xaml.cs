@@ -5,19 +5,15 @@ using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Renvetor.ELLETEC.Mobile.Core.Services;
-using Renvetor.ElneLia.Mobile.Service;
 using PowerSnap.ViewModels.Infrastructure;
 using PowerSnap.Services;
 using PowerSnap.Views;
 using System.Linq;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.ApplicationModel;
-using PowerSnap.Services.Notifications;
 using Microsoft.Extensions.Logging;
 using System.Security.Claims;
 using Renvetor.ElneLia.Mobile.Core.Services;
-using PowerSnap.Shared;
-using PowerSnap.Shared.Extensions;
 
 namespace PowerSnap
 {

@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using System.Text.RegularExpressions;
 using Renvetor.ELLETEC.Core.Common.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
-using Renvetor.ELLETEC.Mobile.Core.ViewModels;
 using PowerSnap.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
@@ -426,7 +425,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             _fileChecked = value;
             if (_fileChecked && StepCurrentView == "StepI")
             {
-                AppSpinner.ShowLoading(message: false);
+                AppSpinner.ShowLoading(false);
                 _ = GetFiles();
                 NextButtonEnabled = FileChecked && PropertyCount > 0;
             }
@@ -1182,7 +1181,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             if (isClosed.Equals("Close") && (SelectedTeamMateDatesValue != _services.AppCache.State.SelectedTeamMateDatesValue
                                                 || SelectedTeamMateFilesValue != _services.AppCache.State.SelectedTeamMateFilesValue))
             {
-                AppSpinner.ShowLoading(message: false);
+                AppSpinner.ShowLoading(false);
 
                 await AppStorageHelper.SaveTeamsSelectedFiltervalue(_services
                                                                     , SelectedTeamMateFilesValue
@@ -1552,7 +1551,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
 
     private async Task NextButtonTapped()
     {
-        AppSpinner.ShowLoading(message: false);
+        AppSpinner.ShowLoading(false);
 
         switch (StepCurrentView)
         {
@@ -1714,7 +1713,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                 }
                 teammatesInviteRequest.PropertyInfo = proplist;
             }
-            AppSpinner.ShowLoading(message: false);
+            AppSpinner.ShowLoading(false);
 
             var response = await _services.TeamsService.TeamAgentInvite(teammatesInviteRequest,
                                                                          App.DeviceDensity,
@@ -1777,7 +1776,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
 
     private async Task GoToPreviousPageTapped()
     {
-        AppSpinner.ShowLoading(message: false);
+        AppSpinner.ShowLoading(false);
 
         switch (StepCurrentView)
         {
@@ -1801,7 +1800,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                     {
                         return;
                     }
-                    AppSpinner.ShowLoading(message: false);
+                    AppSpinner.ShowLoading(false);
                 }
                 InviteContact = new();
                 InviteContactList = new();
@@ -1873,7 +1872,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             {
                 return;
             }
-            AppSpinner.ShowLoading(message: false);
+            AppSpinner.ShowLoading(false);
             PropertyCount = 0;
         }
         CollectionList?.ForEach(x => x.IsSelected = false);
@@ -2001,7 +2000,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
     {
         try
         {
-            AppSpinner.ShowLoading(message: false);
+            AppSpinner.ShowLoading(false);
 
             if (EmailContactList == null)
             {
@@ -2019,7 +2018,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                 });
                 if (selectedOption is string)
                     return;
-                AppSpinner.ShowLoading(message: false);
+                AppSpinner.ShowLoading(false);
                 var selectedContact = (selectedOption as List<EmailContactModel>).Where(x => x.IsSelected).ToList();
                 List<string> emails = selectedContact[0].EmailIdOrPhoneNumber.Where(x => x.Contains('@')).ToList();
                 for (int i = 0; i < emails.Count; i++)
@@ -2349,7 +2348,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                 await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Mobile number matches your profile. Self invitations not allowed.", "Ok");
                 return;
             }
-            AppSpinner.ShowLoading(message: false);
+            AppSpinner.ShowLoading(false);
 
             // Call to API check for valid email id and phone.   Invite: Valid - Pending, Invalid - Invalid Status  Response Message should be shown with OK
             var validateAgentAccessRequest = new TeamsValidateAgentAccessRequest
@@ -2475,7 +2474,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                         && bioMetricStatus == BiometricStatus.Allowed
                             && _services.AppCache.State.BiometricSkipped)
             {
-                AppSpinner.ShowLoading(message: false);
+                AppSpinner.ShowLoading(false);
                 await RefreshTokenUsingBiometric(_services);
                 AppSpinner.HideLoading();
             }

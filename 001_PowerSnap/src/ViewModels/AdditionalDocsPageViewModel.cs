@@ -11,7 +11,6 @@ using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Interfaces;
 using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
-using Renvetor.ElneLia.Mobile.Models.Models.MLSModels.Properties;
 using System.Collections.ObjectModel;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -582,7 +581,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
         else
         {
             ChipText = string.Empty;
-            await AppPopupInputService.ShowMessageOkAlertPopup("Limit Exceeds", "Limit ten emails only", "OK", onDismiss: true);
+            await AppPopupInputService.ShowMessageOkAlertPopup("Limit Exceeds", "Limit ten emails only", "OK", isAnimationEnabled: true);
         }
     }
 
@@ -642,7 +641,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
         else
         {
             SelectedContactList = _emailConcatList.Count == 0 ? _selectedEnteredEmailList : _emailConcatList;
-            await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Limit ten emails only", "OK", onDismiss: true);
+            await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Limit ten emails only", "OK", isAnimationEnabled: true);
         }
 
         return SelectedContactList;
@@ -758,7 +757,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                         if (_displayNoSystemPopUp)
                         {
                             await AppPopupInputService.ShowMessageOkAlertPopup
-                                ("Access Denied!", "You have denied access contact permissions earlier. Please navigate to app settings and enable it", "OK", onDismiss: true);
+                                ("Access Denied!", "You have denied access contact permissions earlier. Please navigate to app settings and enable it", "OK", isAnimationEnabled: true);
                         }
                     }
                     DisplayNosysPopUp();
@@ -874,7 +873,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
             if (sentResult.Data)
             {
                 recipientLists = Regex.Replace(emailItems, ";", "\n", RegexOptions.None, TimeSpan.FromMilliseconds(100));
-                await AppPopupInputService.ShowMessageOkAlertPopup("Document Shared!", "Email has been sent to    \n" + recipientLists, "Exit", onDismiss: true);
+                await AppPopupInputService.ShowMessageOkAlertPopup("Document Shared!", "Email has been sent to    \n" + recipientLists, "Exit", isAnimationEnabled: true);
                 await ThreadingHelpers.InvokeOnMainThreadAsync(async () =>
                 {
                     await AppNavigationService.GoBackAsync(true);
@@ -910,7 +909,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                     {
                         IsMailToValid = false;
                         await AppPopupInputService.ShowMessageOkAlertPopup("Alert",
-                            "Please make sure all email addresses are valid.", "OK", onDismiss: true);
+                            "Please make sure all email addresses are valid.", "OK", isAnimationEnabled: true);
                         return false;
                     }
                 }

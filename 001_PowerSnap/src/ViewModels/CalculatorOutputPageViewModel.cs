@@ -885,7 +885,7 @@ public class CalculatorOutputPageViewModel : ViewModelBase, IQueryAttributable
 
             saveQuoteStatus = false;
             await ThreadingHelpers.InvokeOnMainThreadAsync(async () => 
-                await AppPopupInputService.ShowMessageOkAlertPopup("Save Quote", "This name has already been assigned to a past quote. Please enter a new one."));
+                await AppPopupInputService.ShowMessageOkAlertPopup("Save Quote", "This name has already been assigned to a past quote. Please enter a new one.", "OK"));
             return false;
         }
         // A new or updated quote counts as saved only when the call succeeded and the server
@@ -910,7 +910,7 @@ public class CalculatorOutputPageViewModel : ViewModelBase, IQueryAttributable
             // The success popup opens one second after SaveQuote has hidden the spinner.
             await Task.Delay(1000);
             await ThreadingHelpers.InvokeOnMainThreadAsync(async () => 
-                responseYesNo=await AppPopupInputService.ShowMessageOkAlertPopup("Save Quote", "Your quote has been successfully saved"));
+                responseYesNo=await AppPopupInputService.ShowMessageOkAlertPopup("Save Quote", "Your quote has been successfully saved", "OK"));
 
             // Only OK returns to the root page. The quote name and quote are cleared either way.
             if (responseYesNo.Equals("OK"))
@@ -955,13 +955,13 @@ public class CalculatorOutputPageViewModel : ViewModelBase, IQueryAttributable
                 {
                     // Without a saved name, the property address is offered as the suggested quote
                     // name.
-                    string response = await AppPopupInputService.SaveQuoteAlertPopup(maxQuotesReached, savedQuoteName ?? propAddress);
+                    string response = await AppPopupInputService.SaveQuoteAlertPopup(maxQuotesReached, savedQuoteName ?? propAddress, false);
                     editedValue = response;
                 }
                 else
                 {                    
                     await ThreadingHelpers.InvokeOnMainThreadAsync(async () =>
-                        editedValue = await AppPopupInputService.SaveQuoteAlertPopup(maxQuotesReached, savedQuoteName));
+                        editedValue = await AppPopupInputService.SaveQuoteAlertPopup(maxQuotesReached, savedQuoteName, false));
                 }
                 // An empty answer means the popup was dismissed, and nothing is saved.
                 if (string.IsNullOrEmpty(editedValue))

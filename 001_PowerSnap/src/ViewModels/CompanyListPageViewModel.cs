@@ -11,21 +11,17 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Graphics;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
-using Renvetor.ELLETEC.Mobile.Core.Module.ShellNavigationService;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using Renvetor.ELLETEC.RestClient.Models;
 using Renvetor.ElneLia.Mobile.Core;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
-using Renvetor.ElneLia.Mobile.Core.Msal;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using PowerSnap.Helpers;
 using PowerSnap.Platforms;
-using static Renvetor.ElneLia.Mobile.Models.ApplicationEnum;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
-using Renvetor.ElneLia.Mobile.Core.Utility;
 using Renvetor.ElneLia.Mobile.Core.Services;
 
 namespace PowerSnap.ViewModels

@@ -1,19 +1,16 @@
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Controls;
 using MoreLinq.Extensions;
-using PowerSnap.Mobile.Shared.Views.Comparison_Tool;
 using PowerSnap.Services;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
-using Renvetor.ElneLia.Mobile.Helpers.HelperMethods;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using ELLETEC.RestClient;
 
 namespace PowerSnap.ViewModels
 {

@@ -1,22 +1,10 @@
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Core.Extensions;
-using CommunityToolkit.Maui.Extensions;
-using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using MoreLinq;
-using PowerSnap.ApiInterfaces;
-using PowerSnap.ApiInterfaces.Alpha;
-using PowerSnap.Controls.Extensions;
-using PowerSnap.Handlers;
 using PowerSnap.Helpers;
-using PowerSnap.Models;
 using PowerSnap.Platforms;
-using PowerSnap.Properties;
-using PowerSnap.ViewModels.PopUpModels;
-using PowerSnap.Views.PopUps;
 using Renvetor.ElneLia.Mobile.Core.Extensions;
 using Renvetor.ElneLia.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
@@ -25,10 +13,6 @@ using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Helpers;
 using Renvetor.ElneLia.Mobile.Models.Enums;
 using Renvetor.ElneLia.Mobile.Models.Models;
-using Renvetor.ElneLia.Mobile.Models.Requests;
-using static PowerSnap.ViewModels.PopUpModels.DashBoardPageDialogViewModel;
-using static PowerSnap.Views.PopUps.DashBoardPageDialog;
-using INavigationService = Renvetor.ElneLia.Mobile.Core.Interfaces.INavigationService;
 
 namespace PowerSnap.ViewModels
 {

@@ -5,7 +5,6 @@ using Renvetor.ELLETEC.Mobile.Core.Extensions;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Pages;
-using Renvetor.ELLETEC.Mobile.Core.Pages._Mopup.Pages;
 using Renvetor.ELLETEC.Mobile.Core.Services;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using Renvetor.ELLETEC.RestClient.Models;

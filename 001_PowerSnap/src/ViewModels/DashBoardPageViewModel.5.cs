@@ -2,14 +2,9 @@ using System;
 using System.Collections.ObjectModel;
 using System.Text.Json;
 using MoreLinq;
-using PowerSnap.Delegates;
-using PowerSnap.Enums;
 using PowerSnap.Helpers;
-using PowerSnap.Navigation;
-using PowerSnap.ViewModels.Popups;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
-using Renvetor.ELLETEC.Mobile.Core.Infrastructure.AppNavigation;
-using Renvetor.ELLETEC.Mobile.Core.Infrastructure.ViewModelError;
+using static Renvetor.ELLETEC.Mobile.Core.Infrastructure.ViewModelError;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using Renvetor.ELLETEC.RestClient.Models;
 using Renvetor.ElneLia.Mobile.Core.Helpers;
@@ -17,7 +12,6 @@ using Renvetor.ElneLia.Mobile.Core.Services;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Models.Models;
-using Renvetor.ElneLia.Mobile.ViewModels.Popups;
 
 namespace PowerSnap.ViewModels
 {
@@ -165,7 +159,7 @@ namespace PowerSnap.ViewModels
 
             if (option.Text.Equals("Delete"))
             {
-                string result = await AppPopupInputService.ShowMessageOkCancelAlertPopup("Delete Quote?", "This quote will be permanently deleted from your dashboard.", yesText: "Delete", noText: "Cancel");
+                string result = await AppPopupInputService.ShowMessageOkCancelAlertPopup("Delete Quote?", "This quote will be permanently deleted from your dashboard.", okButtonText: "Delete", cancelButtonText: "Cancel");
                 if (result.Equals("Cancel"))
                 {
                     return;
@@ -241,7 +235,7 @@ namespace PowerSnap.ViewModels
 
                     if (ChatStatus == "Minimize")
                     {
-                        await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Open Order is already in progress, please complete or exit that order before opening a new order.");
+                        await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Open Order is already in progress, please complete or exit that order before opening a new order.", "OK");
                     }
                     else
                     {

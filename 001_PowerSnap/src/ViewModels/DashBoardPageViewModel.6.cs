@@ -1,14 +1,11 @@
 using System.Collections.ObjectModel;
 using System.Text.Json;
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Controls.Shapes;
 using PowerSnap.Helpers;
-using PowerSnap.ViewModel;
 using Renvetor.ELLETEC.RestClient.Models;
 using Renvetor.ElneLia.Mobile.Core;
 using Renvetor.ElneLia.Mobile.Core.Constants;
-using Renvetor.ElneLia.Mobile.Core.Services.Enums;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using MoreLinq;

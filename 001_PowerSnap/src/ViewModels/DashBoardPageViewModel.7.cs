@@ -1,8 +1,5 @@
-using Mopups.Interfaces;
-using Mopups.Services;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Services.Interfaces;
-using Renvetor.ElneLia.Mobile.Core.Services.Requests;
 
 using System.Text.Json;
 using Renvetor.ElneLia.Mobile.Models.Models;

@@ -1,12 +1,10 @@
 #region using
 
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
 using MoreLinq;
 using PowerSnap.Platforms;
 using PowerSnap.Views;
 using Renvetor.ELLETEC.Core.Common.Helpers;
-using Renvetor.ELLETEC.Core.Enum;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Services.Interfaces;

@@ -836,7 +836,7 @@ public class InputPageViewModel : ViewModelBase, INotifyCollectionChanged, IQuer
         if (editedValue != null)
         {
             sender.NewTitle = editedValue;
-            sender.DisplayTitle = string.IsNullOrEmpty(sender.NewTitle) ? Title.Replace("*", string.Empty) : sender.NewTitle;
+            sender.DisplayTitle = string.IsNullOrEmpty(sender.NewTitle) ? sender.Title.Replace("*", string.Empty) : sender.NewTitle;
         }
     }
 
@@ -917,7 +917,7 @@ public class InputPageViewModel : ViewModelBase, INotifyCollectionChanged, IQuer
         }
         else
         {
-            var answer = await AppPopupInputService.ShowMessageOkCancelAlertPopup("Exit Quote?", "This quote will not be saved.", "Exit");
+            var answer = await AppPopupInputService.ShowMessageOkCancelAlertPopup("Exit Quote?", "This quote will not be saved.", "Exit", "Cancel");
             if (answer.Equals("Cancel"))
                 return;
             IsDirty = false;

@@ -6,17 +6,13 @@ using Microsoft.Maui.Devices;
 using PowerSnap.Helpers;
 using PowerSnap.Helpers.Auth;
 using PowerSnap.Views;
-using Renvetor.ELLETEC.Core.Common.Enums;
 using Renvetor.ELLETEC.Core.Common.Helpers;
-using Renvetor.ELLETEC.Mobile.Core.Common.ServiceResponse;
-using Renvetor.ELLETEC.Mobile.Core.Common.ViewModels;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
-using Renvetor.ELLETEC.Mobile.Core.Infrastructure.ViewModelError;
+using static Renvetor.ELLETEC.Mobile.Core.Infrastructure.ViewModelError;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Models;
-using Renvetor.ElneLia.Mobile.Models.ViewModels;
 
 namespace PowerSnap.ViewModels
 {

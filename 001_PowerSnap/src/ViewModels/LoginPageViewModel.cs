@@ -3,7 +3,6 @@ using Microsoft.Maui.Devices;
 using PowerSnap.Platforms;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
-using Renvetor.ELLETEC.Mobile.Core.ViewModels;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using Renvetor.ELLETEC.RestClient.Models;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;

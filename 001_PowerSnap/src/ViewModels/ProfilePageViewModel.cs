@@ -31,7 +31,6 @@ using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using CommunityToolkit.Mvvm.Messaging;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
-using Renvetor.ElneLia.Mobile.Core.Constants.AppMessages;
 namespace PowerSnap.ViewModels
 {
     public class ProfilePageViewModel : ViewModelBase, IQueryAttributable
@@ -543,7 +542,7 @@ namespace PowerSnap.ViewModels
 
                 if (value && !_services.AppCache.State.UserInfo.EmailValidated)
                 {
-                    AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Please verify your E-mail Address", "OK", isCancellable: true);
+                    AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Please verify your E-mail Address", "OK", isAnimationEnabled: true);
                 }
                 else
                 {
@@ -1141,7 +1140,7 @@ namespace PowerSnap.ViewModels
                 message = ValidateEntry();
                 if (message != null)
                 {
-                    await AppPopupInputService.ShowMessageOkAlertPopup("Alert", message);
+                    await AppPopupInputService.ShowMessageOkAlertPopup("Alert", message, "OK");
                     return;
                 }
                 NewUser.FirstName = FirstName;
@@ -1305,7 +1304,7 @@ namespace PowerSnap.ViewModels
                 var responseValue = await _services.UserService.GetDeviceUserId(App.DeviceDensity, App.DeviceType, GetDeviceId() , PhoneNumber);
                 if (responseValue.Data.UserCode == "Duplicate")
                 {
-                    await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "This mobile number is already associated with an account. Please enter in a valid phone number to continue.");
+                    await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "This mobile number is already associated with an account. Please enter in a valid phone number to continue.", "OK");
                     PhoneNumber = _services.AppCache.State.UserInfo.Phone;
                     _services.AppCache.State.IsPhoneNumberAuthorized = true;
                     WeakReferenceMessenger.Default.Send<string, string>(false.ToString(), "DisablePhoneEntry");
@@ -1373,7 +1372,7 @@ namespace PowerSnap.ViewModels
                     AppStorageHelper.SavePhoneAuthenticatedStatus(_services, true);
                     if (string.IsNullOrEmpty(_services.AppCache.State.IsNavigatedFrom))
                     {
-                        await AppPopupInputService.ShowMessageOkAlertPopup("Success", "Profile updated successfully");
+                        await AppPopupInputService.ShowMessageOkAlertPopup("Success", "Profile updated successfully", "OK");
                         IsVerifyButtonVisible = !_services.AppCache.State.UserInfo.EmailValidated;
                         WeakReferenceMessenger.Default.Send<string, string>(false.ToString(), "DisablePhoneEntry");
                         IsEditIconVisible = true;
@@ -1641,7 +1640,7 @@ namespace PowerSnap.ViewModels
                 }
                 else
                 {
-                    await AppPopupInputService.ShowMessageOkAlertPopup("Access Denied", "Permission not granted to photos. Please navigate to app settings and enable it");
+                    await AppPopupInputService.ShowMessageOkAlertPopup("Access Denied", "Permission not granted to photos. Please navigate to app settings and enable it", "OK");
                 }
             }
             catch (Exception e)

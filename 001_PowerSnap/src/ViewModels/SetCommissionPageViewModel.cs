@@ -6,14 +6,12 @@ using System.Windows.Input;
 using Renvetor.ElneLia.Mobile.Core.Helpers;
 using System.Collections.ObjectModel;
 using PowerSnap.Helpers;
-using PowerSnapMobile.PowerSnap.shared;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ELLETEC.RestClient.Models;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using System;
-using static Renvetor.ElneLia.Mobile.Core.Helpers.API_Constants;
 using Renvetor.ElneLia.Mobile.Core;
 
 namespace PowerSnap.ViewModels;

@@ -443,7 +443,7 @@ public abstract class ViewModelBase : INotifyPropertyChanged
             ["TotalCommission"] = total,
             ["OtherCommission"] = others
         };
-        foreach (var control in (inputControls ?? new List<CalculatorControl>()).Concat(additionalInputControls ?? new List<CalculatorControl>()))
+        foreach (var control in (inputControls ?? new ObservableCollection<CalculatorControl>()).Concat(additionalInputControls ?? new ObservableCollection<CalculatorControl>()))
         {
             if (control?.ControlId != null && values.TryGetValue(control.ControlId, out var value) && value != null)
                 control.DefaultValue = value;

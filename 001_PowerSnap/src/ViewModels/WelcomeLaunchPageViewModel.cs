@@ -1,6 +1,4 @@
-using PowerSnap.Authentication;
 using PowerSnap.Helpers;
-using PowerSnap.MobileApp;
 using Renvetor.ELLETEC.Core.Common.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;

@@ -10,6 +10,7 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
     public class BotMessageModel : ModelBase
     {
         private bool _botContentVisibility;
+        private bool _pdfRemoveVisibility = true;
 
         public string ActivityId { get; set; }
         public string Content { get; set; }
@@ -20,6 +21,17 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
         public bool FileVisibility { get; set; }
         public string FileName { get; set; }
         public string AutomationId { get; set; }
+
+        /// <summary>Whether a sent file can still be removed; it can until the order goes on.</summary>
+        public bool PdfRemoveVisibility
+        {
+            get => _pdfRemoveVisibility;
+            set
+            {
+                _pdfRemoveVisibility = value;
+                RaisePropertyChanged(nameof(PdfRemoveVisibility));
+            }
+        }
 
         public bool BotContentVisibility
         {

@@ -30,7 +30,6 @@ using Microsoft.Maui.Controls;
 using Renvetor.ElneLia.Mobile.Models.Extensions;
 using PowerSnap.Helpers;
 using Constants = Renvetor.ElneLia.Mobile.Models.Models.Constants;
-using Microsoft.Azure.NotificationHubs.Messaging;
 
 public class ChatBotPageViewModel : ViewModelBase
 {

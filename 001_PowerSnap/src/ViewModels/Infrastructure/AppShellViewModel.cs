@@ -1,5 +1,4 @@
 using Microsoft.Extensions.DependencyInjection;
-using PowerSnap.MobileApp;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using System;
 

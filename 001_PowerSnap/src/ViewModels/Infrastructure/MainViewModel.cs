@@ -1,6 +1,4 @@
-using PowerSnap.Authentication;
 using PowerSnap.Helpers;
-using PowerSnap.MobileApp;
 using Renvetor.ELLETEC.Mobile.Core.Validation;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 
