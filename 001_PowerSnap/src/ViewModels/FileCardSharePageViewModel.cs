@@ -195,6 +195,46 @@ namespace PowerSnap.ViewModels
             }
         }
 
+        private bool _isEnableSelectContacts = true;
+        private bool _isAddFiles = true;
+
+        /// <summary>Whether the contact chips take taps; the page turns them off while the chip area opens.</summary>
+        public bool IsEnableSelectContacts
+        {
+            get => _isEnableSelectContacts;
+            set
+            {
+                if (_isEnableSelectContacts == value)
+                    return;
+                _isEnableSelectContacts = value;
+                RaisePropertyChanged(nameof(IsEnableSelectContacts));
+            }
+        }
+
+        /// <summary>Whether files can be attached; the page turns it off while the chip area opens.</summary>
+        public bool IsAddFiles
+        {
+            get => _isAddFiles;
+            set
+            {
+                if (_isAddFiles == value)
+                    return;
+                _isAddFiles = value;
+                RaisePropertyChanged(nameof(IsAddFiles));
+            }
+        }
+
+        /// <summary>
+        /// The page calls this when the selected contacts are shown: the contact loading is over.
+        /// </summary>
+        public void StopSelectProgressStatus()
+        {
+            IsClickedOnLoadContacts = false;
+            IsEnableSelectContacts = true;
+            IsAddFiles = true;
+            AppSpinner.HideLoading();
+        }
+
         private CustomDelegateTimerCommand _attachTappedCommand;
 
         public CustomDelegateTimerCommand AttachTappedCommand
