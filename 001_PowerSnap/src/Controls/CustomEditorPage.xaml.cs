@@ -338,7 +338,7 @@ public partial class CustomEditorPage : ContentView
         // Only on iOS, any property change of the scroll view forces a new measure.
         if (DeviceInfo.Platform == DevicePlatform.iOS)
         {
-            this.ScrollVw?.InvalidateMeasure();
+            ((IView)this.ScrollVw)?.InvalidateMeasure();
         }
     }
 }

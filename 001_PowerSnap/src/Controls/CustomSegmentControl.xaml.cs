@@ -324,48 +324,14 @@ public partial class CustomSegmentControl : ContentView
         }
     }
 
-    protected async override void OnSizeAllocated(double width, double height)
+    protected override void OnSizeAllocated(double width, double height)
     {
         base.OnSizeAllocated(width, height);
         try
         {
-            App.Services.AppCache.State.MySavedListings.MySavedListingsCompleteList = null;
-            App.Services.AppCache.Save();
-           
             GC.Collect();
             if (width < 0 || width == _width || height == _height)
                 return;
-
-            double currentOrientation;
-            if (width > height)
-                currentOrientation = 90;
-            else
-                currentOrientation = 0;
-
-            //loading bar needs to be invisible when we change the layout
-            App.Services.AppState.IsLoadingIndicatorVisible = false;
-
-            if (currentOrientation != 90 && height > 200)
-            {
-                if (!App.Services.NetworkService.IsConnection)
-                {
-                    if (AppDisplayViewName.Equals(AppViewName.DashBoardView.ToString()))
-                    {
-                        if (App.Services.DeviceDisplay.MainDisplayInfo.Width > 0 && App.Services.DeviceDisplay.MainDisplayInfo.Height > 0)
-                        {
-                            if (!App.Services.DialogService.IsAlertOpen)
-                            {
-                                await App.Services.DialogService.AlertAsync("No Internet Connection",
-                                    "Please connect to Wifi or Cellular service.", "Ok");
-                            }
-                        }
-                    }
-                }
-            }
-            else
-            {
-                _ = App.Services.NavigationService.NavigateToAsync<PowerSnapTabbedPageViewModel>();
-            }
         }
         catch (Exception e)
         {

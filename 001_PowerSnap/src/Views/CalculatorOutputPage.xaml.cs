@@ -46,7 +46,7 @@ public partial class CalculatorOutputPage: BaseContentPage
     {
         if(DeviceInfo.Platform == DevicePlatform.iOS)
         {
-            scrCalculator.InvalidateMeasure();
+            ((IView)scrCalculator).InvalidateMeasure();
         }
     }
 }

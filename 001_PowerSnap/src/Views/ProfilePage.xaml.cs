@@ -103,7 +103,7 @@ public partial class ProfilePage : BaseContentPage
         {
             if (DeviceInfo.Platform == DevicePlatform.iOS)
             {
-                (scrollVw)?.InvalidateMeasure();
+                ((IView)scrollVw)?.InvalidateMeasure();
             }
         }
 
