@@ -209,6 +209,7 @@ public abstract class ViewModelBase : INotifyPropertyChanged
     /// <summary>
     /// AppShell sends "{route}OnShellNavigatingIn/Out" and "{route}OnShellNavigated", the route being the page's name in
     /// lower case; a view model answers for the page named after it (LoginPageViewModel for "loginpage").
+    /// Each view model is a single instance, so each registers once.
     /// </summary>
     private void RegisterShellNavigation()
     {
@@ -217,6 +218,8 @@ public abstract class ViewModelBase : INotifyPropertyChanged
             async (vm, args) =>
             {
                 CurrentViewModelType = vm.GetType();
+                // A value handed on for this page (GoToAsync<T>, SetInitialiser) is set before the page's own steps.
+                AppInitialiserService?.Initialise(vm);
                 await vm.RunNavigationHook(() => vm.OnShellNavigatingIn(route, args));
             });
         WeakReferenceMessenger.Default.Register<ViewModelBase, ShellNavigatingEventArgs, string>(this, $"{route}OnShellNavigatingOut",
