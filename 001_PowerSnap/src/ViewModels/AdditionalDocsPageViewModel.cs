@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls.Shapes;
 using MoreLinq;
 using Renvetor.ELLETEC.Core.Common.Helpers;
 using Renvetor.ELLETEC.Core.Model;
-using Renvetor.ELLETEC.Mobile.Core.Extensions;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;

@@ -10,7 +10,6 @@ namespace PowerSnap.ViewModels
     using Renvetor.ELLETEC.Core.Model;
     using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
     using Renvetor.ELLETEC.Mobile.Core.Pages;
-    using Renvetor.ELLETEC.Mobile.Core.Services.Response;
     using Renvetor.ElneLia.Mobile.Core.Helpers;
     using Renvetor.ElneLia.Mobile.Core.Services.Request;
     using Renvetor.ElneLia.Mobile.Core.Services.Response;

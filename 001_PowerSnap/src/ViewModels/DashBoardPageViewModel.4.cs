@@ -1,7 +1,6 @@
 using Microsoft.Maui.Controls;
 using PowerSnap.Helpers;
 using Renvetor.ELLETEC.Core;
-using Renvetor.ELLETEC.Mobile.Core.Extensions;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Pages;

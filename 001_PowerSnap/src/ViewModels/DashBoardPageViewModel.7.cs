@@ -1,5 +1,4 @@
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
-using Renvetor.ELLETEC.Mobile.Core.Services.Interfaces;
 
 using System.Text.Json;
 using Renvetor.ElneLia.Mobile.Models.Models;

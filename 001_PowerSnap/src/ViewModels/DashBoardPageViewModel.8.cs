@@ -11,7 +11,6 @@ using MoreLinq;
 using PowerSnap.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
-using Renvetor.ElneLia.Mobile.Core.Messages;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Models;

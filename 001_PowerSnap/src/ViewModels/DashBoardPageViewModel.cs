@@ -1,7 +1,5 @@
-using Renvetor.ElneLia.Mobile.Core.Messages;
 using System;
 using System.Runtime.CompilerServices;
-using Renvetor.ElneLia.Mobile.Helpers.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Models.Models;

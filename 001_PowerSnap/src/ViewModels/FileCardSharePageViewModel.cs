@@ -7,7 +7,6 @@ using PowerSnap.Views;
 using Renvetor.ELLETEC.Core.Common.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
-using Renvetor.ELLETEC.Mobile.Core.Services.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Enums;
 using Renvetor.ElneLia.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;

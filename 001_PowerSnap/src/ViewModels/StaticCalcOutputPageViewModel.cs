@@ -1,4 +1,3 @@
-using Renvetor.ELLETEC.Mobile.Core.Common;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Models.Models;

@@ -12,7 +12,6 @@ using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
-using Renvetor.ElneLia.Mobile.Helpers.Helpers;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using System;
 using System.Collections.Generic;
@@ -27,7 +26,6 @@ using RandomNumberGenerator = System.Security.Cryptography.RandomNumberGenerator
 using Application = Microsoft.Maui.Controls.Application;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Controls;
-using Renvetor.ElneLia.Mobile.Models.Extensions;
 using PowerSnap.Helpers;
 using Constants = Renvetor.ElneLia.Mobile.Models.Models.Constants;
 
