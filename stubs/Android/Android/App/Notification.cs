@@ -8,7 +8,5 @@ namespace Android.App
         public string Title { get; internal set; }
 
         public string Text { get; internal set; }
-
-        public PendingIntent ContentIntent { get; internal set; }
     }
 }

@@ -5,11 +5,8 @@ namespace Android.Content
 {
     public class ContextWrapper : Context
     {
-        public Context BaseContext { get; private set; }
-
         protected virtual void AttachBaseContext(Context @base)
         {
-            BaseContext = @base;
             Resources = @base.Resources;
         }
     }

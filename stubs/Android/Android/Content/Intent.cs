@@ -25,7 +25,7 @@ namespace Android.Content
             Component = packageContext.PackageName + "/" + type.FullName;
         }
 
-        public string Action { get; set; }
+        public string Action { get; }
 
         public string Component { get; }
 

@@ -3,11 +3,9 @@ namespace Android.Views
 {
     public class Window
     {
-        public SoftInput SoftInputMode { get; private set; }
-
         public void SetSoftInputMode(SoftInput mode)
         {
-            SoftInputMode = mode;
+            // The stand-in phone has no soft keyboard to make room for.
         }
     }
 }

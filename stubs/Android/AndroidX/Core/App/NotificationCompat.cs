@@ -44,7 +44,6 @@ namespace AndroidX.Core.App
 
             public Builder SetContentIntent(PendingIntent intent)
             {
-                _notification.ContentIntent = intent;
                 return this;
             }
 
