@@ -40,6 +40,11 @@ public class ServerState
     /// </summary>
     public Dictionary<string, byte[]> Pictures { get; } = new();
 
+    /// <summary>
+    /// Tokens handed out for the address look-up.
+    /// </summary>
+    public HashSet<string> AddressTokens { get; } = new();
+
     public static JsonNode Seed(string file)
     {
         using var stream = typeof(ServerState).Assembly.GetManifestResourceStream("Data." + file);

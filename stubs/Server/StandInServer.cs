@@ -22,6 +22,7 @@ public static class StandInServer
         UserEndpoints.Map(api, state);
         OtpEndpoints.Map(api, state);
         CompanyEndpoints.Map(api, state);
+        AddressEndpoints.Map(app, api, state);
         return app;
     }
 
