@@ -1,4 +1,5 @@
-// Stand-in server: the address look-up (melissadataurl) over Data/addresses.json, and the token it takes (GetMelissaToken).
+// Stand-in server: the address look-up (melissadataurl) over Data/addresses.json, the token it takes (GetMelissaToken),
+// and the property tax of those addresses (GetPropertyTax).
 using System.Text.Json.Nodes;
 
 namespace PowerSnap.StandInServer;
@@ -44,9 +45,30 @@ public static class AddressEndpoints
                     return words.Count > 0 && words.All(w => text.Contains(w, StringComparison.OrdinalIgnoreCase));
                 })
                 .Take(max)
-                .Select(a => new JsonObject { ["Address"] = a.DeepClone() })
+                .Select(a =>
+                {
+                    var address = a.DeepClone().AsObject();
+                    address.Remove("Tax");
+                    return new JsonObject { ["Address"] = address };
+                })
                 .ToList();
             return Reply.Json(new { Version = "1", ResultCode = found.Count > 0 ? "XS01" : "XS02", Results = found });
+        });
+
+        // The service reads plain JSON, and an answer holding "ERR_001" as an error in Message.Body.
+        api.MapPost("/GetPropertyTax", (JsonObject request) =>
+        {
+            var record = Req.Body(request)["Records"]?.AsArray().FirstOrDefault();
+            var freeForm = Req.Str(record, "FreeForm") ?? string.Empty;
+            var stateCode = Req.Str(record, "State");
+            var address = addresses.FirstOrDefault(a =>
+                freeForm.StartsWith(Req.Str(a, "AddressLine1"), StringComparison.OrdinalIgnoreCase)
+                && (string.IsNullOrEmpty(stateCode) || string.Equals(Req.Str(a, "State"), stateCode, StringComparison.OrdinalIgnoreCase)));
+            if (address?["Tax"] == null)
+            {
+                return Reply.Plain(new { ErrorCode = "ERR_001", ErrorDescription = "No tax record was found for this address." });
+            }
+            return Reply.Plain(new { Records = new[] { new { RecordID = Req.Str(record, "RecordID"), Tax = address["Tax"].DeepClone() } } });
         });
     }
 }

@@ -45,6 +45,8 @@ public class ServerState
     /// </summary>
     public HashSet<string> AddressTokens { get; } = new();
 
+    public List<SavedQuote> Quotes { get; } = new();
+
     public static JsonNode Seed(string file)
     {
         using var stream = typeof(ServerState).Assembly.GetManifestResourceStream("Data." + file);

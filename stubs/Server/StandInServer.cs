@@ -23,6 +23,8 @@ public static class StandInServer
         OtpEndpoints.Map(api, state);
         CompanyEndpoints.Map(api, state);
         AddressEndpoints.Map(app, api, state);
+        CalculatorEndpoints.Map(api, state);
+        QuoteEndpoints.Map(api, state);
         return app;
     }
 
