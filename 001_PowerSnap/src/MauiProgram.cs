@@ -22,7 +22,7 @@ using PowerSnap.ViewModels.Infrastructure;
 using Renvetor.ELLETEC.Core.Interface;
 using Renvetor.ELLETEC.Mobile.Core.Interfaces;
 using Renvetor.ELLETEC.Mobile.Core.Services;
-using Renvetor.ELLETEC.RestClient;
+using Renvetor.ELLETEC.RestClient.Services;
 using Renvetor.ELLETEC.RestClient.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Models;
@@ -119,16 +119,9 @@ namespace PowerSnap
                 services.AddSingleton<IAppSettings>(AppSettingsLoader.Load(settingsStream));
             }
 
-            services.AddSingleton<IRestConfiguration>(provider =>
-            {
-                var apiConfiguration = new ApiConfiguration(provider.GetRequiredService<IAppSettings>());
-                return new RestConfiguration
-                {
-                    ApiConfiguration = apiConfiguration,
-                    UrlRewriteProvider = new UrlRewriteProvider(apiConfiguration)
-                };
-            });
-            services.AddSingleton<IRestClient, RestClient>();
+            // Every service passes its full URL, so the URLs are not rewritten and no API configuration is needed.
+            services.AddSingleton<IRestConfiguration>(new RestConfiguration { UrlRewriteProvider = new UrlRewriteProvider(null) });
+            services.AddSingleton<IRestClient>(provider => new RestClient(provider.GetRequiredService<IRestConfiguration>()));
             services.AddSingleton<IAppCacheService<ClientState>, AppCacheService<ClientState>>();
 
             services.AddSingleton<IUserService, UserService>();
