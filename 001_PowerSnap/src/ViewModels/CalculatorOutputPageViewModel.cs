@@ -1183,10 +1183,10 @@ public class CalculatorOutputPageViewModel : ViewModelBase, IQueryAttributable
                 {
                     var navigationParameter = new Dictionary<string, object>()
                     {
-                        ["InputControls"] = new ObservableCollection<CalculatorControl>(AssignControlandDefaultValues(response.Data.CalcControls, Quotes.UserInputControls,Quotes.UserInputDictionary)),
-                        ["AdditionalInputControls"] = new ObservableCollection<CalculatorControl>(AssignControlandDefaultValues(response.Data.AdditionalControls, Quotes.AdditionalUserInputControls,Quotes.UserInputDictionary)),
+                        ["InputControls"] = new ObservableCollection<CalculatorControl>(AssignControlandDefaultValues(response.Data.Item1, Quotes.UserInputControls,Quotes.UserInputDictionary)),
+                        ["AdditionalInputControls"] = new ObservableCollection<CalculatorControl>(AssignControlandDefaultValues(response.Data.Item2, Quotes.AdditionalUserInputControls,Quotes.UserInputDictionary)),
                         ["IsOptionalInfoVisible"] = true,
-                        ["States"] = response.Data.States,
+                        ["States"] = response.Data.Item3,
                         ["CompanyCode"] = CompanyCode,
                         ["CompanyGUID"] = CompanyGuid,
                         ["CompanyDetails"] = CompanyDetails,

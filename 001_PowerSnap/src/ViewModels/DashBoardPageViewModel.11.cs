@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using MoreLinq;
 using PowerSnap.Helpers;
 using PowerSnap.Platforms;
-using Renvetor.ElneLia.Mobile.Core.Extensions;
 using Renvetor.ElneLia.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services;

@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls.Shapes;
 using PowerSnap.Helpers;
 using Renvetor.ELLETEC.RestClient.Models;
 using Renvetor.ElneLia.Mobile.Core;
-using Renvetor.ElneLia.Mobile.Core.Constants;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using MoreLinq;

@@ -45,15 +45,15 @@ namespace PowerSnap.ViewModels
                         await HandleInvitesSharedWithMe(response);
 
                     }
-                    else if (response.Data.Item1.Contains("PendingInvites"))
+                    else if (response.Data.Item1.ToString().Contains("PendingInvites"))
                     {
                         TeamsPendingInviteList = new List<TeamsPendingInvite>();
-                        TeamsPendingInviteList = JsonSerializer.Deserialize<ResponseInfo<TeamsPendingInviteList>>(response.Data.Item1).Message.Body.PendingInvites;
+                        TeamsPendingInviteList = JsonSerializer.Deserialize<ResponseInfo<TeamsPendingInviteList>>(response.Data.Item1.ToString()).Message.Body.PendingInvites;
                         await ShowTeamsAccessCodePopup();
                     }
                     else
                     {
-                        var fileResponse = JsonSerializer.Deserialize<ResponseInfo<List<FileCardListResponse>>>(response.Data.Item1).Message.Body;
+                        var fileResponse = JsonSerializer.Deserialize<ResponseInfo<List<FileCardListResponse>>>(response.Data.Item1.ToString()).Message.Body;
                         FileList = SortByStatus(fileResponse);
                         UpdateFileListBadge(fileResponse);
                         CollectionList = new ObservableCollection<FileCardListResponse>(FileList.Take(collectionsize).ToList());

@@ -15,7 +15,6 @@ using System.Windows.Input;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Devices;
-using Renvetor.ElneLia.Mobile.Core.Extensions;
 using Renvetor.ELLETEC.Mobile.Core.Services;
 using PowerSnap.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;

@@ -8,7 +8,6 @@ using Renvetor.ELLETEC.Core.Common.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Enums;
-using Renvetor.ElneLia.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Interfaces;
 using Renvetor.ElneLia.Mobile.Models;

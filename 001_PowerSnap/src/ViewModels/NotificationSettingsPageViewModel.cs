@@ -4,8 +4,6 @@ using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using System;
 using System.Collections.Generic;
 using Microsoft.Maui.Controls;
-using Renvetor.ElneLia.Mobile.Core.Infrastructure;
-using Renvetor.ElneLia.Mobile.Core.Constants;
 using MoreLinq;
 using Microsoft.Maui.ApplicationModel;
 using System.Threading.Tasks;

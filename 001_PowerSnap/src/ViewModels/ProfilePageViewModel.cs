@@ -22,11 +22,10 @@ using System.IO;
 using Microsoft.Maui.Graphics.Platform;
 using CommunityToolkit.Maui.Core.Platform;
 using System.Globalization;
-using Renvetor.ElneLia.Mobile.Core.Constants;
 using Renvetor.ElneLia.Mobile.Models.Enums;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Core.Common.Helpers;
-using Renvetor.ElneLia.Mobile.Core.Infrastructure;
+using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using CommunityToolkit.Mvvm.Messaging;
@@ -1009,7 +1008,7 @@ namespace PowerSnap.ViewModels
                 {
                     await ShowAppVersionMismatchAlert();
                 }
-                else if (!response.IsOK() || response.Data.ObjUserInfo?.UserInfo?.UserCode == null)
+                else if (!response.IsOK() || response.Data.savedUser?.UserInfo?.UserCode == null)
                 {
                     AppErrorService.AddError(response.ErrorMessage);
                     await AppErrorService.ProcessErrors();
@@ -1018,9 +1017,9 @@ namespace PowerSnap.ViewModels
                 {
                     if (response.IsOK())
                     {
-                        if (response.Data.ObjUserInfo?.UserInfo != null)
+                        if (response.Data.savedUser?.UserInfo != null)
                         {
-                            NewUser = response.Data.ObjUserInfo.UserInfo;
+                            NewUser = response.Data.savedUser.UserInfo;
                             if (_services.AppCache.State.UserInfo?.Phone != NewUser.Phone)
                             {
                                 NewUser.Phone = _services.AppCache.State.UserInfo.Phone;
@@ -1042,14 +1041,14 @@ namespace PowerSnap.ViewModels
                             Email = NewUser.Email;
                             PhoneNumber = NewUser.Phone;
                             (string buyersCommValue, string sellersCommValue, string totalCommValue, string otherCommValue) = await FetchCommissionValue();
-                            _services.AppCache.State.UserInfo.EmailValidated = response.Data.ObjUserInfo.UserInfo.EmailValidated;
+                            _services.AppCache.State.UserInfo.EmailValidated = response.Data.savedUser.UserInfo.EmailValidated;
                             IsCcEmail = _services.AppCache.State.UserInfo.EmailValidated && NewUser.IsCCEmail.Equals("Y");
-                            _services.AppCache.State.UserInfo.Email = response.Data.ObjUserInfo.UserInfo.Email;
-                            AppStorageHelper.SaveEmailValidatedInfo(_services, response.Data.ObjUserInfo.UserInfo.EmailValidatedDateTime, response.Data.ObjUserInfo.UserInfo.EmailValidated);
-                            BuyersCommissionValue = buyersCommValue ?? response.Data.ObjUserInfo.UserInfo.BuyerCommissionValue;
-                            SellersCommissionValue = sellersCommValue ?? response.Data.ObjUserInfo.UserInfo.SellersCommissionValue;
+                            _services.AppCache.State.UserInfo.Email = response.Data.savedUser.UserInfo.Email;
+                            AppStorageHelper.SaveEmailValidatedInfo(_services, response.Data.savedUser.UserInfo.EmailValidatedDateTime, response.Data.savedUser.UserInfo.EmailValidated);
+                            BuyersCommissionValue = buyersCommValue ?? response.Data.savedUser.UserInfo.BuyerCommissionValue;
+                            SellersCommissionValue = sellersCommValue ?? response.Data.savedUser.UserInfo.SellersCommissionValue;
                             TotalCommissionValue = totalCommValue ?? CalculatorDataParser.UpdateTotalCommission(BuyersCommissionValue, SellersCommissionValue);
-                            OthersCommissionValue = otherCommValue ?? response.Data.ObjUserInfo.UserInfo.OtherCommissionValue;
+                            OthersCommissionValue = otherCommValue ?? response.Data.savedUser.UserInfo.OtherCommissionValue;
                             NewUser.BuyerCommissionValue = BuyersCommissionValue;
                             NewUser.SellersCommissionValue = SellersCommissionValue;
                             NewUser.TotalCommisionValue = TotalCommissionValue;

@@ -1,5 +1,6 @@
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
+using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using System.Windows.Input;
 using Renvetor.ElneLia.Mobile.Core.Helpers;

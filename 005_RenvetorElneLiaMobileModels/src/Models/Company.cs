@@ -47,5 +47,8 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
         public List<FloatingActionButton> FloatingActionButtonList { get; set; }
 
         public CompanyProfileDetail CompanyProfileDetail { get; set; } = new CompanyProfileDetail();
+
+        /// <summary>Minutes after which the user's phone must be verified again by a one-time code.</summary>
+        public int UserAuthenticatedExpiryInMinutes { get; set; }
     }
 }

@@ -5,7 +5,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Storage;
-using Renvetor.ELLETEC.Core.Extensions;
 using Renvetor.ELLETEC.Core.Model;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
