@@ -903,7 +903,7 @@ namespace PowerSnap.ViewModels
         /// Opens the Files tab. A signed-in user gets the pending invites and files; otherwise the phone is verified
         /// again, the token is refreshed with biometrics, or the user goes to the login confirmation page.
         /// </summary>
-        private async Task FilesTabTapped()
+        public async Task FilesTabTapped()
         {
             var authState = AuthManager.GetAuthState();
             if (authState == AuthState.Authenticated)

@@ -26,8 +26,8 @@ namespace PowerSnap.ViewModels;
 /// </summary>
 public abstract class ViewModelBase : INotifyPropertyChanged
 {
-    protected readonly IPowerSnapApiServices _services;
-    protected readonly IAppSettings _appSettings;
+    public readonly IPowerSnapApiServices _services;
+    public readonly IAppSettings _appSettings;
 
     private Company _companyDetails;
     private string _companyCode;
