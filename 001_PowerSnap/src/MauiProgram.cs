@@ -122,7 +122,13 @@ namespace PowerSnap
             // Every service passes its full URL, so the URLs are not rewritten and no API configuration is needed.
             services.AddSingleton<IRestConfiguration>(new RestConfiguration { UrlRewriteProvider = new UrlRewriteProvider(null) });
             services.AddSingleton<IRestClient>(provider => new RestClient(provider.GetRequiredService<IRestConfiguration>()));
-            services.AddSingleton<IAppCacheService<ClientState>, AppCacheService<ClientState>>();
+            // The cached session state of the last run is read back before anything uses it.
+            services.AddSingleton<IAppCacheService<ClientState>>(provider =>
+            {
+                var appCache = new AppCacheService(Constants.AppCacheFileName);
+                appCache.Restore().GetAwaiter().GetResult();
+                return appCache;
+            });
 
             services.AddSingleton<IUserService, UserService>();
             services.AddSingleton<ICompanyService, CompanyService>();
