@@ -13,7 +13,7 @@ public class CompanyAreaFrame : Frame
     /// </summary>
     public static readonly new BindableProperty CornerRadiusProperty =
         BindableProperty.Create(nameof(CornerRadius), typeof(CornerRadius), typeof(CompanyAreaFrame), new CornerRadius(0),
-            propertyChanged: (bindable, oldValue, newValue) => ((Frame)bindable).SetValue(Frame.CornerRadiusProperty, (float)((CornerRadius)newValue).TopLeft));
+            propertyChanged: (bindable, oldValue, newValue) => ((Frame)bindable).SetValue(Microsoft.Maui.Controls.Frame.CornerRadiusProperty, (float)((CornerRadius)newValue).TopLeft));
 
     /// <summary>
     /// BindableProperty for the selected state.

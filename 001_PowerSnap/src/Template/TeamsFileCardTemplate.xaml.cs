@@ -4,6 +4,7 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using PowerSnap.Controls;
 using Renvetor.ElneLia.Mobile.Shared.Controls;
+using CustomFrame = PowerSnap.Controls.CustomFrame;
 using System;
 using System.Collections.Generic;
 

@@ -216,7 +216,7 @@ public partial class FileLevelView : global::Microsoft.Maui.Controls.ContentView
 
             var companyFrame = new CompanyAreaFrame();
             companyFrame.SetValue(CompanyAreaFrame.CornerRadiusProperty, new CornerRadius(10));
-            companyFrame.SetValue(Frame.HasShadowProperty, true);
+            companyFrame.SetValue(Microsoft.Maui.Controls.Frame.HasShadowProperty, true);
             companyFrame.BackgroundColor = (Color)FindResource("WhiteColor");
             companyFrame.SetValue(Microsoft.Maui.Controls.Compatibility.Layout.PaddingProperty, new Thickness(0, 8, 0, 8));
             companyFrame.SetValue(View.MarginProperty, new Thickness(0));
@@ -224,7 +224,7 @@ public partial class FileLevelView : global::Microsoft.Maui.Controls.ContentView
 
             var shadowFrame = new ShadowFrame();
             shadowFrame.SetValue(View.MarginProperty, new Thickness(0));
-            shadowFrame.SetValue(Frame.HasShadowProperty, true);
+            shadowFrame.SetValue(Microsoft.Maui.Controls.Frame.HasShadowProperty, true);
             shadowFrame.SetValue(Microsoft.Maui.Controls.Compatibility.Layout.PaddingProperty, new Thickness(0));
             shadowFrame.SetValue(ShadowFrame.IsSelectedProperty, false);
             shadowFrame.SetValue(ContentView.ContentProperty, companyFrame);

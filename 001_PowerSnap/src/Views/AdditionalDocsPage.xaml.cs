@@ -6,8 +6,6 @@ using Microsoft.Maui.Layouts;
 using PowerSnap.Controls;
 using PowerSnap.Infrastructure;
 using PowerSnap.Template;
-using Renvetor.ElneLia.Mobile.Shared.Constants;
-using Renvetor.ElneLia.Mobile.Shared.Infrastructure;
 using CustomShadowFrame = Renvetor.ElneLia.Mobile.Shared.Controls.CustomShadowFrame;
 
 

@@ -2,6 +2,14 @@ namespace PowerSnap.Views;
 
 public partial class CompanyListPage
 {
+    private void ScrollVw_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (DeviceInfo.Platform == DevicePlatform.iOS)
+        {
+            ((IView)scrollVw)?.InvalidateMeasure();
+        }
+    }
+
     /// <summary>
     /// A group of companies (GroupCompany) under its letter or state, each company a row that a tap selects.
     /// </summary>

@@ -315,7 +315,7 @@ public partial class CompanyListPage : BaseContentPage
                 Children = { tickIcon, label }
             }
         };
-        frame.SetBinding(Frame.HasShadowProperty, selectedPath);
+        frame.SetBinding(Microsoft.Maui.Controls.Frame.HasShadowProperty, selectedPath);
         return frame;
     }
 
