@@ -576,7 +576,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
             return commonDictionaries;
         }
 
-        public static string RemoveSymbol(string value, bool onlySymbol = false)
+        public static string RemoveSymbol(this string value, bool onlySymbol = false)
         {
             if (String.IsNullOrEmpty(value))
                 return value;

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using Renvetor.ElneLia.Mobile.Core.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
-using Renvetor.Elletec.Core.Extensions;
 using Microsoft.Maui.ApplicationModel;
 using Renvetor.ELLETEC.RestClient.Services;
 

@@ -1,4 +1,3 @@
-using Renvetor.ElneLia.Mobile.Core.Managers;
 using Renvetor.ElneLia.Mobile.Core.Services.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Services.Interfaces;
 

@@ -1,18 +1,13 @@
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using Renvetor.ELLETEC.RestClient.Interfaces;
 using Renvetor.ELLETEC.RestClient.Models;
-using Renvetor.ElneLia.Mobile.Core.Constants;
 using Renvetor.ElneLia.Mobile.Core.Enums;
-using Renvetor.ElneLia.Mobile.Core.Events;
 using Renvetor.ElneLia.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Services.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
-using Renvetor.ElneLia.Mobile.Data.Interfaces;
-using Renvetor.ElneLia.Mobile.Models.Database;
-using Renvetor.ElneLia.Mobile.Models.General;
 using System.Text.Json;
 
 namespace Renvetor.ElneLia.Mobile.Core.Services

@@ -21,7 +21,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
     {
         private readonly IRestClient _restClient = restClient;
 
-        public async Task<ServiceResponse<(List<CalculatorControl> calcControls, List<CalculatorControl> calcOutput, List<States> states)>> GetCalculatorDetails(
+        public async Task<ServiceResponse<(List<CalculatorControl> calculatorControls, List<CalculatorControl> additionalControls, List<States> states)>> GetCalculatorDetails(
      Guid companyGuid, string companyCode, string calcCode, string deviceDensity, string deviceType, string userCode, string userId)
         {
             try
@@ -101,7 +101,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
             return Task.FromResult(new ServiceResponse<List<CalculatorControl>>(ServiceStatus.OK, "", "", null, default, default, calcControls));
         }
 
-        public async Task<ServiceResponse<(CalculatorOutputResponse bodyData, Error errorData)>> DoCalculate(Guid companyGuid, List<InputDataReq> inputDataReq, Dictionary<string, string> calcValues)
+        public async Task<ServiceResponse<(CalculatorOutputResponse calculatorOutput, Error error)>> DoCalculate(Guid companyGuid, List<InputDataReq> inputDataReq, Dictionary<string, string> calcValues)
         {
             try
             {

@@ -27,7 +27,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
         {
             try
             {
-                var response = await _restClient.ExecuteAsync<string, RequestInfo<CompanyReqBody>>(RestClient.Infrastructure.HttpVerb.GET
+                var response = await _restClient.ExecuteAsync<string, RequestInfo<CompanyReqBody>>(Renvetor.ELLETEC.RestClient.Infrastructure.HttpVerb.GET
                     , null
                     , resourceObject: null
                     , resourceVersion: -1
@@ -35,7 +35,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     , id: ""
                     , uriParameters: null
                     , postData: null
-                    , type: RestClient.Infrastructure.HttpParamMode.PostQueryString
+                    , type: Renvetor.ELLETEC.RestClient.Infrastructure.HttpParamMode.PostQueryString
                     , url: AppSettings.ApiEndpoint ?? ""
                     , additionalHTTPHeaders: null
                     , authToken: null
@@ -50,7 +50,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     if (responseData.Contains("AppVersionError"))
                     {
                         return new ServiceResponse<ValueTuple<CompanyListResponse, bool>>(
-                            RestClient.Infrastructure.ServiceStatus.Error,
+                            Renvetor.ELLETEC.RestClient.Infrastructure.ServiceStatus.Error,
                             string.Empty,
                             "AppVersionError",
                             exception: null, 0, 0, new(null, true));
@@ -59,7 +59,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     if (responseData.Contains("ErrorCode"))
                     {
                         return new ServiceResponse<ValueTuple<CompanyListResponse, bool>>(
-                            RestClient.Infrastructure.ServiceStatus.Error,
+                            Renvetor.ELLETEC.RestClient.Infrastructure.ServiceStatus.Error,
                             string.Empty,
                             "Problem in retrieving Company list",
                             exception: null, 0, 0, new(null, false));
@@ -73,7 +73,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     {
                         //Success case
                         return new ServiceResponse<ValueTuple<CompanyListResponse, bool>>(
-                            RestClient.Infrastructure.ServiceStatus.Ok,
+                            Renvetor.ELLETEC.RestClient.Infrastructure.ServiceStatus.Ok,
                             string.Empty,
                             "",
                             exception: null, 0, 0, new(responseObject.Message.Body, true));
@@ -83,7 +83,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                 }
 
                 return new ServiceResponse<ValueTuple<CompanyListResponse, bool>>(
-                    RestClient.Infrastructure.ServiceStatus.Error,
+                    Renvetor.ELLETEC.RestClient.Infrastructure.ServiceStatus.Error,
                     string.Empty,
                     "Problem in retrieving Company list",
                     exception: null, 0, 0, new(null, false));
@@ -92,7 +92,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
             {
 
                 return new ServiceResponse<ValueTuple<CompanyListResponse, bool>>(
-                    RestClient.Infrastructure.ServiceStatus.Error,
+                    Renvetor.ELLETEC.RestClient.Infrastructure.ServiceStatus.Error,
                     string.Empty,
                     e.Message.ToString(),
                     exception: null, 0, 0, new(null, false));

@@ -74,7 +74,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
             { }
         }
 
-        public async Task<ServiceResponse<(TenantTypeResponse? response, Error error)>> GetTenantType(User user, string deviceDensity, string deviceType, string userCode, string userId, string companyCode)
+        public async Task<ServiceResponse<(TenantTypeResponse tenantTypeResponse, Error error)>> GetTenantType(User user, string deviceDensity, string deviceType, string userCode, string userId, string companyCode)
         {
             try
             {
@@ -113,7 +113,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
             }
         }
 
-        public async Task<ServiceResponse<(UserSmsFactorResponse? response, Error error)>> GetUserSmsFactor(User user, string deviceDensity, string deviceType, string userCode, string userId, string companyCode)
+        public async Task<ServiceResponse<(UserSmsFactorResponse userSmsFactor, Error error)>> GetUserSmsFactor(User user, string deviceDensity, string deviceType, string userCode, string userId, string companyCode)
         {
             try
             {

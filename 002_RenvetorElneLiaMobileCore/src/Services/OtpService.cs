@@ -15,6 +15,8 @@ using System.Threading.Tasks;
 
 namespace Renvetor.ElneLia.Mobile.Core.Services
 {
+    using Models = Renvetor.ElneLia.Mobile.Models;
+
     public class OtpService : ServiceBase, IOtpService
     {
         private readonly IRestClient _restClient;

@@ -20,6 +20,8 @@ using System.Threading.Tasks;
 
 namespace Renvetor.ElneLia.Mobile.Core.Services
 {
+    using Models = Renvetor.ElneLia.Mobile.Models;
+
     public class UserService : ServiceBase, IUserService
     {
         #region Declaration

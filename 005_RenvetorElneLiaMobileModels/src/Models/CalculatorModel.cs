@@ -1,5 +1,6 @@
 using Renvetor.ELLETEC.Core.Model;
 using System.Collections.Generic;
+using System.Text.Json;
 using Renvetor.ElneLia.Mobile.Models.Enums;
 
 namespace Renvetor.ElneLia.Mobile.Models.Models
@@ -18,7 +19,7 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
         public string UiType { get; set; }
         public string FieldName { get; set; }
         public string FieldDescription { get; set; }
-        public object ValidValues { get; set; }
+        public JsonElement ValidValues { get; set; }
         public string DefaultValue { get; set; }
         public string FieldType { get; set; }
         public string Plugin { get; set; }

@@ -5,7 +5,7 @@ using System.Text.Encodings.Web;
 using System.Text.Json.Serialization;
 using Renvetor.ELLETEC.Core.Common.Json;
 using Renvetor.ELLETEC.Core.Interface;
-using Renvetor.ELLETEC.Core.Model.Interface;
+using Renvetor.ELLETEC.Core.Model;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Enums;

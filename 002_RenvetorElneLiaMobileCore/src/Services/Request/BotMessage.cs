@@ -1,4 +1,5 @@
 using System.Text.Json.Serialization;
+using Renvetor.ELLETEC.RestClient.Models;
 
 namespace Renvetor.ElneLia.Mobile.Core.Services.Request
 {

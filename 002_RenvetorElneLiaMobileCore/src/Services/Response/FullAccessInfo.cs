@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using Renvetor.ELLETEC.Core.Common.Extensions;
 using Renvetor.ELLETEC.Core.Common.Json;
 using Color = Microsoft.Maui.Graphics.Color;
 

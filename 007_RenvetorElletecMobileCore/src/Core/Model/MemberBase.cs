@@ -11,5 +11,10 @@ namespace Renvetor.ELLETEC.Core.Model
         public string FirstName { get; set; }
 
         public string LastName { get; set; }
+
+        /// <summary>
+        /// First and last name, separated by a space.
+        /// </summary>
+        public string FullName => $"{FirstName} {LastName}".Trim();
     }
 }
