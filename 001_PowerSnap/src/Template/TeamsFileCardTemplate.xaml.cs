@@ -315,6 +315,6 @@ public partial class TeamsFileCardTemplate : ContentView
 
     private static object GetResource(string key)
     {
-        return Application.Current.Resources.TryGetValue(key, out var value) ? value : null;
+        return Application.Current.Resources.TryGetValue(key, out var value) ? (value is OnPlatform<string> onPlatform ? (string)onPlatform : value) : null;
     }
 }

@@ -247,7 +247,7 @@ public partial class FileLevelView : global::Microsoft.Maui.Controls.ContentView
             }
 
             if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out var appValue))
-                return appValue;
+                return appValue is OnPlatform<string> onPlatform ? (string)onPlatform : appValue;
 
             return null;
         }

@@ -227,7 +227,7 @@ public partial class FullAccessView : ContentView
         if (Resources.TryGetValue(key, out var value) ||
             (Application.Current?.Resources.TryGetValue(key, out value) ?? false))
         {
-            return (T)value;
+            return value is OnPlatform<T> onPlatform ? (T)onPlatform : (T)value;
         }
 
         return default!;

@@ -25,7 +25,7 @@ namespace PowerSnap.Views
 
         private void InitializeComponent()
         {
-            object StaticResource(string key) => Application.Current!.Resources[key];
+            object StaticResource(string key) => Application.Current!.Resources[key] is OnPlatform<string> onPlatform ? (string)onPlatform : Application.Current!.Resources[key];
             var materialVisual = new VisualTypeConverter().ConvertFromInvariantString("Material");
 
             var scrollView = new ScrollView();

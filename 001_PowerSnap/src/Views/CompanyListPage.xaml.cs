@@ -349,7 +349,8 @@ public partial class CompanyListPage : BaseContentPage
 
         if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
         {
-            return value;
+            // Font resources are OnPlatform values; a platform build resolves them, this one picks the value here.
+            return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
         }
 
         return null;

@@ -518,7 +518,8 @@ public partial class FileCardSharePage : BaseContentPage
 
         if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
         {
-            return value;
+            // Font resources are OnPlatform values; a platform build resolves them, this one picks the value here.
+            return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
         }
 
         throw new KeyNotFoundException($"Resource '{key}' not found.");

@@ -304,7 +304,8 @@ namespace PowerSnap.Views
 
         private static T FindAppResource<T>(string key)
         {
-            return (T)Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<T> onPlatform ? (T)onPlatform : (T)value;
         }
 
         private static Thickness OnMobile(Thickness value)

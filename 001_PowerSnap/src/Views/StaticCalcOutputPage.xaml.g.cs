@@ -392,7 +392,7 @@ namespace PowerSnap.Views {
                 return value;
             }
             if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value)) {
-                return value;
+                return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
             }
             throw new KeyNotFoundException($"StaticResource not found for key {key}");
         }
