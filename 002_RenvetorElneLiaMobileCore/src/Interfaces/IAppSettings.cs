@@ -58,5 +58,8 @@ namespace Renvetor.ElneLia.Mobile.Core.Interfaces
         string RedirectUri { get; }
 
         string MelissaDataUrl { get; set; }
+
+        /// <summary>The chat bot's Direct Line service ("bot.directline").</summary>
+        string BotDirectLineUrl { get; }
     }
 }

@@ -20,6 +20,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Models
             AppStoreDroid = appSettings.First(x => x._key == "app.store.droid")._value;
             RedirectUri = appSettings.First(x => x._key == "app.redirecturi")._value;
             MelissaDataUrl = appSettings.First(x => x._key == "melissadataurl")._value;
+            BotDirectLineUrl = appSettings.First(x => x._key == "bot.directline")._value;
             ApiEndpoint = appSettings.First(x => x._key == "api.prdendpoint")._value;
             ApiEndpointUser = appSettings.First(x => x._key == "api.prdendpoint.user")._value;
             ApiEndpointUserCompanyLogo = appSettings.First(x => x._key == "api.prdendpoint.usercompanylogo")._value;
@@ -66,6 +67,8 @@ namespace Renvetor.ElneLia.Mobile.Core.Models
         public string RedirectUri { get; }
 
         public string MelissaDataUrl { get; set; }
+
+        public string BotDirectLineUrl { get; }
 
         public string ErrorDescription { get; set; }
 

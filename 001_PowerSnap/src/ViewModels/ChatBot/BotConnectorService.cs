@@ -19,6 +19,9 @@ public class BotConnectorService
     public event Action<List<BotMessageModel>, IEnumerable<Activity>> BotMessageReceived;
 
     public static string ChatBotDirectlineSecret { get; set; }
+
+    /// <summary>The Direct Line service, from the settings ("bot.directline").</summary>
+    private static string DirectLineUrl => App.Services.AppSettings.BotDirectLineUrl;
     public static bool IsFileUpload { get; set; } = false; 
     public static string ConversationId { get; set; }
     public static string WaterMark { get; set; }
@@ -29,7 +32,7 @@ public class BotConnectorService
         if (string.IsNullOrEmpty(ChatBotDirectlineSecret) == false && Client == null)
         {
             Client = new HttpClient();
-            Client.BaseAddress = new Uri("https://directline.botframework.com/api/conversations/");
+            Client.BaseAddress = new Uri(DirectLineUrl + "/api/conversations/");
             Client.DefaultRequestHeaders.Accept.Clear();
             Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
         }
@@ -45,7 +48,7 @@ public class BotConnectorService
             if (response.IsSuccessStatusCode && Started == false)
             {
                 var content = new Conversation();
-                response = await Client.PostAsJsonAsync("https://directline.botframework.com/api/conversations/", content);
+                response = await Client.PostAsJsonAsync(DirectLineUrl + "/api/conversations/", content);
                 if (response.IsSuccessStatusCode)
                 {
                     BotConversation = await response.Content.ReadFromJsonAsync(typeof(Conversation)) as Conversation;
@@ -67,7 +70,7 @@ public class BotConnectorService
 
     private async Task ReceiveMessageAsync()
     {
-        string requestUrl = "https://directline.botframework.com/v3/directline/conversations/" + BotConversation.ConversationId + "/activities?watermark=" + WaterMark;
+        string requestUrl = DirectLineUrl + "/v3/directline/conversations/" + BotConversation.ConversationId + "/activities?watermark=" + WaterMark;
         var httpResult = new HttpResponseMessage();
         if (Uri.TryCreate(requestUrl, UriKind.Absolute, out Uri uri) &&
       (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
@@ -231,7 +234,7 @@ public class BotConnectorService
             Type = "message"
         };
 
-        var requestUrl = "https://directline.botframework.com/v3/directline/conversations/" + BotConversation.ConversationId + "/activities";
+        var requestUrl = DirectLineUrl + "/v3/directline/conversations/" + BotConversation.ConversationId + "/activities";
 
         try
         {
