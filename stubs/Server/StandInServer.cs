@@ -25,6 +25,7 @@ public static class StandInServer
         AddressEndpoints.Map(app, api, state);
         CalculatorEndpoints.Map(api, state);
         QuoteEndpoints.Map(api, state);
+        MailEndpoints.Map(api, state);
         return app;
     }
 
