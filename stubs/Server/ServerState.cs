@@ -47,6 +47,15 @@ public class ServerState
 
     public List<SavedQuote> Quotes { get; } = new();
 
+    public Dictionary<string, JsonArray> NotificationSettings { get; } = new();
+
+    public List<JsonObject> Feedback { get; } = new();
+
+    /// <summary>
+    /// The last app rating of each user ({"Score","CreatedDate"}).
+    /// </summary>
+    public Dictionary<string, JsonObject> Ratings { get; } = new();
+
     public static JsonNode Seed(string file)
     {
         using var stream = typeof(ServerState).Assembly.GetManifestResourceStream("Data." + file);

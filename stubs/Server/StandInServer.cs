@@ -26,6 +26,7 @@ public static class StandInServer
         CalculatorEndpoints.Map(api, state);
         QuoteEndpoints.Map(api, state);
         MailEndpoints.Map(api, state);
+        SettingsEndpoints.Map(app, api, state);
         return app;
     }
 
