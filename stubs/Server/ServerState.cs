@@ -6,12 +6,14 @@ namespace PowerSnap.StandInServer;
 public class ServerState
 {
     int _nextUser = 1000;
+    int _nextInvite = 500;
 
     public ServerState()
     {
         var companies = Seed("companies.json");
         AppInfo = companies["AppInfo"].AsObject();
         Companies = companies["Companies"].AsArray().Select(c => c.AsObject()).ToList();
+        Files = Seed("files.json").AsArray().Select(f => f.AsObject()).ToList();
     }
 
     /// <summary>
@@ -56,6 +58,18 @@ public class ServerState
     /// </summary>
     public Dictionary<string, JsonObject> Ratings { get; } = new();
 
+    /// <summary>
+    /// Title orders ("files") from Data/files.json, each of the agent with AgentPhone, with its documents, contacts and messages.
+    /// </summary>
+    public List<JsonObject> Files { get; }
+
+    public List<TeamInvite> Invites { get; } = new();
+
+    /// <summary>
+    /// Access tokens the sign-in stand-in issued, with the time each runs out.
+    /// </summary>
+    public Dictionary<string, DateTime> AccessTokens { get; } = new();
+
     public static JsonNode Seed(string file)
     {
         using var stream = typeof(ServerState).Assembly.GetManifestResourceStream("Data." + file);
@@ -64,9 +78,30 @@ public class ServerState
 
     public string NewUserId() => (++_nextUser).ToString();
 
+    public int NextInviteId() => Interlocked.Increment(ref _nextInvite);
+
+    /// <summary>
+    /// True when the request carries an access token the sign-in stand-in issued and that hasn't run out
+    /// ("Authorization: {type} {token}").
+    /// </summary>
+    public bool SignedIn(HttpRequest http)
+    {
+        var token = http.Headers.Authorization.ToString().Split(' ', StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
+        lock (Lock)
+        {
+            return token != null && AccessTokens.TryGetValue(token, out var expires) && expires > DateTime.UtcNow;
+        }
+    }
+
     public JsonObject Company(string codeOrGuid) =>
         Companies.FirstOrDefault(c => string.Equals(Req.Str(c, "CompanyCode"), codeOrGuid, StringComparison.OrdinalIgnoreCase)
             || string.Equals(Req.Str(c, "CompanyGUID"), codeOrGuid, StringComparison.OrdinalIgnoreCase));
+
+    public List<JsonObject> FilesOf(string phone) => Files.Where(f => Req.Key(Req.Str(f, "AgentPhone")) == Req.Key(phone)).ToList();
+
+    public JsonObject File(string orderRefNum) => Files.FirstOrDefault(f => Req.Str(f, "OrderRefNum") == orderRefNum);
+
+    public int FileId(string orderRefNum) => File(orderRefNum)?["FileId"]?.GetValue<int>() ?? 0;
 
     public JsonObject User(string userId) => userId != null && Users.TryGetValue(userId, out var user) ? user : null;
 

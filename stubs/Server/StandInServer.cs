@@ -27,6 +27,7 @@ public static class StandInServer
         QuoteEndpoints.Map(api, state);
         MailEndpoints.Map(api, state);
         SettingsEndpoints.Map(app, api, state);
+        TeamsEndpoints.Map(api, state);
         return app;
     }
 
