@@ -70,6 +70,16 @@ public class ServerState
     /// </summary>
     public Dictionary<string, DateTime> AccessTokens { get; } = new();
 
+    /// <summary>
+    /// The subject (sub claim) of each email that signed in, by Req.Key(email).
+    /// </summary>
+    public Dictionary<string, string> Subjects { get; } = new();
+
+    /// <summary>
+    /// When an agent last viewed a tab of a file, by "{phone}|{orderRef}|{tab}".
+    /// </summary>
+    public Dictionary<string, DateTime> Viewed { get; } = new();
+
     public static JsonNode Seed(string file)
     {
         using var stream = typeof(ServerState).Assembly.GetManifestResourceStream("Data." + file);

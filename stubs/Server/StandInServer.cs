@@ -28,6 +28,8 @@ public static class StandInServer
         MailEndpoints.Map(api, state);
         SettingsEndpoints.Map(app, api, state);
         TeamsEndpoints.Map(api, state);
+        IdentityEndpoints.Map(app, api, state);
+        FileEndpoints.Map(api, state);
         return app;
     }
 

@@ -194,7 +194,7 @@ public static class TeamsEndpoints
                 {
                     FileSharedAgentMobile = g.Key,
                     FileList = string.Join(",", g.Any(i => i.IsFullAccess)
-                        ? state.FilesOf(g.Key).Select(f => Req.Str(f, "OrderRefNumber"))
+                        ? state.FilesOf(g.Key).Select(f => Req.Str(f, "OrderRefNum"))
                         : g.Select(i => i.OrderRefNumber)),
                     FileSharedAgentName = g.First().InviterName
                 })
