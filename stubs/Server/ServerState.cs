@@ -80,6 +80,11 @@ public class ServerState
     /// </summary>
     public Dictionary<string, DateTime> Viewed { get; } = new();
 
+    /// <summary>
+    /// Orders sent by SaveBotOrder, by conversation id (the body as sent, the file itself left out).
+    /// </summary>
+    public Dictionary<string, JsonObject> BotOrders { get; } = new();
+
     public static JsonNode Seed(string file)
     {
         using var stream = typeof(ServerState).Assembly.GetManifestResourceStream("Data." + file);

@@ -30,6 +30,7 @@ public static class StandInServer
         TeamsEndpoints.Map(api, state);
         IdentityEndpoints.Map(app, api, state);
         FileEndpoints.Map(api, state);
+        BotEndpoints.Map(app, api, state);
         return app;
     }
 
