@@ -6,6 +6,7 @@ using System.Text.Json;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Models;
 using Renvetor.ElneLia.Mobile.Core.Services;
+using Renvetor.ElneLia.Mobile.Models;
 using RestClient = Renvetor.ELLETEC.RestClient.Services.RestClient;
 
 namespace PowerSnap.Tests.Core;
@@ -18,54 +19,94 @@ public class ServerSettingCollection
 {
 }
 
+/// <summary>
+/// Service calls through the RestClient to a loopback listener that answers as the server does.
+/// </summary>
 [Collection("POWERSNAP_SERVER")]
 public class ServiceCallTests
 {
-    [Fact]
-    public async Task A_service_call_goes_through_the_rest_client_to_the_configured_server_and_comes_back_parsed()
-    {
-        int port = FreePort();
-        using var listener = new HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        listener.Start();
-        string method = null, path = null, contentType = null, body = null;
-        var serving = Task.Run(async () =>
-        {
-            var context = await listener.GetContextAsync();
-            method = context.Request.HttpMethod;
-            path = context.Request.Url.AbsolutePath;
-            contentType = context.Request.ContentType;
-            using (var reader = new StreamReader(context.Request.InputStream))
-            {
-                body = await reader.ReadToEndAsync();
-            }
-            // Answered as the server does: a JSON string literal that holds the ResponseInfo JSON.
-            string inner = "{\"Message\":{\"Body\":{\"UserInfo\":{\"FirstName\":\"Ann\",\"LastName\":\"Lee\",\"UserId\":\"u-1\"}}}}";
-            byte[] answer = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(inner, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
-            context.Response.ContentType = "application/json";
-            await context.Response.OutputStream.WriteAsync(answer);
-            context.Response.Close();
-        });
+    private record Call(string Method, string Path, string ContentType, string Authorization, string TenantType, string Body);
 
-        Environment.SetEnvironmentVariable(AppSettingsLoader.ServerVariable, $"http://127.0.0.1:{port}");
-        AppSettings settings;
+    /// <summary>
+    /// Serves one request per answer (status code, body text), recording what came in.
+    /// </summary>
+    private sealed class Listener : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly Task _serving;
+
+        public Listener(params (int Status, string Body)[] answers)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Origin = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}";
+            probe.Stop();
+            _listener.Prefixes.Add(Origin + "/");
+            _listener.Start();
+            _serving = Task.Run(async () =>
+            {
+                foreach (var (status, body) in answers)
+                {
+                    var context = await _listener.GetContextAsync();
+                    var request = context.Request;
+                    using (var reader = new StreamReader(request.InputStream))
+                    {
+                        Calls.Add(new Call(request.HttpMethod, request.Url.AbsolutePath, request.ContentType, request.Headers["Authorization"], request.Headers["TenantType"], await reader.ReadToEndAsync()));
+                    }
+                    byte[] bytes = Encoding.UTF8.GetBytes(body);
+                    context.Response.StatusCode = status;
+                    context.Response.ContentType = "application/json";
+                    await context.Response.OutputStream.WriteAsync(bytes);
+                    context.Response.Close();
+                }
+            });
+        }
+
+        public string Origin { get; }
+
+        public List<Call> Calls { get; } = new List<Call>();
+
+        public Task Served => _serving;
+
+        public void Dispose() => _listener.Close();
+    }
+
+    /// <summary>
+    /// The app's settings pointed at the listener through POWERSNAP_SERVER, as tests and the host do.
+    /// </summary>
+    private static AppSettings SettingsFor(Listener listener)
+    {
+        Environment.SetEnvironmentVariable(AppSettingsLoader.ServerVariable, listener.Origin);
         try
         {
-            settings = AppSettingsLoader.Load();
+            return AppSettingsLoader.Load();
         }
         finally
         {
             Environment.SetEnvironmentVariable(AppSettingsLoader.ServerVariable, null);
         }
-        var service = new UserService(settings, new RestClient(), null);
+    }
+
+    /// <summary>
+    /// A ResponseInfo JSON as the server sends it: inside a JSON string literal, quotes escaped as \".
+    /// </summary>
+    private static string AsStringLiteral(string json) =>
+        JsonSerializer.Serialize(json, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+
+    [Fact]
+    public async Task A_service_call_goes_through_the_rest_client_to_the_configured_server_and_comes_back_parsed()
+    {
+        using var listener = new Listener((200, AsStringLiteral("{\"Message\":{\"Body\":{\"UserInfo\":{\"FirstName\":\"Ann\",\"LastName\":\"Lee\",\"UserId\":\"u-1\"}}}}")));
+        var service = new UserService(SettingsFor(listener), new RestClient(), null);
 
         var response = await service.GetUserAsync("xhdpi", "Android", Guid.Empty, "TC1", "u-1", "C-7");
-        await serving;
+        await listener.Served;
 
-        Assert.Equal("POST", method);
-        Assert.Equal("/api/GetUserInfo", path);
-        Assert.StartsWith("application/json", contentType);
-        using (var sent = JsonDocument.Parse(body))
+        var call = Assert.Single(listener.Calls);
+        Assert.Equal("POST", call.Method);
+        Assert.Equal("/api/GetUserInfo", call.Path);
+        Assert.StartsWith("application/json", call.ContentType);
+        using (var sent = JsonDocument.Parse(call.Body))
         {
             var header = sent.RootElement.GetProperty("Message").GetProperty("Header");
             Assert.Equal("u-1", header.GetProperty("UserId").GetString());
@@ -80,12 +121,27 @@ public class ServiceCallTests
         Assert.False(response.Data.Item2);
     }
 
-    private static int FreePort()
+    [Fact]
+    public async Task A_refused_token_comes_back_as_token_expired_and_a_service_error_as_the_error_object()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
+        using var listener = new Listener(
+            (401, ""),
+            (200, "{\"Message\":{\"Error\":{\"ErrorCode\":\"T9\",\"ErrorDescription\":\"No invites\"}}}"),
+            (200, "[]"));
+        var service = new TeamsService(SettingsFor(listener), new RestClient(), null);
+        var user = new User { UserId = "u-1", UserCode = "C-7", CompanyCode = "TC1", DeviceInfo = new DeviceInformation { DeviceType = "Android", DeviceDensity = "xhdpi" } };
+
+        var expired = await service.GetTeamsPendingInviteList("All", "30", false, "stale", "Agent", user);
+        var error = await service.GetTeamsPendingInviteList("All", "30", false, "fresh", "Agent", user);
+        var list = await service.GetTeamsPendingInviteList("All", "30", false, "fresh", "Agent", user);
+        await listener.Served;
+
+        Assert.Equal("TokenExpired", expired.ErrorMessage);
+        Assert.Equal(ServiceStatus.InvalidOrNoNetwork, expired.Status);
+        Assert.Equal("No invites", error.Data.Item2.ErrorDescription);
+        Assert.Equal("[]", list.Data.Item1);
+        Assert.All(listener.Calls, call => Assert.Equal("/api/TeamsPendingInvites", call.Path));
+        Assert.Equal(new[] { "access_token stale", "access_token fresh", "access_token fresh" }, listener.Calls.Select(c => c.Authorization));
+        Assert.All(listener.Calls, call => Assert.Equal("Agent", call.TenantType));
     }
 }
