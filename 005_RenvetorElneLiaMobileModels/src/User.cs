@@ -128,6 +128,12 @@ namespace Renvetor.ElneLia.Mobile.Models
 
         public DeviceInformation DeviceInfo { get; set; }
 
+        /// <summary>
+        /// First and last name, as a message's sender is shown.
+        /// </summary>
+        [JsonIgnore]
+        public string FullName => $"{FirstName} {LastName}".Trim();
+
 
         public User ShallowCopy()
         {

@@ -407,7 +407,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
             return staticControlList;
         }
 
-        public static List<InputDataReq> CreateInputDataReq(List<CommonDictionary> calculatorInputValues)
+        public static List<InputDataReq> CreateInputDataReq(this List<CommonDictionary> calculatorInputValues)
         {
             List<InputDataReq> inputDataReqList = new List<InputDataReq>();
             if (calculatorInputValues != null && calculatorInputValues.Count > 0)
@@ -530,7 +530,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
             return fieldFound;
         }
 
-        public static List<CommonDictionary> ConvertCalcControlsModelToDictionary(List<CalculatorControl> calculatorInputValues, List<CalculatorControl> additionalInputValues)
+        public static List<CommonDictionary> ConvertCalcControlsModelToDictionary(this List<CalculatorControl> calculatorInputValues, List<CalculatorControl> additionalInputValues)
         {
             List<CommonDictionary> commonDictionaries = new List<CommonDictionary>();
             if (calculatorInputValues != null && calculatorInputValues.Count > 0)

@@ -2,9 +2,8 @@ namespace Renvetor.ElneLia.Mobile.Models.Enums
 {
     /// <summary>
     /// Numeric values follow declaration order, so inserting members shifts existing values.
-    /// The parser sets a control's kind under one name (Dropdown, Date, EditText_Special) and the
-    /// pages read it under another (Picker/DropDown, DatePicker, Entry/Text), so each alias shares
-    /// its kind's value.
+    /// The parser and the pages name the same controls in several ways: a picker is DropDown, Dropdown or Picker, a
+    /// date is Date or DatePicker, and a text entry is Entry, Text or EditText_Special.
     /// </summary>
     public enum CalculatorControlEnums
     {

@@ -3,13 +3,14 @@ using Renvetor.ELLETEC.Mobile.Core.Models;
 namespace Renvetor.ElneLia.Mobile.Models.Models
 {
     /// <summary>
-    /// A reply button of a chat bot message; it is disabled once the user has answered.
+    /// An answer button of a chat message; a used button is disabled.
     /// </summary>
     public class ButtonClass : ModelBase
     {
         private bool _isEnable;
 
         public string ButtonText { get; set; }
+        public string AutomationId { get; set; }
 
         public bool IsEnable
         {
@@ -20,7 +21,5 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
                 RaisePropertyChanged(nameof(IsEnable));
             }
         }
-
-        public string AutomationId { get; set; }
     }
 }

@@ -45,5 +45,10 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
         public List<DocInfo> DocList { get; set; }
 
         public List<FloatingActionButton> FloatingActionButtonList { get; set; }
+
+        public CompanyProfileDetail CompanyProfileDetail { get; set; } = new CompanyProfileDetail();
+
+        /// <summary>Minutes after which the user's phone must be verified again by a one-time code.</summary>
+        public int UserAuthenticatedExpiryInMinutes { get; set; }
     }
 }

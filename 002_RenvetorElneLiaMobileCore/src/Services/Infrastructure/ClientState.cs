@@ -116,6 +116,11 @@ namespace Renvetor.ElneLia.Mobile.Core.Services.Infrastructure
         public bool? IsSharedWithMeSelected { get; set; }
         public bool IsPhoneNumberAuthorized { get; set; }
         public string IsNavigatedFrom { get; set; }
+
+        /// <summary>
+        /// The file page a notification asked to open, while it waits for the dashboard.
+        /// </summary>
+        public string FilePageIndicator { get; set; }
         public string LoginPhoneNumber  { get; set; }
         public string LoginEmail { get; set; }
 

@@ -52,6 +52,15 @@ namespace Renvetor.ELLETEC.RestClient.Models
         public string ErrorMessage { get; set; }
 
         /// <summary>
+        /// The message the service gave with its answer, under the name the view models read; the same text as ErrorMessage.
+        /// </summary>
+        public string Message
+        {
+            get => ErrorMessage;
+            set => ErrorMessage = value;
+        }
+
+        /// <summary>
         /// The HTTP status code of the call; 0 when no HTTP answer came.
         /// </summary>
         public int StatusCode { get; set; }
