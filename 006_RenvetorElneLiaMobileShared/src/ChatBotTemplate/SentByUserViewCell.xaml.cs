@@ -1,7 +1,4 @@
 using Microsoft.Maui.Controls.Xaml;
-using Renvetor.ELLETEC.Core.Interface;
-using Renvetor.ELLETEC.Core;
-using Renvetor.ElneLia.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Shared.Converters;
 
 namespace Renvetor.ElneLia.Mobile.Shared.ChatBotTemplate

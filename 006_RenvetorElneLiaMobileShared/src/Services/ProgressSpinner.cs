@@ -10,6 +10,8 @@ public class ProgressSpinner : IProgressSpinner
     private ProgressSpinnerPage _spinnerPageInstance;
     private bool _isSpinning = false;
 
+    public string CurrentUri { get; set; }
+
     public void HideLoading()
     {
         ThreadingHelpers.InvokeOnMainThread(async () =>

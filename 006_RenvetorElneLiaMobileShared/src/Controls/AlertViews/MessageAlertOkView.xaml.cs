@@ -6,7 +6,6 @@ using Microsoft.Maui.Devices;
 
 using Renvetor.ELLETEC.Mobile.Core.Animations;
 using Renvetor.ELLETEC.Mobile.Core.Pages;
-using Renvetor.ElneLia.Mobile.Core.Enums;
 
 namespace Renvetor.ElneLia.Mobile.Shared.Controls.AlertViews;
 

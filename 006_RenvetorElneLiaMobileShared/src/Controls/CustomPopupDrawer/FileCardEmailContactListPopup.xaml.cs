@@ -3,12 +3,11 @@ using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Devices;
-using Renvetor.ELLETEC.Core.Extensions;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Pages;
-using Renvetor.ELLETEC.Mobile.Core.Utilities;
 using Renvetor.ElneLia.Mobile.Models.Models;
+using Application = Microsoft.Maui.Controls.Application;
 
 namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer;
 

@@ -4,12 +4,38 @@ using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Graphics;
 using Renvetor.ELLETEC.Mobile.Core.Animations;
 using Renvetor.ELLETEC.Mobile.Core.Converters;
-using Renvetor.ElneLia.Mobile.Core.Enums;
 using Renvetor.ElneLia.Mobile.Shared.Helpers;
 
 namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer {
 
     public partial class FileCardEmailContactListPopup : global::Renvetor.ELLETEC.Mobile.Core.Pages.PopupPage {
+
+        private FileCardEmailContactListPopup FileCardEmailVwRef;
+        private Grid parentPopupStack;
+        private Label LblHeader;
+        private SearchBar filterText;
+        private CollectionView collectionView;
+        private Button BtnAdd;
+
+        /// <summary>
+        /// Builds a row of the "ContactsCellTemplate" resource.
+        /// </summary>
+        private sealed class ContactsCellTemplateLoader {
+            public object[] parentValues;
+            public FileCardEmailContactListPopup root;
+
+            public object LoadDataTemplate() => root.CreateContactsCellTemplate().CreateContent();
+        }
+
+        /// <summary>
+        /// Builds a row of the contact list.
+        /// </summary>
+        private sealed class ContactItemTemplateLoader {
+            public object[] parentValues;
+            public FileCardEmailContactListPopup root;
+
+            public object LoadDataTemplate() => root.CreateContactItemTemplate().CreateContent();
+        }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
         [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("FileCardEmailVwRef")]
@@ -160,7 +186,7 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer {
                 Margin = new Thickness(16.0),
                 HasShadow = false,
             };
-            segmentFrame.SetDynamicResource(Frame.BorderColorProperty, "backgroundColor");
+            segmentFrame.SetDynamicResource(Microsoft.Maui.Controls.Frame.BorderColorProperty, "backgroundColor");
             var segmentGrid = new Grid {
                 ColumnDefinitions = { new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Star) },
                 RowDefinitions = { new RowDefinition(GridLength.Auto) },

@@ -14,7 +14,21 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer;
             BackgroundInputTransparent = false;
             CloseWhenBackgroundIsClicked = false;
             HasSystemPadding = true;
-            BindingContext = Locator.DashBoardPage;
-            Animation = new MoveAnimation() { PositionIn = Renvetor.ElneLia.Mobile.Core.Enums.MoveAnimationOptions.Right, PositionOut = Renvetor.ElneLia.Mobile.Core.Enums.MoveAnimationOptions.Right };
+            Animation = new MoveAnimation() { PositionIn = MoveAnimationOptions.Right, PositionOut = MoveAnimationOptions.Right };
+        }
+
+        public EventHandler CloseButtonEventHandler { get; set; }
+
+        private void CloseButton_Clicked(object sender, EventArgs e)
+        {
+            CloseButtonEventHandler?.Invoke(this, e);
+        }
+
+        private void ScrollVw_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (DeviceInfo.Platform == DevicePlatform.iOS)
+            {
+                ScrollVw?.InvalidateMeasure();
+            }
         }
     }

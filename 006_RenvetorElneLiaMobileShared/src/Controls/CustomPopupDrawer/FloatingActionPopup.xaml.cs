@@ -2,10 +2,8 @@ using Renvetor.ELLETEC.Mobile.Core.Pages;
 using Renvetor.ELLETEC.Mobile.Core.Animations;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using System.Collections.Generic;
-using Renvetor.ElneLia.Mobile.Core.Enums;
 using System.Windows.Input;
 using System.Linq;
-using Renvetor.ElneLia.Mobile.Core.Models;
 
 namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer;
 
@@ -17,7 +15,6 @@ using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Graphics;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-[XamlFilePath("Controls/CustomPopupDrawer/FloatingActionPopup.xaml")]
 public partial class FloatingActionPopup : PopupPage
 {
 	#region Bindable Properties Region

@@ -1,6 +1,5 @@
 using Renvetor.ELLETEC.Mobile.Core.Animations;
 using Renvetor.ELLETEC.Mobile.Core.Pages;
-using Renvetor.ElneLia.Mobile.Core.Enums;
 using Rectangle = System.Drawing.Rectangle;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;

@@ -39,6 +39,8 @@ namespace Renvetor.ELLETEC.Mobile.Core.Interfaces
 
         Task<object> ShowFullMessage(string fullmsg);
 
+        Task<object> ShowAppRatingView();
+
         Task<object> ShowFilterView();
 
         Task<string> ShowTeamsEditContactAlertPopup(string titleText, bool emailReadOnly, bool mobileReadOnly, string cancelButtonText, string okButtonText);

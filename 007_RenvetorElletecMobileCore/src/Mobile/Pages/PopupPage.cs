@@ -17,6 +17,9 @@ namespace Renvetor.ELLETEC.Mobile.Core.Pages
         public static readonly BindableProperty HasSystemPaddingProperty =
             BindableProperty.Create(nameof(HasSystemPadding), typeof(bool), typeof(PopupPage), true);
 
+        public static readonly BindableProperty IsAnimationEnabledProperty =
+            BindableProperty.Create(nameof(IsAnimationEnabled), typeof(bool), typeof(PopupPage), true);
+
         public static readonly BindableProperty AnimationProperty =
             BindableProperty.Create(nameof(Animation), typeof(MoveAnimation), typeof(PopupPage), null);
 
@@ -55,6 +58,15 @@ namespace Renvetor.ELLETEC.Mobile.Core.Pages
             set => SetValue(HasSystemPaddingProperty, value);
         }
 
+        /// <summary>
+        /// Whether the popup moves in and out with its <see cref="Animation"/>.
+        /// </summary>
+        public bool IsAnimationEnabled
+        {
+            get => (bool)GetValue(IsAnimationEnabledProperty);
+            set => SetValue(IsAnimationEnabledProperty, value);
+        }
+
         public MoveAnimation Animation
         {
             get => (MoveAnimation)GetValue(AnimationProperty);
@@ -84,12 +96,12 @@ namespace Renvetor.ELLETEC.Mobile.Core.Pages
 
         internal Task AppearingAnimation()
         {
-            return Animation?.Appearing(Content, this) ?? Task.CompletedTask;
+            return IsAnimationEnabled ? Animation?.Appearing(Content, this) ?? Task.CompletedTask : Task.CompletedTask;
         }
 
         internal Task DisappearingAnimation()
         {
-            return Animation?.Disappearing(Content, this) ?? Task.CompletedTask;
+            return IsAnimationEnabled ? Animation?.Disappearing(Content, this) ?? Task.CompletedTask : Task.CompletedTask;
         }
     }
 }
