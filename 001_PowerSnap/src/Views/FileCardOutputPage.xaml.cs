@@ -13,6 +13,7 @@ public partial class FileCardOutputPage : BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        (BindingContext as FileCardOutputPageViewModel)?.OnPageLoad();
+        if (!IsPopupChange)
+            (BindingContext as FileCardOutputPageViewModel)?.OnPageLoad();
     }
 }

@@ -13,12 +13,14 @@ public partial class NotificationSettingsPage : BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        (BindingContext as NotificationSettingsPageViewModel)?.OnPageLoad();
+        if (!IsPopupChange)
+            (BindingContext as NotificationSettingsPageViewModel)?.OnPageLoad();
     }
 
     protected override void OnDisappearing()
     {
         base.OnDisappearing();
-        (BindingContext as NotificationSettingsPageViewModel)?.OnPageUnLoad();
+        if (!IsPopupChange)
+            (BindingContext as NotificationSettingsPageViewModel)?.OnPageUnLoad();
     }
 }

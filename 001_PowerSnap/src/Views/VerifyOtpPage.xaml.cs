@@ -13,6 +13,7 @@ public partial class VerifyOtpPage : BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        (BindingContext as VerifyOtpPageViewModel)?.OnPageLoad();
+        if (!IsPopupChange)
+            (BindingContext as VerifyOtpPageViewModel)?.OnPageLoad();
     }
 }
