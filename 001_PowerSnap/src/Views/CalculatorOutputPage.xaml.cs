@@ -28,7 +28,8 @@ public partial class CalculatorOutputPage: BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        _vm.OnPageLoad("CalculatorOutputPage");
+        if (!IsPopupChange)
+            _vm.OnPageLoad("CalculatorOutputPage");
     }
 
     protected override void OnDisappearing()
