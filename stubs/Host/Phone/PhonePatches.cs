@@ -1,0 +1,67 @@
+// Phone stand-in host: the few platform methods that MAUI can't complete without a platform, answered by the phone:
+// permission checks and requests come back granted, alerts and action sheets go to the line loop, and a picked file
+// opens from the phone's folder.
+using System.Reflection;
+using HarmonyLib;
+using Microsoft.Maui.ApplicationModel;
+
+namespace PowerSnap.Host
+{
+    public static class PhonePatches
+    {
+        public static void Apply()
+        {
+            var harmony = new Harmony("PowerSnap.Host.Phone");
+            var permission = typeof(Permissions.BasePlatformPermission);
+            Patch(harmony, permission.GetMethod(nameof(Permissions.BasePlatformPermission.CheckStatusAsync)), nameof(CheckStatus));
+            Patch(harmony, permission.GetMethod(nameof(Permissions.BasePlatformPermission.RequestAsync)), nameof(Request));
+            Patch(harmony, typeof(Page).GetMethod(nameof(Page.DisplayAlertAsync),
+                new[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(FlowDirection) }), nameof(Alert));
+            Patch(harmony, typeof(Page).GetMethod(nameof(Page.DisplayActionSheetAsync),
+                new[] { typeof(string), typeof(string), typeof(string), typeof(FlowDirection), typeof(string[]) }), nameof(ActionSheet));
+            Patch(harmony, typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic), nameof(OpenRead));
+        }
+
+        private static void Patch(Harmony harmony, MethodInfo original, string prefix)
+        {
+            harmony.Patch(original, prefix: new HarmonyMethod(typeof(PhonePatches).GetMethod(prefix, BindingFlags.Static | BindingFlags.NonPublic)));
+        }
+
+        private static bool CheckStatus(ref Task<PermissionStatus> __result)
+        {
+            __result = Task.FromResult(PermissionStatus.Granted);
+            return false;
+        }
+
+        private static bool Request(object __instance, ref Task<PermissionStatus> __result)
+        {
+            Phone.Print($"permission: {__instance.GetType().Name} granted");
+            __result = Task.FromResult(PermissionStatus.Granted);
+            return false;
+        }
+
+        private static bool Alert(string title, string message, string accept, string cancel, ref Task<bool> __result)
+        {
+            var buttons = accept == null ? $"[{cancel}]" : $"[{accept}] [{cancel}]";
+            __result = Phone.Ask($"alert: {title}\n  {message}\n  {buttons}")
+                .ContinueWith(answer => accept != null && string.Equals(answer.Result, accept, StringComparison.OrdinalIgnoreCase),
+                    TaskScheduler.Default);
+            return false;
+        }
+
+        private static bool ActionSheet(string title, string cancel, string destruction, string[] buttons, ref Task<string> __result)
+        {
+            var choices = new[] { destruction }.Concat(buttons ?? new string[0]).Append(cancel).Where(b => b != null).ToArray();
+            __result = Phone.Ask($"action sheet: {title}\n  {string.Join(" ", choices.Select(c => $"[{c}]"))}")
+                .ContinueWith(answer => choices.FirstOrDefault(c => string.Equals(c, answer.Result, StringComparison.OrdinalIgnoreCase)) ?? cancel,
+                    TaskScheduler.Default);
+            return false;
+        }
+
+        private static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
+        {
+            __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
+            return false;
+        }
+    }
+}
