@@ -93,21 +93,6 @@ namespace PowerSnap.Host
             }
         }
 
-        /// <summary>
-        /// Creates the app's window as the platform does when the activity starts, and tells the window it was created
-        /// and activated (which starts the app).
-        /// </summary>
-        public static IWindow OpenWindow(IApplication application, IServiceProvider services)
-        {
-            return Run(() =>
-            {
-                var window = application.CreateWindow(new ActivationState(new MauiContext(services)));
-                window.Created();
-                window.Activated();
-                return window;
-            });
-        }
-
         /// <summary>Runs a function on the phone's main thread and returns its result.</summary>
         public static T Run<T>(Func<T> function)
         {
@@ -162,7 +147,7 @@ namespace PowerSnap.Host
                 else
                     Run(() => LineCommands.Execute(line));
                 WaitUntilStill();
-                return TakePrinted();
+                return Printed();
             }
         }
 
@@ -194,7 +179,8 @@ namespace PowerSnap.Host
             return pending.Task;
         }
 
-        private static string TakePrinted()
+        /// <summary>Returns and forgets the text printed since the last command.</summary>
+        public static string Printed()
         {
             lock (_printed)
             {
