@@ -9,7 +9,7 @@ namespace PowerSnap.Host
     /// </summary>
     public class PhoneDispatcher : IDispatcher, IDispatcherProvider
     {
-        private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        private readonly BlockingCollection<(Action Action, bool IsWork)> _queue = new BlockingCollection<(Action, bool)>();
         private readonly Thread _thread;
         private int _busy;
         private long _lastActivity = Environment.TickCount64;
@@ -33,8 +33,14 @@ namespace PowerSnap.Host
 
         public bool Dispatch(Action action)
         {
-            _queue.Add(action);
+            _queue.Add((action, true));
             return true;
+        }
+
+        /// <summary>Queues a timer's tick, which doesn't count as the app being at work.</summary>
+        public void DispatchTick(Action tick)
+        {
+            _queue.Add((tick, false));
         }
 
         public bool DispatchDelayed(TimeSpan delay, Action action)
@@ -61,7 +67,7 @@ namespace PowerSnap.Host
         private void Loop()
         {
             SynchronizationContext.SetSynchronizationContext(Context);
-            foreach (var action in _queue.GetConsumingEnumerable())
+            foreach (var (action, isWork) in _queue.GetConsumingEnumerable())
             {
                 Interlocked.Increment(ref _busy);
                 try
@@ -74,7 +80,8 @@ namespace PowerSnap.Host
                 }
                 finally
                 {
-                    Interlocked.Exchange(ref _lastActivity, Environment.TickCount64);
+                    if (isWork)
+                        Interlocked.Exchange(ref _lastActivity, Environment.TickCount64);
                     Interlocked.Decrement(ref _busy);
                 }
             }

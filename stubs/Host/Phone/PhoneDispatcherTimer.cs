@@ -23,7 +23,7 @@ namespace PowerSnap.Host
         {
             Stop();
             var period = IsRepeating ? Interval : Timeout.InfiniteTimeSpan;
-            _timer = new Timer(_ => _dispatcher.Dispatch(OnTick), null, Interval, period);
+            _timer = new Timer(_ => _dispatcher.DispatchTick(OnTick), null, Interval, period);
         }
 
         public void Stop()
