@@ -27,6 +27,9 @@ namespace PowerSnap.Host
                 var instrumentation = new Instrumentation();
                 var application = Instrumentation.NewApplication(typeof(MainApplication), Android.App.Application.Context);
                 instrumentation.CallApplicationOnCreate(application);
+                var app = IPlatformApplication.Current.Application;
+                if (app.Handler == null)
+                    app.Handler = new PhoneApplicationHandler(IPlatformApplication.Current.Services);
                 var activity = instrumentation.NewActivity(typeof(MainActivity), application, new Intent(application, typeof(MainActivity)) { Action = "android.intent.action.MAIN" });
                 instrumentation.CallActivityOnCreate(activity, null);
                 ((IWindow)Microsoft.Maui.Controls.Application.Current.Windows[0]).Activated();
