@@ -110,8 +110,8 @@ namespace PowerSnap.Host
                 {
                     if (element is Label label && !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString()))
                         Phone.Print($"    text: {label.Text ?? label.FormattedText?.ToString()}");
-                    else if (element is Button button)
-                        Phone.Print($"    button: [{button.Text}]{(string.IsNullOrEmpty(button.StyleId) ? "" : " " + button.StyleId)}");
+                    else if (element is Button || (element is View view && Tappable(view)))
+                        Phone.Print($"    button: [{Describe((View)element)}]");
                 }
             }
         }
@@ -148,15 +148,38 @@ namespace PowerSnap.Host
                 command.Execute(argument);
                 return;
             }
-            // A button of a popup or of a page without a view model, by its x:Name or its text.
-            var button = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as IButtonController
-                ?? page?.GetVisualTreeDescendants().OfType<Button>().FirstOrDefault(b => string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase));
-            if (button != null)
+            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text.
+            var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
+            var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
+                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase));
+            if (view is IButtonController button)
             {
                 button.SendClicked();
                 return;
             }
+            var recognizer = view?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+            if (recognizer != null)
+            {
+                typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(recognizer, new object[] { view, null });
+                return;
+            }
             Phone.Print($"tap: no command or button {name}");
+        }
+
+        private static bool Tappable(View view)
+        {
+            return view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+        }
+
+        /// <summary>A button's text, else a view's x:Name, else the first text inside it.</summary>
+        private static string Describe(View view)
+        {
+            if (view is Button button && !string.IsNullOrEmpty(button.Text))
+                return button.Text;
+            if (!string.IsNullOrEmpty(view.StyleId))
+                return view.StyleId;
+            return view.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? view.GetType().Name;
         }
 
         private static void Watch(Task task, string what)
