@@ -30,7 +30,8 @@ namespace PowerSnap.Host
                 var app = IPlatformApplication.Current.Application;
                 if (app.Handler == null)
                     app.Handler = new PhoneApplicationHandler(IPlatformApplication.Current.Services);
-                var activity = instrumentation.NewActivity(typeof(MainActivity), application, new Intent(application, typeof(MainActivity)) { Action = "android.intent.action.MAIN" });
+                var launcher = new Intent(application, typeof(MainActivity)) { Action = "android.intent.action.MAIN" };
+                var activity = instrumentation.NewActivity(typeof(MainActivity), application, launcher);
                 instrumentation.CallActivityOnCreate(activity, null);
                 ((IWindow)Microsoft.Maui.Controls.Application.Current.Windows[0]).Activated();
                 LineCommands.Execute("page");

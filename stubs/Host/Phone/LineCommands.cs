@@ -53,7 +53,7 @@ namespace PowerSnap.Host
         }
 
         /// <summary>The page on screen: the top modal page or popup first, else the page the shell or navigation shows.</summary>
-        public static Page CurrentPage()
+        private static Page CurrentPage()
         {
             var window = Application.Current?.Windows.FirstOrDefault();
             var root = window?.Page;

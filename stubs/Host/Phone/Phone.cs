@@ -19,25 +19,15 @@ namespace PowerSnap.Host
         private static TaskCompletionSource<string> _pendingAlert;
         private static int _requestsInFlight;
         private static long _lastRequestEnd;
-        private static ActivityListener _network;
-
-        /// <summary>The phone's main thread.</summary>
-        public static PhoneDispatcher Dispatcher { get; private set; }
-
-        /// <summary>The phone's folder: app data, cache, pictures, preferences.</summary>
-        public static string Folder { get; private set; }
+        private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(500);
+        private static readonly TimeSpan MaxWait = TimeSpan.FromSeconds(60);
+        private static PhoneDispatcher _dispatcher;
 
         /// <summary>Answers for alerts and action sheets, taken in turn before any line is waited for (for tests).</summary>
         public static ConcurrentQueue<string> Answers { get; } = new ConcurrentQueue<string>();
 
         /// <summary>Where printed text also goes as it comes (the console for the host program).</summary>
         public static TextWriter Echo { get; set; }
-
-        /// <summary>How long the app must be still (no work on the main thread, no request open) before a command returns.</summary>
-        public static TimeSpan Quiet { get; set; } = TimeSpan.FromMilliseconds(500);
-
-        /// <summary>The longest a command waits for the app to become still.</summary>
-        public static TimeSpan MaxWait { get; set; } = TimeSpan.FromSeconds(60);
 
         /// <summary>
         /// Sets up the phone once: the main thread, the device services, the patches that answer permissions and alerts.
@@ -47,19 +37,19 @@ namespace PowerSnap.Host
         {
             lock (_lock)
             {
-                if (Dispatcher != null)
+                if (_dispatcher != null)
                     return;
-                Dispatcher = new PhoneDispatcher();
-                DispatcherProvider.SetCurrent(Dispatcher);
+                _dispatcher = new PhoneDispatcher();
+                DispatcherProvider.SetCurrent(_dispatcher);
                 typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)
-                    .Invoke(null, new object[] { (Func<bool>)(() => !Dispatcher.IsDispatchRequired), (Action<Action>)(a => Dispatcher.Dispatch(a)) });
+                    .Invoke(null, new object[] { (Func<bool>)(() => !_dispatcher.IsDispatchRequired), (Action<Action>)(a => _dispatcher.Dispatch(a)) });
 
-                Folder = Environment.GetEnvironmentVariable("POWERSNAP_PHONE_DIR");
-                if (string.IsNullOrEmpty(Folder))
-                    Folder = Path.Combine(Path.GetTempPath(), "powersnap-phone-" + Guid.NewGuid().ToString("N"));
-                var fileSystem = new PhoneFileSystem(Folder);
+                var folder = Environment.GetEnvironmentVariable("POWERSNAP_PHONE_DIR");
+                if (string.IsNullOrEmpty(folder))
+                    folder = Path.Combine(Path.GetTempPath(), "powersnap-phone-" + Guid.NewGuid().ToString("N"));
+                var fileSystem = new PhoneFileSystem(folder);
                 var launcher = new PhoneLauncher();
-                var picker = new PhonePicker(Path.Combine(Folder, "Pictures"));
+                var picker = new PhonePicker(Path.Combine(folder, "Pictures"));
                 SetService(typeof(DeviceInfo), new PhoneDeviceInfo());
                 SetService(typeof(DeviceDisplay), new PhoneDeviceDisplay());
                 SetService(typeof(AppInfo), new PhoneAppInfo());
@@ -78,7 +68,8 @@ namespace PowerSnap.Host
                 SetService(typeof(FilePicker), picker);
                 PhonePatches.Apply();
 
-                _network = new ActivityListener
+                // Requests in flight, so that a command waits for the app's calls to the server.
+                ActivitySource.AddActivityListener(new ActivityListener
                 {
                     ShouldListenTo = source => source.Name == "System.Net.Http",
                     Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.PropagationData,
@@ -88,20 +79,19 @@ namespace PowerSnap.Host
                         Interlocked.Exchange(ref _lastRequestEnd, Environment.TickCount64);
                         Interlocked.Decrement(ref _requestsInFlight);
                     }
-                };
-                ActivitySource.AddActivityListener(_network);
+                });
             }
         }
 
         /// <summary>Runs a function on the phone's main thread and returns its result.</summary>
         public static T Run<T>(Func<T> function)
         {
-            if (!Dispatcher.IsDispatchRequired)
+            if (!_dispatcher.IsDispatchRequired)
                 return function();
             T result = default;
             Exception error = null;
             using var done = new ManualResetEventSlim();
-            Dispatcher.Dispatch(() =>
+            _dispatcher.Dispatch(() =>
             {
                 try
                 {
@@ -151,12 +141,6 @@ namespace PowerSnap.Host
             }
         }
 
-        /// <summary>The page on screen: the top modal page or popup first, else the page the shell or navigation shows.</summary>
-        public static Page CurrentPage()
-        {
-            return Run(LineCommands.CurrentPage);
-        }
-
         /// <summary>Prints a line as the phone's screen or another app would show it.</summary>
         public static void Print(string text)
         {
@@ -196,14 +180,14 @@ namespace PowerSnap.Host
             var quiet = (long)Quiet.TotalMilliseconds;
             while (Environment.TickCount64 < deadline)
             {
-                if (Dispatcher.IsBusy || Volatile.Read(ref _requestsInFlight) > 0)
+                if (_dispatcher.IsBusy || Volatile.Read(ref _requestsInFlight) > 0)
                 {
                     Thread.Sleep(20);
                     continue;
                 }
                 if (Volatile.Read(ref _pendingAlert) != null)
                     return;
-                if (Dispatcher.IdleMilliseconds >= quiet && Environment.TickCount64 - Interlocked.Read(ref _lastRequestEnd) >= quiet)
+                if (_dispatcher.IdleMilliseconds >= quiet && Environment.TickCount64 - Interlocked.Read(ref _lastRequestEnd) >= quiet)
                     return;
                 Thread.Sleep(20);
             }

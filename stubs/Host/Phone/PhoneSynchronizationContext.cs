@@ -15,28 +15,6 @@ namespace PowerSnap.Host
             _dispatcher.Dispatch(() => d(state));
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (!_dispatcher.IsDispatchRequired)
-            {
-                d(state);
-                return;
-            }
-            using var done = new ManualResetEventSlim();
-            _dispatcher.Dispatch(() =>
-            {
-                try
-                {
-                    d(state);
-                }
-                finally
-                {
-                    done.Set();
-                }
-            });
-            done.Wait();
-        }
-
         public override SynchronizationContext CreateCopy()
         {
             return this;
