@@ -6,12 +6,14 @@ namespace PowerSnap.StandInServer;
 public class ServerState
 {
     int _nextUser = 1000;
+    int _nextInvite = 500;
 
     public ServerState()
     {
         var companies = Seed("companies.json");
         AppInfo = companies["AppInfo"].AsObject();
         Companies = companies["Companies"].AsArray().Select(c => c.AsObject()).ToList();
+        Files = Seed("files.json").AsArray().Select(f => f.AsObject()).ToList();
     }
 
     /// <summary>
@@ -47,6 +49,42 @@ public class ServerState
 
     public List<SavedQuote> Quotes { get; } = new();
 
+    public Dictionary<string, JsonArray> NotificationSettings { get; } = new();
+
+    public List<JsonObject> Feedback { get; } = new();
+
+    /// <summary>
+    /// The last app rating of each user ({"Score","CreatedDate"}).
+    /// </summary>
+    public Dictionary<string, JsonObject> Ratings { get; } = new();
+
+    /// <summary>
+    /// Title orders ("files") from Data/files.json, each of the agent with AgentPhone, with its documents, contacts and messages.
+    /// </summary>
+    public List<JsonObject> Files { get; }
+
+    public List<TeamInvite> Invites { get; } = new();
+
+    /// <summary>
+    /// Access tokens the sign-in stand-in issued, with the time each runs out.
+    /// </summary>
+    public Dictionary<string, DateTime> AccessTokens { get; } = new();
+
+    /// <summary>
+    /// The subject (sub claim) of each email that signed in, by Req.Key(email).
+    /// </summary>
+    public Dictionary<string, string> Subjects { get; } = new();
+
+    /// <summary>
+    /// When an agent last viewed a tab of a file, by "{phone}|{orderRef}|{tab}".
+    /// </summary>
+    public Dictionary<string, DateTime> Viewed { get; } = new();
+
+    /// <summary>
+    /// Orders sent by SaveBotOrder, by conversation id (the body as sent, the file itself left out).
+    /// </summary>
+    public Dictionary<string, JsonObject> BotOrders { get; } = new();
+
     public static JsonNode Seed(string file)
     {
         using var stream = typeof(ServerState).Assembly.GetManifestResourceStream("Data." + file);
@@ -55,9 +93,30 @@ public class ServerState
 
     public string NewUserId() => (++_nextUser).ToString();
 
+    public int NextInviteId() => Interlocked.Increment(ref _nextInvite);
+
+    /// <summary>
+    /// True when the request carries an access token the sign-in stand-in issued and that hasn't run out
+    /// ("Authorization: {type} {token}").
+    /// </summary>
+    public bool SignedIn(HttpRequest http)
+    {
+        var token = http.Headers.Authorization.ToString().Split(' ', StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
+        lock (Lock)
+        {
+            return token != null && AccessTokens.TryGetValue(token, out var expires) && expires > DateTime.UtcNow;
+        }
+    }
+
     public JsonObject Company(string codeOrGuid) =>
         Companies.FirstOrDefault(c => string.Equals(Req.Str(c, "CompanyCode"), codeOrGuid, StringComparison.OrdinalIgnoreCase)
             || string.Equals(Req.Str(c, "CompanyGUID"), codeOrGuid, StringComparison.OrdinalIgnoreCase));
+
+    public List<JsonObject> FilesOf(string phone) => Files.Where(f => Req.Key(Req.Str(f, "AgentPhone")) == Req.Key(phone)).ToList();
+
+    public JsonObject File(string orderRefNum) => Files.FirstOrDefault(f => Req.Str(f, "OrderRefNum") == orderRefNum);
+
+    public int FileId(string orderRefNum) => File(orderRefNum)?["FileId"]?.GetValue<int>() ?? 0;
 
     public JsonObject User(string userId) => userId != null && Users.TryGetValue(userId, out var user) ? user : null;
 

@@ -25,6 +25,12 @@ public static class StandInServer
         AddressEndpoints.Map(app, api, state);
         CalculatorEndpoints.Map(api, state);
         QuoteEndpoints.Map(api, state);
+        MailEndpoints.Map(api, state);
+        SettingsEndpoints.Map(app, api, state);
+        TeamsEndpoints.Map(api, state);
+        IdentityEndpoints.Map(app, api, state);
+        FileEndpoints.Map(api, state);
+        BotEndpoints.Map(app, api, state);
         return app;
     }
 

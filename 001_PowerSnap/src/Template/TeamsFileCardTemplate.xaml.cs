@@ -4,6 +4,7 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using PowerSnap.Controls;
 using Renvetor.ElneLia.Mobile.Shared.Controls;
+using CustomFrame = PowerSnap.Controls.CustomFrame;
 using System;
 using System.Collections.Generic;
 
@@ -314,6 +315,6 @@ public partial class TeamsFileCardTemplate : ContentView
 
     private static object GetResource(string key)
     {
-        return Application.Current.Resources.TryGetValue(key, out var value) ? value : null;
+        return Application.Current.Resources.TryGetValue(key, out var value) ? (value is OnPlatform<string> onPlatform ? (string)onPlatform : value) : null;
     }
 }

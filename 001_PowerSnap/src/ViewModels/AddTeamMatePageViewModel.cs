@@ -6,17 +6,18 @@ using CommunityToolkit.Mvvm.Messaging;
 using System.Text.RegularExpressions;
 using Renvetor.ELLETEC.Core.Common.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
-using Renvetor.ELLETEC.Mobile.Core.ViewModels;
 using PowerSnap.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
+using Contact = Renvetor.ElneLia.Mobile.Models.Models.Contact;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using static PowerSnap.Helpers.AppStorageHelper;
 using static MoreLinq.Extensions.ForEachExtension;
 using Renvetor.ELLETEC.Core.Common;
+using PowerSnap.Platforms;
 
 #if ANDROID
 using PowerSnap.Droid.Helpers;
@@ -424,7 +425,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             _fileChecked = value;
             if (_fileChecked && StepCurrentView == "StepI")
             {
-                AppSpinner.ShowLoading(message: false);
+                AppSpinner.ShowLoading(false);
                 _ = GetFiles();
                 NextButtonEnabled = FileChecked && PropertyCount > 0;
             }
@@ -1180,7 +1181,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             if (isClosed.Equals("Close") && (SelectedTeamMateDatesValue != _services.AppCache.State.SelectedTeamMateDatesValue
                                                 || SelectedTeamMateFilesValue != _services.AppCache.State.SelectedTeamMateFilesValue))
             {
-                AppSpinner.ShowLoading(message: false);
+                AppSpinner.ShowLoading(false);
 
                 await AppStorageHelper.SaveTeamsSelectedFiltervalue(_services
                                                                     , SelectedTeamMateFilesValue
@@ -1379,21 +1380,21 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             // Calling the combined endpoint to get the sliced files, with statuses Open (combines open and applied), Closed (combines closed and completed), Cancelled
             
             //Issue fix with populating files which have handle files
-            var fileResponse = await _services.FileService.GetCombinedFiles(selectedFileScale: _services.AppCache.State.SelectedTeamMateFilesValue,
-                                                                              selectedTimeline: _services.AppCache.State.SelectedTeamMateDatesValue,
-                                                                              fromPastDeals: false,
+            var fileResponse = await _services.FileService.GetCombinedFiles(status: _services.AppCache.State.SelectedTeamMateFilesValue,
+                                                                              period: _services.AppCache.State.SelectedTeamMateDatesValue,
+                                                                              isShared: false,
                                                                               accessToken: _services.AppCache.State.AuthInfo.AccessToken,
                                                                               tenantType: _services.AppCache.State.CurrentTenantDetails.TenantType,
-                                                                              _services.AppCache.State.UserInfo);
+                                                                              _services.AppCache.State.UserInfo, null);
             
             if (fileResponse.Data.Item1 == null)
             {
-                fileResponse = await _services.FileService.GetCombinedFiles(selectedFileScale: _services.AppCache.State.SelectedTeamMateFilesValue,
-                                                                                  selectedTimeline: _services.AppCache.State.SelectedTeamMateDatesValue,
-                                                                                  fromPastDeals: false,
+                fileResponse = await _services.FileService.GetCombinedFiles(status: _services.AppCache.State.SelectedTeamMateFilesValue,
+                                                                                  period: _services.AppCache.State.SelectedTeamMateDatesValue,
+                                                                                  isShared: false,
                                                                                   accessToken: _services.AppCache.State.AuthInfo.AccessToken,
                                                                                   tenantType: _services.AppCache.State.CurrentTenantDetails.TenantType,
-                                                                                  _services.AppCache.State.UserInfo);
+                                                                                  _services.AppCache.State.UserInfo, null);
 
             }
 
@@ -1550,7 +1551,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
 
     private async Task NextButtonTapped()
     {
-        AppSpinner.ShowLoading(message: false);
+        AppSpinner.ShowLoading(false);
 
         switch (StepCurrentView)
         {
@@ -1712,7 +1713,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                 }
                 teammatesInviteRequest.PropertyInfo = proplist;
             }
-            AppSpinner.ShowLoading(message: false);
+            AppSpinner.ShowLoading(false);
 
             var response = await _services.TeamsService.TeamAgentInvite(teammatesInviteRequest,
                                                                          App.DeviceDensity,
@@ -1775,7 +1776,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
 
     private async Task GoToPreviousPageTapped()
     {
-        AppSpinner.ShowLoading(message: false);
+        AppSpinner.ShowLoading(false);
 
         switch (StepCurrentView)
         {
@@ -1799,7 +1800,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                     {
                         return;
                     }
-                    AppSpinner.ShowLoading(message: false);
+                    AppSpinner.ShowLoading(false);
                 }
                 InviteContact = new();
                 InviteContactList = new();
@@ -1871,7 +1872,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             {
                 return;
             }
-            AppSpinner.ShowLoading(message: false);
+            AppSpinner.ShowLoading(false);
             PropertyCount = 0;
         }
         CollectionList?.ForEach(x => x.IsSelected = false);
@@ -1999,7 +2000,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
     {
         try
         {
-            AppSpinner.ShowLoading(message: false);
+            AppSpinner.ShowLoading(false);
 
             if (EmailContactList == null)
             {
@@ -2017,7 +2018,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                 });
                 if (selectedOption is string)
                     return;
-                AppSpinner.ShowLoading(message: false);
+                AppSpinner.ShowLoading(false);
                 var selectedContact = (selectedOption as List<EmailContactModel>).Where(x => x.IsSelected).ToList();
                 List<string> emails = selectedContact[0].EmailIdOrPhoneNumber.Where(x => x.Contains('@')).ToList();
                 for (int i = 0; i < emails.Count; i++)
@@ -2347,7 +2348,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                 await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Mobile number matches your profile. Self invitations not allowed.", "Ok");
                 return;
             }
-            AppSpinner.ShowLoading(message: false);
+            AppSpinner.ShowLoading(false);
 
             // Call to API check for valid email id and phone.   Invite: Valid - Pending, Invalid - Invalid Status  Response Message should be shown with OK
             var validateAgentAccessRequest = new TeamsValidateAgentAccessRequest
@@ -2443,6 +2444,20 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
         }
     }
 
+    /// <summary>The step (StepI, StepII or StepIII) to return to after a sign-in or a one-time code.</summary>
+    public string AddteamMateLastScreen { get; set; }
+
+    /// <summary>The Teams tab (Full Access or File Level) the invite is for.</summary>
+    public string TeamsSelectedTab { get; set; }
+
+    /// <summary>
+    /// After the one-time code the flow comes back to this page, which reopens the remembered step.
+    /// </summary>
+    private void TeamScreenNavigation()
+    {
+        LastVisitedPage = "AddTeamMate";
+    }
+
     private async Task TokenExpiredNavigation()
     {
         var authState = AuthManager.GetAuthState();
@@ -2459,7 +2474,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                         && bioMetricStatus == BiometricStatus.Allowed
                             && _services.AppCache.State.BiometricSkipped)
             {
-                AppSpinner.ShowLoading(message: false);
+                AppSpinner.ShowLoading(false);
                 await RefreshTokenUsingBiometric(_services);
                 AppSpinner.HideLoading();
             }

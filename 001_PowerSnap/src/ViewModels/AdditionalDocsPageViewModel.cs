@@ -4,14 +4,12 @@ using Microsoft.Maui.Controls.Shapes;
 using MoreLinq;
 using Renvetor.ELLETEC.Core.Common.Helpers;
 using Renvetor.ELLETEC.Core.Model;
-using Renvetor.ELLETEC.Mobile.Core.Extensions;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Interfaces;
 using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
-using Renvetor.ElneLia.Mobile.Models.Models.MLSModels.Properties;
 using System.Collections.ObjectModel;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -22,7 +20,7 @@ using Microsoft.Maui.Platform;
 using Application = Microsoft.Maui.Controls.Application;
 using Command = Microsoft.Maui.Controls.Command;
 using Contact = Renvetor.ElneLia.Mobile.Models.Models.Contact;
-#if __ANDROID__
+#if !__IOS__
 using Android.App;
 using PowerSnap.Platforms;
 #elif __IOS__ || MACCATALYST
@@ -582,7 +580,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
         else
         {
             ChipText = string.Empty;
-            await AppPopupInputService.ShowMessageOkAlertPopup("Limit Exceeds", "Limit ten emails only", "OK", onDismiss: true);
+            await AppPopupInputService.ShowMessageOkAlertPopup("Limit Exceeds", "Limit ten emails only", "OK", isAnimationEnabled: true);
         }
     }
 
@@ -642,7 +640,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
         else
         {
             SelectedContactList = _emailConcatList.Count == 0 ? _selectedEnteredEmailList : _emailConcatList;
-            await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Limit ten emails only", "OK", onDismiss: true);
+            await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Limit ten emails only", "OK", isAnimationEnabled: true);
         }
 
         return SelectedContactList;
@@ -745,7 +743,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                     App.CurrentEntry?.Unfocus();
                 }
                 IsClickedOnLoadContacts = true;
-#if __ANDROID__
+#if !__IOS__
                 ContactServiceDroid contactStatus = new ContactServiceDroid();
                 var hasPermission = await contactStatus.CheckContactPermissionStatus();
 #elif __IOS__
@@ -758,7 +756,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                         if (_displayNoSystemPopUp)
                         {
                             await AppPopupInputService.ShowMessageOkAlertPopup
-                                ("Access Denied!", "You have denied access contact permissions earlier. Please navigate to app settings and enable it", "OK", onDismiss: true);
+                                ("Access Denied!", "You have denied access contact permissions earlier. Please navigate to app settings and enable it", "OK", isAnimationEnabled: true);
                         }
                     }
                     DisplayNosysPopUp();
@@ -768,7 +766,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                     AppSpinner.ShowLoading();
 
                 
-#if __ANDROID__
+#if !__IOS__
 
 
                 var contactList = await contactStatus.RetrieveContactsAsync();
@@ -874,7 +872,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
             if (sentResult.Data)
             {
                 recipientLists = Regex.Replace(emailItems, ";", "\n", RegexOptions.None, TimeSpan.FromMilliseconds(100));
-                await AppPopupInputService.ShowMessageOkAlertPopup("Document Shared!", "Email has been sent to    \n" + recipientLists, "Exit", onDismiss: true);
+                await AppPopupInputService.ShowMessageOkAlertPopup("Document Shared!", "Email has been sent to    \n" + recipientLists, "Exit", isAnimationEnabled: true);
                 await ThreadingHelpers.InvokeOnMainThreadAsync(async () =>
                 {
                     await AppNavigationService.GoBackAsync(true);
@@ -910,7 +908,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                     {
                         IsMailToValid = false;
                         await AppPopupInputService.ShowMessageOkAlertPopup("Alert",
-                            "Please make sure all email addresses are valid.", "OK", onDismiss: true);
+                            "Please make sure all email addresses are valid.", "OK", isAnimationEnabled: true);
                         return false;
                     }
                 }

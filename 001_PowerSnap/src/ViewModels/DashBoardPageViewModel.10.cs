@@ -10,8 +10,6 @@ namespace PowerSnap.ViewModels
     using Renvetor.ELLETEC.Core.Model;
     using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
     using Renvetor.ELLETEC.Mobile.Core.Pages;
-    using Renvetor.ELLETEC.Mobile.Core.Services.Response;
-    using Renvetor.ElneLia.Mobile.Core.Actions;
     using Renvetor.ElneLia.Mobile.Core.Helpers;
     using Renvetor.ElneLia.Mobile.Core.Services.Request;
     using Renvetor.ElneLia.Mobile.Core.Services.Response;
@@ -437,7 +435,7 @@ namespace PowerSnap.ViewModels
                     AppStorageHelper.SaveSelectedCompany(this._services, this.CompanyDetails.CompanyName);
                     if (query.TryGetValue(nameof(ResetTabs), out _))
                     {
-                        _ = this.ResetTabs();
+                        this.ResetTabs();
                     }
                 }
             }
@@ -445,14 +443,6 @@ namespace PowerSnap.ViewModels
             {
                 this.HandleUIError(exc, true, ViewModelError.ErrorAction.Ignore);
             }
-        }
-
-        /// <inheritdoc/>
-        public override async Task OnShellNavigatingIn(string sender, ShellNavigatingEventArgs args)
-        {
-            await base.OnShellNavigatingIn(sender, args);
-            var action = this.ResolveAction<ProfileActions>();
-            await action.PerformAsync(vm => { this.ResolveViewModel(vm); });
         }
 
         /// <summary>
@@ -466,11 +456,6 @@ namespace PowerSnap.ViewModels
             vm.CompanyGuid = this.CompanyGuid;
         }
 
-        /// <inheritdoc/>
-        public override async Task OnShellNavigatingOut(string sender, ShellNavigatingEventArgs args)
-        {
-            await base.OnShellNavigatingOut(sender, args);
-        }
         #endregion
     }
 }

@@ -1,34 +1,22 @@
-using Renvetor.ELLETEC.Mobile.Core.Entities;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
-using Renvetor.ELLETEC.Mobile.Core.Util;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ElneLia.Mobile.Helpers;
-using Renvetor.ElneLia.Mobile.Models.Entities;
 using Renvetor.ElneLia.Mobile.Models.Enums;
-using Renvetor.ElneLia.Mobile.Models.Infrastructure;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using System.Collections.ObjectModel;
 using System.Dynamic;
 using System.Windows.Input;
 using MauiApplication = Microsoft.Maui.Controls.Application;
-using PicturePickerMAUI;
 using PowerSnap.Views;
-using PopupPageCoreSample.Popup.Views;
 using CommunityToolkit.Mvvm.Messaging;
-using static Renvetor.ElneLia.Mobile.Core.Services.Interceptors.HttpLoggingOptions;
-using Renvetor.ElneLia.Mobile.Core.Services.Helpers;
 using PowerSnap.Helpers;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
 using IOS = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
 using Microsoft.Maui.Platform;
-using Renvetor.ElneLia.Mobile.Core.Services.Interceptors;
-using Renvetor.ElneLia.Mobile.Core.Util;
 using System.ComponentModel.Design;
-using Renvetor.ElneLia.Mobile.Core.Services.ApiServices;
 using System.Threading.Tasks;
-using Renvetor.ElletecMobile.Core.Security;
 using Renvetor.ElneLia.Mobile.Core.Services;
 using SystemApplication = Microsoft.Maui.Controls.Application;
 
@@ -38,6 +26,40 @@ namespace PowerSnap.ViewModels
     public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
     {
         private readonly int collectionsize = 20;
+
+        // Backing fields of the properties below.
+        private TeamsPendingInvite cfx;
+        private CustomDelegateTimerCommand<string> cfy;
+        private CustomDelegateTimerCommand<string> cfz;
+        private CustomDelegateTimerCommand<string> cga;
+        private ObservableCollection<FilterModel> cgb;
+        private ObservableCollection<FilterModel> cgc;
+        private string cgd;
+        private string cge;
+        private bool cgf;
+        private int cgg;
+        private bool cgh;
+        private bool cgi;
+        private string cgj;
+        private CustomDelegateTimerCommand<FileCardListResponse> cgk;
+        private bool cgm;
+        private bool cgn;
+        private ICommand cgo;
+        private bool cgp;
+        private bool cgq;
+        private bool cgr;
+        private int cgs;
+        private double cgu;
+        private double cgv;
+        private double cgw;
+        private string cgy;
+        private bool cgz;
+        private bool cha;
+        private List<FilesSharedInfo> chb;
+        private bool chc;
+        private bool chd;
+        private bool che;
+        private string chf;
 
         public TeamsPendingInvite SelectedPendingInvite
         {
@@ -442,6 +464,11 @@ namespace PowerSnap.ViewModels
         public DashBoardPageViewModel(IPowerSnapApiServices services, IAppSettings appSettings) :
             base(services, appSettings)
         {
+            // The filters start at Today and My Files until the saved ones are read.
+            _selectedDatesValue = ElneLiaStrings.Today;
+            _selectedFilesValue = ElneLiaStrings.MyFiles;
+            IsViewLoading = true;
+            DashBoardViewIsVisible = true;
             try
             {
                 // Quote state and the threshold are reset before the filter lists and commands are
@@ -513,6 +540,7 @@ namespace PowerSnap.ViewModels
             var _currentUriStr = args.Current?.Location?.OriginalString;
 
             await HandleSubscribe(_currentUriStr);
+            await OnNavigatedTo(sender, args);
 
         }
 

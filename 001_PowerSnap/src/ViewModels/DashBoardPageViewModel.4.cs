@@ -1,11 +1,9 @@
 using Microsoft.Maui.Controls;
 using PowerSnap.Helpers;
 using Renvetor.ELLETEC.Core;
-using Renvetor.ELLETEC.Mobile.Core.Extensions;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Pages;
-using Renvetor.ELLETEC.Mobile.Core.Pages._Mopup.Pages;
 using Renvetor.ELLETEC.Mobile.Core.Services;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using Renvetor.ELLETEC.RestClient.Models;
@@ -78,7 +76,7 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
                 AppSpinner.ShowLoading();
             }
 
-            var quotesListResponse = await _services.QuoteService.GetQuotes("list", _services.AppCache.State.UserInfo.UserId, _services.AppCache.State.UserInfo.CompanyCode, QuoteSet);
+            var quotesListResponse = await _services.QuoteService.GetQuotes("list", _services.AppCache.State.UserInfo.UserId, _services.AppCache.State.UserInfo.CompanyCode, QuoteSet, null);
 
             if (quotesListResponse.Status == ServiceStatus.Error)
             {

@@ -1,9 +1,4 @@
-using Mopups.Interfaces;
-using Mopups.Services;
-using PowerSnap.Constants;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
-using Renvetor.ELLETEC.Mobile.Core.Services.Interfaces;
-using Renvetor.ElneLia.Mobile.Core.Services.Requests;
 
 using System.Text.Json;
 using Renvetor.ElneLia.Mobile.Models.Models;
@@ -41,7 +36,7 @@ namespace PowerSnap.ViewModels
                                                                                           (bool)_services.AppCache.State.IsSharedWithMeSelected,
                                                                                               _services.AppCache.State.AuthInfo.AccessToken,
                                                                                               _services.AppCache.State.CurrentTenantDetails.TenantType,
-                                                                                              userInfo: _services.AppCache.State.UserInfo);
+                                                                                              user: _services.AppCache.State.UserInfo);
 
                 if (response.Data.Item1 != null)
                 {
@@ -50,15 +45,15 @@ namespace PowerSnap.ViewModels
                         await HandleInvitesSharedWithMe(response);
 
                     }
-                    else if (response.Data.Item1.Contains("PendingInvites"))
+                    else if (response.Data.Item1.ToString().Contains("PendingInvites"))
                     {
                         TeamsPendingInviteList = new List<TeamsPendingInvite>();
-                        TeamsPendingInviteList = JsonSerializer.Deserialize<ResponseInfo<TeamsPendingInviteList>>(response.Data.Item1).Message.Body.PendingInvites;
+                        TeamsPendingInviteList = JsonSerializer.Deserialize<ResponseInfo<TeamsPendingInviteList>>(response.Data.Item1.ToString()).Message.Body.PendingInvites;
                         await ShowTeamsAccessCodePopup();
                     }
                     else
                     {
-                        var fileResponse = JsonSerializer.Deserialize<ResponseInfo<List<FileCardListResponse>>>(response.Data.Item1).Message.Body;
+                        var fileResponse = JsonSerializer.Deserialize<ResponseInfo<List<FileCardListResponse>>>(response.Data.Item1.ToString()).Message.Body;
                         FileList = SortByStatus(fileResponse);
                         UpdateFileListBadge(fileResponse);
                         CollectionList = new ObservableCollection<FileCardListResponse>(FileList.Take(collectionsize).ToList());

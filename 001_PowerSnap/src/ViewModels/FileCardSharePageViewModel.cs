@@ -1,21 +1,18 @@
 #region using
 
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
 using MoreLinq;
 using PowerSnap.Platforms;
 using PowerSnap.Views;
 using Renvetor.ELLETEC.Core.Common.Helpers;
-using Renvetor.ELLETEC.Core.Enum;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
-using Renvetor.ELLETEC.Mobile.Core.Services.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Enums;
-using Renvetor.ElneLia.Mobile.Core.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Services.Interfaces;
 using Renvetor.ElneLia.Mobile.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
+using Contact = Renvetor.ElneLia.Mobile.Models.Models.Contact;
 using System.Collections.ObjectModel;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
@@ -194,6 +191,46 @@ namespace PowerSnap.ViewModels
                 _isClickedOnLoadContacts = value;
                 RaisePropertyChanged(nameof(IsClickedOnLoadContacts));
             }
+        }
+
+        private bool _isEnableSelectContacts = true;
+        private bool _isAddFiles = true;
+
+        /// <summary>Whether the contact chips take taps; the page turns them off while the chip area opens.</summary>
+        public bool IsEnableSelectContacts
+        {
+            get => _isEnableSelectContacts;
+            set
+            {
+                if (_isEnableSelectContacts == value)
+                    return;
+                _isEnableSelectContacts = value;
+                RaisePropertyChanged(nameof(IsEnableSelectContacts));
+            }
+        }
+
+        /// <summary>Whether files can be attached; the page turns it off while the chip area opens.</summary>
+        public bool IsAddFiles
+        {
+            get => _isAddFiles;
+            set
+            {
+                if (_isAddFiles == value)
+                    return;
+                _isAddFiles = value;
+                RaisePropertyChanged(nameof(IsAddFiles));
+            }
+        }
+
+        /// <summary>
+        /// The page calls this when the selected contacts are shown: the contact loading is over.
+        /// </summary>
+        public void StopSelectProgressStatus()
+        {
+            IsClickedOnLoadContacts = false;
+            IsEnableSelectContacts = true;
+            IsAddFiles = true;
+            AppSpinner.HideLoading();
         }
 
         private CustomDelegateTimerCommand _attachTappedCommand;

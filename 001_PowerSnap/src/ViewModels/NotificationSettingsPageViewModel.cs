@@ -4,8 +4,6 @@ using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using System;
 using System.Collections.Generic;
 using Microsoft.Maui.Controls;
-using Renvetor.ElneLia.Mobile.Core.Infrastructure;
-using Renvetor.ElneLia.Mobile.Core.Constants;
 using MoreLinq;
 using Microsoft.Maui.ApplicationModel;
 using System.Threading.Tasks;
@@ -353,6 +351,9 @@ public class NotificationSettingsPageViewModel : ViewModelBase, IQueryAttributab
         }
         return Task.CompletedTask;
     }
+
+    /// <summary>Whether the device lets the app show notifications, read before each switch changes.</summary>
+    public bool DeviceNotificationSettingsEnabled { get; set; }
 
     private bool _individualSwitchToggled;
     private bool _overAllToggled;

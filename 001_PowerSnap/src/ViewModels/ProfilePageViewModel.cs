@@ -22,16 +22,14 @@ using System.IO;
 using Microsoft.Maui.Graphics.Platform;
 using CommunityToolkit.Maui.Core.Platform;
 using System.Globalization;
-using Renvetor.ElneLia.Mobile.Core.Constants;
 using Renvetor.ElneLia.Mobile.Models.Enums;
 using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 using Renvetor.ELLETEC.Core.Common.Helpers;
-using Renvetor.ElneLia.Mobile.Core.Infrastructure;
+using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
 using Renvetor.ELLETEC.RestClient.Infrastructure;
 using CommunityToolkit.Mvvm.Messaging;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
-using Renvetor.ElneLia.Mobile.Core.Constants.AppMessages;
 namespace PowerSnap.ViewModels
 {
     public class ProfilePageViewModel : ViewModelBase, IQueryAttributable
@@ -543,7 +541,7 @@ namespace PowerSnap.ViewModels
 
                 if (value && !_services.AppCache.State.UserInfo.EmailValidated)
                 {
-                    AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Please verify your E-mail Address", "OK", isCancellable: true);
+                    AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Please verify your E-mail Address", "OK", isAnimationEnabled: true);
                 }
                 else
                 {
@@ -1010,7 +1008,7 @@ namespace PowerSnap.ViewModels
                 {
                     await ShowAppVersionMismatchAlert();
                 }
-                else if (!response.IsOK() || response.Data.ObjUserInfo?.UserInfo?.UserCode == null)
+                else if (!response.IsOK() || response.Data.savedUser?.UserInfo?.UserCode == null)
                 {
                     AppErrorService.AddError(response.ErrorMessage);
                     await AppErrorService.ProcessErrors();
@@ -1019,9 +1017,9 @@ namespace PowerSnap.ViewModels
                 {
                     if (response.IsOK())
                     {
-                        if (response.Data.ObjUserInfo?.UserInfo != null)
+                        if (response.Data.savedUser?.UserInfo != null)
                         {
-                            NewUser = response.Data.ObjUserInfo.UserInfo;
+                            NewUser = response.Data.savedUser.UserInfo;
                             if (_services.AppCache.State.UserInfo?.Phone != NewUser.Phone)
                             {
                                 NewUser.Phone = _services.AppCache.State.UserInfo.Phone;
@@ -1043,14 +1041,14 @@ namespace PowerSnap.ViewModels
                             Email = NewUser.Email;
                             PhoneNumber = NewUser.Phone;
                             (string buyersCommValue, string sellersCommValue, string totalCommValue, string otherCommValue) = await FetchCommissionValue();
-                            _services.AppCache.State.UserInfo.EmailValidated = response.Data.ObjUserInfo.UserInfo.EmailValidated;
+                            _services.AppCache.State.UserInfo.EmailValidated = response.Data.savedUser.UserInfo.EmailValidated;
                             IsCcEmail = _services.AppCache.State.UserInfo.EmailValidated && NewUser.IsCCEmail.Equals("Y");
-                            _services.AppCache.State.UserInfo.Email = response.Data.ObjUserInfo.UserInfo.Email;
-                            AppStorageHelper.SaveEmailValidatedInfo(_services, response.Data.ObjUserInfo.UserInfo.EmailValidatedDateTime, response.Data.ObjUserInfo.UserInfo.EmailValidated);
-                            BuyersCommissionValue = buyersCommValue ?? response.Data.ObjUserInfo.UserInfo.BuyerCommissionValue;
-                            SellersCommissionValue = sellersCommValue ?? response.Data.ObjUserInfo.UserInfo.SellersCommissionValue;
+                            _services.AppCache.State.UserInfo.Email = response.Data.savedUser.UserInfo.Email;
+                            AppStorageHelper.SaveEmailValidatedInfo(_services, response.Data.savedUser.UserInfo.EmailValidatedDateTime, response.Data.savedUser.UserInfo.EmailValidated);
+                            BuyersCommissionValue = buyersCommValue ?? response.Data.savedUser.UserInfo.BuyerCommissionValue;
+                            SellersCommissionValue = sellersCommValue ?? response.Data.savedUser.UserInfo.SellersCommissionValue;
                             TotalCommissionValue = totalCommValue ?? CalculatorDataParser.UpdateTotalCommission(BuyersCommissionValue, SellersCommissionValue);
-                            OthersCommissionValue = otherCommValue ?? response.Data.ObjUserInfo.UserInfo.OtherCommissionValue;
+                            OthersCommissionValue = otherCommValue ?? response.Data.savedUser.UserInfo.OtherCommissionValue;
                             NewUser.BuyerCommissionValue = BuyersCommissionValue;
                             NewUser.SellersCommissionValue = SellersCommissionValue;
                             NewUser.TotalCommisionValue = TotalCommissionValue;
@@ -1141,7 +1139,7 @@ namespace PowerSnap.ViewModels
                 message = ValidateEntry();
                 if (message != null)
                 {
-                    await AppPopupInputService.ShowMessageOkAlertPopup("Alert", message);
+                    await AppPopupInputService.ShowMessageOkAlertPopup("Alert", message, "OK");
                     return;
                 }
                 NewUser.FirstName = FirstName;
@@ -1187,7 +1185,7 @@ namespace PowerSnap.ViewModels
         }
         private async Task NavigateCompanyList()
         {
-            AppLogger.LogInfo(nameof(LoginViewModel), "Info", "GetCompany called from NavigateCompanyList");
+            AppLogger.LogInfo("LoginViewModel", "Info", "GetCompany called from NavigateCompanyList");
             var response = await _services.CompanyService.GetCompanyList();
             if (!string.IsNullOrEmpty(response.ErrorMessage) && response.ErrorMessage.Contains("AppVersionError") && response.Data.Item2)
             {
@@ -1305,7 +1303,7 @@ namespace PowerSnap.ViewModels
                 var responseValue = await _services.UserService.GetDeviceUserId(App.DeviceDensity, App.DeviceType, GetDeviceId() , PhoneNumber);
                 if (responseValue.Data.UserCode == "Duplicate")
                 {
-                    await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "This mobile number is already associated with an account. Please enter in a valid phone number to continue.");
+                    await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "This mobile number is already associated with an account. Please enter in a valid phone number to continue.", "OK");
                     PhoneNumber = _services.AppCache.State.UserInfo.Phone;
                     _services.AppCache.State.IsPhoneNumberAuthorized = true;
                     WeakReferenceMessenger.Default.Send<string, string>(false.ToString(), "DisablePhoneEntry");
@@ -1373,7 +1371,7 @@ namespace PowerSnap.ViewModels
                     AppStorageHelper.SavePhoneAuthenticatedStatus(_services, true);
                     if (string.IsNullOrEmpty(_services.AppCache.State.IsNavigatedFrom))
                     {
-                        await AppPopupInputService.ShowMessageOkAlertPopup("Success", "Profile updated successfully");
+                        await AppPopupInputService.ShowMessageOkAlertPopup("Success", "Profile updated successfully", "OK");
                         IsVerifyButtonVisible = !_services.AppCache.State.UserInfo.EmailValidated;
                         WeakReferenceMessenger.Default.Send<string, string>(false.ToString(), "DisablePhoneEntry");
                         IsEditIconVisible = true;
@@ -1641,7 +1639,7 @@ namespace PowerSnap.ViewModels
                 }
                 else
                 {
-                    await AppPopupInputService.ShowMessageOkAlertPopup("Access Denied", "Permission not granted to photos. Please navigate to app settings and enable it");
+                    await AppPopupInputService.ShowMessageOkAlertPopup("Access Denied", "Permission not granted to photos. Please navigate to app settings and enable it", "OK");
                 }
             }
             catch (Exception e)

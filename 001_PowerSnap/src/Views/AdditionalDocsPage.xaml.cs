@@ -3,12 +3,9 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
-using PowerSnap.Constants;
 using PowerSnap.Controls;
 using PowerSnap.Infrastructure;
 using PowerSnap.Template;
-using Renvetor.ElneLia.Mobile.Shared.Constants;
-using Renvetor.ElneLia.Mobile.Shared.Infrastructure;
 using CustomShadowFrame = Renvetor.ElneLia.Mobile.Shared.Controls.CustomShadowFrame;
 
 
@@ -28,7 +25,7 @@ namespace PowerSnap.Views
 
         private void InitializeComponent()
         {
-            object StaticResource(string key) => Application.Current!.Resources[key];
+            object StaticResource(string key) => Application.Current!.Resources[key] is OnPlatform<string> onPlatform ? (string)onPlatform : Application.Current!.Resources[key];
             var materialVisual = new VisualTypeConverter().ConvertFromInvariantString("Material");
 
             var scrollView = new ScrollView();

@@ -229,7 +229,7 @@ public partial class CompanyListPage : BaseContentPage
         {
             AutomationId = "CompanyListPageNextButon",
             Text = "NEXT",
-            Visual = VisualMarker.Material,
+            Visual = VisualMarker.Default,
             Margin = new Thickness(0, 5, 0, 0),
             BackgroundColor = Color.FromArgb("#5FAF24"),
             TextColor = Colors.White,
@@ -315,7 +315,7 @@ public partial class CompanyListPage : BaseContentPage
                 Children = { tickIcon, label }
             }
         };
-        frame.SetBinding(Frame.HasShadowProperty, selectedPath);
+        frame.SetBinding(Microsoft.Maui.Controls.Frame.HasShadowProperty, selectedPath);
         return frame;
     }
 
@@ -349,7 +349,8 @@ public partial class CompanyListPage : BaseContentPage
 
         if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
         {
-            return value;
+            // Font resources are OnPlatform values; a platform build resolves them, this one picks the value here.
+            return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
         }
 
         return null;
