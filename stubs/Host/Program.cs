@@ -1,5 +1,6 @@
 // Phone stand-in host: starts the app on the stand-in phone as Android does (the application, then the launcher
-// activity, whose start creates the app's window), shows the first page, then reads line commands on stdin.
+// activity, whose start creates the app's window, then the screen shows it), prints the first page, then reads line
+// commands on stdin.
 using Android.App;
 using Android.Content;
 
@@ -27,13 +28,17 @@ namespace PowerSnap.Host
                 var instrumentation = new Instrumentation();
                 var application = Instrumentation.NewApplication(typeof(MainApplication), Android.App.Application.Context);
                 instrumentation.CallApplicationOnCreate(application);
+                var services = IPlatformApplication.Current.Services;
                 var app = IPlatformApplication.Current.Application;
                 if (app.Handler == null)
-                    app.Handler = new PhoneApplicationHandler(IPlatformApplication.Current.Services);
-                var launcher = new Intent(application, typeof(MainActivity)) { Action = "android.intent.action.MAIN" };
-                var activity = instrumentation.NewActivity(typeof(MainActivity), application, launcher);
+                    app.Handler = new PhoneHandler(services);
+                var activity = instrumentation.NewActivity(typeof(MainActivity), application, new Intent(application, typeof(MainActivity)));
                 instrumentation.CallActivityOnCreate(activity, null);
-                ((IWindow)Microsoft.Maui.Controls.Application.Current.Windows[0]).Activated();
+                var window = Microsoft.Maui.Controls.Application.Current.Windows[0];
+                if (((IWindow)window).Handler == null)
+                    ((IWindow)window).Handler = new PhoneHandler(services);
+                PhoneScreen.Show(window);
+                ((IWindow)window).Activated();
                 LineCommands.Execute("page");
             });
             return Phone.Printed();
