@@ -1,14 +1,13 @@
 using System.Net;
 using System.Net.Sockets;
 using PowerSnap.Host;
-using PowerSnap.StandInServer;
 
 namespace PowerSnap.Tests.Host
 {
     /// <summary>
     /// J1: the app started on the stand-in phone as the host program starts it, against the stand-in server.
     /// </summary>
-    [Collection("App")]
+    [Collection("POWERSNAP_SERVER")]
     public class HostStartTests
     {
         [Fact]
@@ -18,11 +17,11 @@ namespace PowerSnap.Tests.Host
             listener.Start();
             var origin = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
             listener.Stop();
-            await using var server = StandInServer.Build(new[] { "--urls", origin });
+            await using var server = global::PowerSnap.StandInServer.StandInServer.Build(new[] { "--urls", origin });
             await server.StartAsync();
             Environment.SetEnvironmentVariable("POWERSNAP_SERVER", origin);
 
-            var first = Program.Launch();
+            var first = global::PowerSnap.Host.Program.Launch();
             var afterDeviceCheck = Phone.Execute("page");
 
             Assert.StartsWith("page: LoginPage", PageLine(first));
