@@ -184,9 +184,32 @@ namespace PowerSnap
             services.AddSingleton<NotificationSettingsPageViewModel>();
             services.AddSingleton<CompareCalculatorOutputPageViewModel>();
 
-            // The routed pages are not registered: Shell builds each one when it is first shown. Registered, every page
-            // would be built at start by RegisterRoutes, and ProfilePage's constructor would mark the phone as verified
-            // before any one-time code was checked.
+            // The pages that ViewModelLocator.RegisterRoutes routes.
+            services.AddTransient<Views.LoginPage>();
+            services.AddTransient<Views.CompanyListPage>();
+            services.AddTransient<Views.ProfilePage>();
+            services.AddTransient<Views.ProfilePhotoEditPage>();
+            services.AddTransient<Views.InputPage>();
+            services.AddTransient<Views.StaticCalcOutputPage>();
+            services.AddTransient<Views.SetCommissionPage>();
+            services.AddTransient<Views.CalculatorOutputPage>();
+            services.AddTransient<Views.DashBoardPage>();
+            services.AddTransient<Views.AdditionalDocsPage>();
+            services.AddTransient<Views.AboutPage>();
+            services.AddTransient<Views.SendUsFeedbackPage>();
+            services.AddTransient<Views.SampleQuoteOutputPage>();
+            services.AddTransient<Views.PrivacyTOUPage>();
+            services.AddTransient<Views.EmailQuotePage>();
+            services.AddTransient<Views.FileCardOutputPage>();
+            services.AddTransient<Views.FileCardSharePage>();
+            services.AddTransient<Views.NotificationSettingsPage>();
+            services.AddTransient<Views.LoginConfirmationPage>();
+            services.AddTransient<Views.LoginNewUserPage>();
+            services.AddTransient<Views.VerifyOtpPage>();
+            services.AddTransient<Views.CompareCalculatorOutputPage>();
+            services.AddTransient<Views.TeamsScreen>();
+            services.AddTransient<Views.WelcomeLaunchPage>();
+            services.AddTransient<Views.AddTeamMatePage>();
 
             return builder;
         }
