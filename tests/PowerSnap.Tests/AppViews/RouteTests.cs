@@ -9,6 +9,7 @@ namespace PowerSnap.Tests.AppViews;
 /// <summary>
 /// Every route that AppShell and ViewModelLocator.RegisterRoutes name opens a page bound to its view model.
 /// </summary>
+[Collection("POWERSNAP_SERVER")]
 public class RouteTests
 {
     [Fact]
