@@ -1,0 +1,89 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Microsoft.AspNetCore.Builder;
+using PowerSnap.Host;
+using Renvetor.ELLETEC.Mobile.Core.Services;
+
+namespace PowerSnap.Tests.Jobs;
+
+/// <summary>
+/// One run of the app for a job test: the stand-in server on a free loopback port, a fresh phone (no app data), and the
+/// app started as stubs/Host starts it. Tests drive it with the host's line commands.
+/// </summary>
+public sealed class JobSession : IAsyncDisposable
+{
+    private readonly WebApplication _server;
+
+    private JobSession(WebApplication server)
+    {
+        _server = server;
+    }
+
+    /// <summary>What the screen showed when the app had started.</summary>
+    public string FirstScreen { get; private set; }
+
+    public static async Task<JobSession> StartAsync()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var origin = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
+        listener.Stop();
+        var server = global::PowerSnap.StandInServer.StandInServer.Build(new[] { "--urls", origin });
+        await server.StartAsync();
+        Environment.SetEnvironmentVariable("POWERSNAP_SERVER", origin);
+
+        Phone.Start();
+        Phone.Run(() =>
+        {
+            Preferences.Default.Clear();
+            SecureStorage.Default.RemoveAll();
+            foreach (var folder in new[] { FileSystem.AppDataDirectory, FileSystem.CacheDirectory })
+            {
+                if (Directory.Exists(folder))
+                {
+                    foreach (var file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                    {
+                        File.Delete(file);
+                    }
+                }
+            }
+            // Popups of an earlier run's window are gone with it.
+            ((List<Renvetor.ELLETEC.Mobile.Core.Pages.PopupPage>)typeof(MopupService)
+                .GetField("_popupStack", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(MopupService.Instance)).Clear();
+        });
+        while (Phone.Answers.TryDequeue(out _))
+        {
+        }
+        var session = new JobSession(server);
+        session.FirstScreen = global::PowerSnap.Host.Program.Launch();
+        return session;
+    }
+
+    /// <summary>Runs a line command and returns what the phone printed.</summary>
+    public string Do(string line)
+    {
+        return Phone.Execute(line);
+    }
+
+    /// <summary>The name of the page shown now (the top popup first).</summary>
+    public string PageName()
+    {
+        var line = Phone.Execute("page").Split('\n').LastOrDefault(l => l.StartsWith("page: ")) ?? string.Empty;
+        return line.Length > 6 ? line.Substring(6).Split(' ', '(')[0].Trim() : string.Empty;
+    }
+
+    /// <summary>The last one-time code the server issued for a phone number or email address.</summary>
+    public string Code(string phoneOrEmail)
+    {
+        return global::PowerSnap.StandInServer.StandInServer.LastCode(phoneOrEmail);
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        Environment.SetEnvironmentVariable("POWERSNAP_SERVER", null);
+        await _server.StopAsync();
+        await _server.DisposeAsync();
+    }
+}
