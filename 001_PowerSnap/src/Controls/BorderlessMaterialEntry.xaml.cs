@@ -1,4 +1,4 @@
-using PowerSnap.Behaviors;
+using Renvetor.ElneLia.Mobile.Shared.Behaviors;
 using Microsoft.Maui.Graphics;
 using System.Windows.Input;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;

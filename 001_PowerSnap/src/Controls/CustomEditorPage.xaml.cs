@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows.Input;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using PowerSnap.Behaviors;
+using Renvetor.ElneLia.Mobile.Shared.Behaviors;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Renvetor.ElneLia.Mobile.Shared.Controls;
 

@@ -1,6 +1,6 @@
 using System.Windows.Input;
 using Microsoft.Maui.Platform;
-using PowerSnap.Behaviors;
+using Renvetor.ElneLia.Mobile.Shared.Behaviors;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 
 namespace PowerSnap.Controls;

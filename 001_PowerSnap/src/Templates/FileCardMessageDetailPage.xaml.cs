@@ -1,5 +1,5 @@
 using Plugin.Fingerprint;
-using PowerSnap.Behaviors;
+using Renvetor.ElneLia.Mobile.Shared.Behaviors;
 using PowerSnap.Controls;
 using PowerSnap.Helpers;
 using PowerSnap.Services;
