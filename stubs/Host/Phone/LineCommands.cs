@@ -139,7 +139,7 @@ namespace PowerSnap.Host
             {
                 var type = command.GetType();
                 var argumentType = type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
-                var argument = text == null ? null : ConvertTo(text, argumentType);
+                var argument = text == null ? null : Simple(argumentType) ? ConvertTo(text, argumentType) : Item(model, text, argumentType);
                 if (!command.CanExecute(argument))
                 {
                     Phone.Print($"tap: {property.Name} is disabled");
@@ -233,6 +233,32 @@ namespace PowerSnap.Host
                 .Select(p => $"{p.Name}={Format(p.Value, depth + 1)}");
             var shown = $"{value.GetType().Name} {{ {string.Join(", ", fields)} }}";
             return shown.Length > 300 ? shown.Substring(0, 300) + "…" : shown;
+        }
+
+        private static bool Simple(Type type)
+        {
+            var target = Nullable.GetUnderlyingType(type) ?? type;
+            return target == typeof(string) || target == typeof(object) || target.IsPrimitive || target.IsEnum || target == typeof(decimal)
+                || target == typeof(Guid) || target == typeof(DateTime) || target == typeof(TimeSpan);
+        }
+
+        /// <summary>
+        /// The item of the view model's lists (or of the groups in them) that a row on screen shows, found by the text of one
+        /// of its properties, as the user taps the row that shows that text.
+        /// </summary>
+        private static object Item(object model, string text, Type type)
+        {
+            var lists = model.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType))
+                .Select(p => Value(p, model) as IEnumerable).Where(l => l != null).ToList();
+            var items = lists.SelectMany(l => l.Cast<object>()).ToList();
+            items.AddRange(items.OfType<IEnumerable>().Where(g => g is not string).SelectMany(g => g.Cast<object>()).ToList());
+            var item = items.Where(type.IsInstanceOfType).FirstOrDefault(i => i.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Any(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0
+                    && string.Equals(Value(p, i) as string, text, StringComparison.OrdinalIgnoreCase)));
+            if (item == null)
+                throw new ArgumentException($"no {type.Name} showing \"{text}\"");
+            return item;
         }
 
         private static object ConvertTo(string text, Type type)

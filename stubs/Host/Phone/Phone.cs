@@ -63,6 +63,8 @@ namespace PowerSnap.Host
                 SetService(typeof(PhoneDialer), launcher);
                 SetService(typeof(Map), launcher);
                 SetService(typeof(Clipboard), new PhoneClipboard());
+                SetService(typeof(Geolocation), new PhoneGeolocation());
+                SetService(typeof(Geocoding), new PhoneGeocoding());
                 SetService(typeof(WebAuthenticator), new PhoneWebAuthenticator());
                 SetService(typeof(MediaPicker), picker);
                 SetService(typeof(FilePicker), picker);

@@ -20,8 +20,23 @@ namespace PowerSnap.Host
             if (page is Shell shell)
             {
                 shell.Navigated += (sender, e) => ShowCurrentContent(shell);
+                // The shell reports a navigation to another item or tab once its page appears: create it when the
+                // current item or tab changes.
+                shell.PropertyChanged += (sender, e) => Changed(shell, e.PropertyName);
+                foreach (var item in shell.Items)
+                {
+                    item.PropertyChanged += (sender, e) => Changed(shell, e.PropertyName);
+                    foreach (var section in item.Items)
+                        section.PropertyChanged += (sender, e) => Changed(shell, e.PropertyName);
+                }
                 ShowCurrentContent(shell);
             }
+        }
+
+        private static void Changed(Shell shell, string propertyName)
+        {
+            if (propertyName == nameof(Shell.CurrentItem))
+                shell.Dispatcher.Dispatch(() => ShowCurrentContent(shell));
         }
 
         private static void ShowCurrentContent(Shell shell)

@@ -53,6 +53,8 @@ public sealed class JobSession : IAsyncDisposable
                 .GetField("_popupStack", BindingFlags.Instance | BindingFlags.NonPublic)
                 .GetValue(MopupService.Instance)).Clear();
         });
+        // The view models of an earlier run's app would still answer the new app's navigation messages.
+        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
         while (Phone.Answers.TryDequeue(out _))
         {
         }
@@ -65,6 +67,32 @@ public sealed class JobSession : IAsyncDisposable
     public string Do(string line)
     {
         return Phone.Execute(line);
+    }
+
+    /// <summary>
+    /// Signs a new user up from the first screen as a user does (J1-J3): the mobile number, the code the server sent, the
+    /// profile, the company; leaves the app on the dashboard and returns what it shows there. The default number is the
+    /// one the server's seeded files belong to.
+    /// </summary>
+    public string SignUp(string phone = "5552345678", string company = "Lakeshore Title")
+    {
+        Expect("WelcomeLaunchPage", $"set MobileNumber {phone}", "tap MobileNumberEntryCommand");
+        Expect("VerifyOtpPage", "tap SendCodeCommand");
+        Expect("ProfilePage", $"set Otp {Code(phone)}", "tap OtpEntryCommand", "tap VerifyOtpCommand");
+        Expect("CompanyListPage", "set FirstName Ada", "set LastName Byron", $"set Email ada{phone}@example.com",
+            "tap EmailUnfocusedCommand", "tap SaveUpdateUserCommand");
+        Expect("DashBoardPage", $"tap SelectedCompanyCommand {company}", "tap CompanySelectCommand");
+        return Do("page");
+    }
+
+    /// <summary>Runs the lines, then fails with what the phone printed unless the page is the one expected.</summary>
+    private void Expect(string page, params string[] lines)
+    {
+        var printed = string.Concat(lines.Select(Do));
+        if (PageName() != page)
+        {
+            throw new InvalidOperationException($"expected {page}, the phone shows:\n{printed}{Do("page")}");
+        }
     }
 
     /// <summary>The name of the page shown now (the top popup first).</summary>
