@@ -80,7 +80,8 @@ public static class UserEndpoints
             }
         });
 
-        api.MapPost("/GetUserInfo", (JsonObject request) =>
+        // The user as stored, with the URLs of its pictures as the app shows them (a default one where none was uploaded).
+        api.MapPost("/GetUserInfo", (JsonObject request, HttpRequest http) =>
         {
             var userId = Req.Str(Req.Header(request), "UserId");
             if (string.IsNullOrEmpty(userId))
@@ -90,7 +91,14 @@ public static class UserEndpoints
             lock (state.Lock)
             {
                 var user = state.User(userId);
-                return user == null ? Reply.Wrapped(new { }) : Reply.Wrapped(new { UserInfo = user });
+                if (user == null)
+                {
+                    return Reply.Wrapped(new { });
+                }
+                var info = (JsonObject)user.DeepClone();
+                info["ProfilePic"] = Req.Str(user, "ProfilePictureUrl") ?? $"{Req.Origin(http)}/api/pictures/default/profile";
+                info["CompanyLogoPic"] = Req.Str(user, "CompanyLogoPictureUrl") ?? $"{Req.Origin(http)}/api/pictures/default/logo";
+                return Reply.Wrapped(new { UserInfo = info });
             }
         });
 

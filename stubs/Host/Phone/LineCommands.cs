@@ -150,8 +150,10 @@ namespace PowerSnap.Host
             }
             // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text.
             var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
+            var shown = text == null ? name : name + " " + text;
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
-                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase));
+                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), shown, StringComparison.OrdinalIgnoreCase))
+                ?? views.LastOrDefault(v => Tappable(v) && v.GetVisualTreeDescendants().OfType<Label>().Any(l => string.Equals(l.Text, shown, StringComparison.OrdinalIgnoreCase)));
             if (view is IButtonController button)
             {
                 button.SendClicked();
@@ -179,7 +181,8 @@ namespace PowerSnap.Host
                 return button.Text;
             if (!string.IsNullOrEmpty(view.StyleId))
                 return view.StyleId;
-            return view.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? view.GetType().Name;
+            // An icon font's glyph is no letter: the row is named by its first text.
+            return view.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).FirstOrDefault(t => t != null && t.Any(char.IsLetterOrDigit)) ?? view.GetType().Name;
         }
 
         private static void Watch(Task task, string what)

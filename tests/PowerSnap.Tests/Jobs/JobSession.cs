@@ -34,17 +34,31 @@ public sealed class JobSession : IAsyncDisposable
         Environment.SetEnvironmentVariable("POWERSNAP_SERVER", origin);
 
         Phone.Start();
+        var session = new JobSession(server);
+        session.Relaunch(freshInstall: true);
+        return session;
+    }
+
+    /// <summary>
+    /// Starts the app again on the same phone, with the data it left (or none, as after a fresh install), and returns what
+    /// the screen shows first.
+    /// </summary>
+    public string Relaunch(bool freshInstall = false)
+    {
         Phone.Run(() =>
         {
-            Preferences.Default.Clear();
-            SecureStorage.Default.RemoveAll();
-            foreach (var folder in new[] { FileSystem.AppDataDirectory, FileSystem.CacheDirectory })
+            if (freshInstall)
             {
-                if (Directory.Exists(folder))
+                Preferences.Default.Clear();
+                SecureStorage.Default.RemoveAll();
+                foreach (var folder in new[] { FileSystem.AppDataDirectory, FileSystem.CacheDirectory })
                 {
-                    foreach (var file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                    if (Directory.Exists(folder))
                     {
-                        File.Delete(file);
+                        foreach (var file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                        {
+                            File.Delete(file);
+                        }
                     }
                 }
             }
@@ -58,9 +72,8 @@ public sealed class JobSession : IAsyncDisposable
         while (Phone.Answers.TryDequeue(out _))
         {
         }
-        var session = new JobSession(server);
-        session.FirstScreen = global::PowerSnap.Host.Program.Launch();
-        return session;
+        FirstScreen = global::PowerSnap.Host.Program.Launch();
+        return FirstScreen;
     }
 
     /// <summary>Runs a line command and returns what the phone printed.</summary>

@@ -83,12 +83,12 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
 
         private static INavigation GetNavigation()
         {
-            var page = Application.Current?.Windows.FirstOrDefault()?.Page;
-            if (page == null)
+            var window = Application.Current?.Windows.FirstOrDefault();
+            if (window?.Page == null)
             {
                 throw new InvalidOperationException("The app has no window to show a popup on.");
             }
-            return page.Navigation;
+            return window.Navigation;
         }
     }
 }
