@@ -3,10 +3,12 @@ using Xunit;
 
 namespace PowerSnap.Tests.Jobs.SignUp;
 
-/// <summary>J1-J3: a new phone, the SMS code, the profile and the title company, from the app's start.</summary>
+/// <summary>J1-J4 and J21 from the app's start: launch, the SMS code, sign-up, change of company, profile edits.</summary>
 [Collection("POWERSNAP_SERVER")]
 public class SignUpJobTests
 {
+    private const string Phone = "5552345678";
+
     [Fact]
     public async Task NewPhoneSignsUpAndLandsOnTheDashboardOfTheChosenCompany()
     {
@@ -16,6 +18,118 @@ public class SignUpJobTests
         var dashboard = session.SignUp(company: "Summit Settlement Services");
 
         Assert.Contains("CompanyName = \"Summit Settlement Services\"", dashboard);
-        Assert.Equal("#003300", Phone.Run(() => Application.Current.Resources["backgroundColorString"]));
+        Assert.Equal("#003300", global::PowerSnap.Host.Phone.Run(() => Application.Current.Resources["backgroundColorString"]));
+    }
+
+    [Fact]
+    public async Task LaunchResumesAHalfFinishedSignUpAndSendsAKnownPhoneToTheCode()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.Do($"set MobileNumber {Phone}");
+        session.Do("tap MobileNumberEntryCommand");
+        session.Do("tap SendCodeCommand");
+        session.Do($"set Otp {session.Code(Phone)}");
+        session.Do("tap VerifyOtpCommand");
+
+        session.Relaunch();
+        Assert.Equal("ProfilePage", session.PageName());
+        session.Do("set FirstName Ada");
+        session.Do("set LastName Byron");
+        session.Do("set Email ada@example.com");
+        session.Do("tap SaveUpdateUserCommand");
+
+        session.Relaunch();
+        Assert.Equal("CompanyListPage", session.PageName());
+        session.Do("tap SelectedCompanyCommand Lakeshore Title");
+        session.Do("tap CompanySelectCommand");
+
+        session.Relaunch(freshInstall: true);
+        var known = session.Do("page");
+        Assert.StartsWith("page: VerifyOtpPage", known.Split('\n').First(l => l.StartsWith("page: ")));
+        Assert.Contains("MobileLast4Digit = \"5678\"", known);
+    }
+
+    [Fact]
+    public async Task OneTimeCodeRefusesABadNumberAndAWrongOrStaleCodeAndTakesTheResentOne()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.Do("set MobileNumber 5551234567");
+        session.Do("tap MobileNumberEntryCommand");
+        session.Do("tap SendCodeCommand");
+        Assert.Contains("text: Enter valid Contact Number", session.Do("page"));
+        session.Do("tap OK");
+
+        session.Do($"set MobileNumber {Phone}");
+        session.Do("tap MobileNumberEntryCommand");
+        session.Do("tap SendCodeCommand");
+        var first = session.Code(Phone);
+        session.Do($"set Otp {(int.Parse(first) + 1) % 1000000:D6}");
+        session.Do("tap OtpEntryCommand");
+        session.Do("tap VerifyOtpCommand");
+        Assert.Contains("ValidateErrorMessage = \"Your 6 digit one time password is not valid", session.Do("page"));
+
+        session.Do("tap ResendOtpCommand");
+        session.Do($"set Otp {first}");
+        session.Do("tap VerifyOtpCommand");
+        Assert.Equal("VerifyOtpPage", session.PageName());
+        session.Do($"set Otp {session.Code(Phone)}");
+        session.Do("tap VerifyOtpCommand");
+        Assert.Equal("ProfilePage", session.PageName());
+    }
+
+    [Fact]
+    public async Task ChangeCompanyFromTheMoreMenuShowsTheNewCompanysDashboard()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+
+        session.Do("tap DashBoardMoreTappedCommand");
+        session.Do("tap Change Company");
+        Assert.Contains("CompanyListpageTitle = \"Change Company\"", session.Do("page"));
+        session.Do("tap SelectedCompanyCommand Summit Settlement Services");
+        session.Do("tap CompanySelectCommand");
+
+        var dashboard = session.Do("page");
+        Assert.Equal("DashBoardPage", session.PageName());
+        Assert.Contains("CompanyName = \"Summit Settlement Services\"", dashboard);
+    }
+
+    [Fact]
+    public async Task EditProfileSavesNameAndCommissionsAndVerifiesANewEmailAndPhone()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        session.Do("go //roottab/profile/profilepage");
+
+        session.Do("set FirstName Augusta");
+        session.Do("set SellersCommissionValue 2.5");
+        session.Do("tap SellersCommissionUnfocusedCommand");
+        session.Do("tap SaveUpdateUserCommand");
+        Assert.Contains("text: Profile updated successfully", session.Do("page"));
+        session.Do("tap OK");
+
+        session.Do("tap VerifyEmailTapped");
+        session.Do("tap Ok");
+        Assert.Equal("VerifyOtpPage", session.PageName());
+        session.Do($"set Otp {session.Code($"ada{Phone}@example.com")}");
+        session.Do("tap VerifyOtpCommand");
+        Assert.Contains("text: Email Validated successfully", session.Do("page"));
+        session.Do("tap OK");
+
+        session.Do("tap Edit");
+        session.Do("set PhoneNumber 5553456789");
+        session.Do("tap SaveUpdateUserCommand");
+        Assert.Equal("VerifyOtpPage", session.PageName());
+        session.Do($"set Otp {session.Code("5553456789")}");
+        session.Do("tap VerifyOtpCommand");
+        session.Do("tap SaveUpdateUserCommand");
+        Assert.Contains("text: Profile updated successfully", session.Do("page"));
+        session.Do("tap OK");
+
+        var profile = session.Do("page");
+        Assert.Contains("FirstName = \"Augusta\"", profile);
+        Assert.Contains("PhoneNumber = \"(555) 345-6789\"", profile);
+        Assert.Contains("IsVerifyButtonVisible = False", profile);
+        Assert.Contains("SellersCommissionValue = \"2.50%\"", profile);
     }
 }
