@@ -95,7 +95,7 @@ public class SignUpJobTests
     }
 
     [Fact]
-    public async Task EditProfileSavesNameAndCommissionsAndVerifiesANewEmailAndPhone()
+    public async Task EditProfileSavesNameAndCommissionsVerifiesANewEmailAndPhoneAndKeepsBiometricsOffWithoutAFingerprint()
     {
         await using var session = await JobSession.StartAsync();
         session.SignUp();
@@ -131,5 +131,12 @@ public class SignUpJobTests
         Assert.Contains("PhoneNumber = \"(555) 345-6789\"", profile);
         Assert.Contains("IsVerifyButtonVisible = False", profile);
         Assert.Contains("SellersCommissionValue = \"2.50%\"", profile);
+
+        // The phone has no fingerprint set up: the app says so and leaves biometric sign-in off.
+        session.Do("tap BiometricToggleCommand profile_biometric_toggle");
+        var biometrics = session.Do("page");
+        Assert.Contains("text: Biometric sign-in is not set up on this device", biometrics);
+        session.Do("tap OK");
+        Assert.Contains("BiometricToggled = False", session.Do("page"));
     }
 }
