@@ -4,7 +4,7 @@ namespace Renvetor.ElneLia.Mobile.Shared.ChatBotTemplate;
 
 /// <summary>
 /// A message from the bot: its text and the answer buttons it offers. A button runs the chat's ButtonCommand with its
-/// text; a used button is disabled.
+/// ButtonClass; a used button is disabled.
 /// </summary>
 public class SentByBotViewCell : Grid
 {
@@ -39,7 +39,7 @@ public class SentByBotViewCell : Grid
             button.SetBinding(AutomationIdProperty, nameof(ButtonClass.AutomationId));
             button.SetBinding(Button.CommandProperty, new Binding("BindingContext.ButtonCommand",
                 source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CollectionView))));
-            button.SetBinding(Button.CommandParameterProperty, nameof(ButtonClass.ButtonText));
+            button.SetBinding(Button.CommandParameterProperty, ".");
             return button;
         }));
         this.Add(buttons, 0, 1);
