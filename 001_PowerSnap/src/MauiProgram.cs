@@ -171,7 +171,7 @@ namespace PowerSnap
             services.AddSingleton<VerifyOtpPageViewModel>();
             services.AddSingleton<LoginNewUserPageViewModel>();
             services.AddSingleton<EmailQuotePageViewModel>();
-            services.AddSingleton<ChatBotPageViewModel>();
+            services.AddTransient<ChatBotPageViewModel>();
             services.AddSingleton<ChatbotPdfViewerViewModel>();
             services.AddSingleton<AppRatingViewModel>();
             services.AddSingleton<AddTeamMatePageViewModel>();

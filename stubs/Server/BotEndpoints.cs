@@ -82,7 +82,7 @@ public static class BotEndpoints
             }
         });
 
-        // SaveBotOrder posts to the API root with no operation name; the order is kept per conversation.
+        // SaveBotOrder posts to the API root with no operation name; each save is kept, by conversation.
         IResult SaveBotOrder(JsonObject request)
         {
             var body = Req.Body(request);
@@ -97,7 +97,12 @@ public static class BotEndpoints
             order["ChatBotData"]["FileSize"] = string.IsNullOrEmpty(file) ? 0 : file.Length * 3 / 4;
             lock (state.Lock)
             {
-                state.BotOrders[Req.Str(chat, "ConversationId")] = order;
+                var id = Req.Str(chat, "ConversationId");
+                if (!state.BotOrders.TryGetValue(id, out var saves))
+                {
+                    state.BotOrders[id] = saves = new List<JsonObject>();
+                }
+                saves.Add(order);
             }
             if (chat["IsChatCompleted"]?.GetValue<bool>() == true)
             {

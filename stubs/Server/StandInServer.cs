@@ -16,8 +16,9 @@ public static class StandInServer
             Args = args,
             ContentRootPath = AppContext.BaseDirectory
         });
-        var app = builder.Build();
         var state = new ServerState();
+        builder.Services.AddSingleton(state);
+        var app = builder.Build();
         var api = app.MapGroup("/api");
         UserEndpoints.Map(api, state);
         OtpEndpoints.Map(api, state);

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using PowerSnap.Host;
 using Renvetor.ELLETEC.Mobile.Core.Services;
 
@@ -73,6 +74,9 @@ public sealed class JobSession : IAsyncDisposable
         var line = Phone.Execute("page").Split('\n').LastOrDefault(l => l.StartsWith("page: ")) ?? string.Empty;
         return line.Length > 6 ? line.Substring(6).Split(' ', '(')[0].Trim() : string.Empty;
     }
+
+    /// <summary>What the stand-in server holds now, to check what a job stored there.</summary>
+    public global::PowerSnap.StandInServer.ServerState Server => _server.Services.GetRequiredService<global::PowerSnap.StandInServer.ServerState>();
 
     /// <summary>The last one-time code the server issued for a phone number or email address.</summary>
     public string Code(string phoneOrEmail)

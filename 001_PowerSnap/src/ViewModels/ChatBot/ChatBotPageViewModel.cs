@@ -107,6 +107,7 @@ public class ChatBotPageViewModel : ViewModelBase
         ChangeSendBtnColorCommand = new CustomDelegateCommand(ChangeSendBtnColor, () => true);
         SendBgColor = Color.FromArgb("#E8E8E8");
         SendTxtColor = Color.FromArgb("#C0C0C0");
+        BotMessages = _services.AppCache.State.BotMessages ?? BotMessages;
         if (IsPropertyAddressEntry)
         {
             IsEnableEntry = false;
