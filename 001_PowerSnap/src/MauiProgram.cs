@@ -172,7 +172,7 @@ namespace PowerSnap
             services.AddSingleton<LoginNewUserPageViewModel>();
             services.AddSingleton<EmailQuotePageViewModel>();
             services.AddTransient<ChatBotPageViewModel>();
-            services.AddSingleton<ChatbotPdfViewerViewModel>();
+            services.AddTransient<ChatbotPdfViewerViewModel>();
             services.AddSingleton<AppRatingViewModel>();
             services.AddSingleton<AddTeamMatePageViewModel>();
             services.AddSingleton<TeamsScreenViewModel>();

@@ -127,7 +127,9 @@ public static class BotEndpoints
         switch (conversation.Step)
         {
             case "Start":
-                Say(conversation, "Hi $Default_User_First_Name! I can help you open a title order with $Default_Company_Name.");
+                // The app fills in one of its placeholders a message, so the name and the company come in two.
+                Say(conversation, "Hi $Default_User_First_Name!");
+                Say(conversation, "I can help you open a title order with $Default_Company_Name.");
                 Ask(conversation, "AgentType", "Are you the listing agent, the selling agent, or both?", "Listing", "Selling", "Both");
                 break;
             case "AgentType" when text is "Listing" or "Selling" or "Both":

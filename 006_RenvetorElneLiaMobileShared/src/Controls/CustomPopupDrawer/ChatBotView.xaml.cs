@@ -16,6 +16,9 @@ public partial class ChatBotView : PopupPage
 
     public ChatBotView(string chatStatus, List<object> botMessage, string startOrderFrom)
     {
+        // The address look-up registers its handlers for the shared recipient "": those of a former chat go first.
+        WeakReferenceMessenger.Default.Unregister<string, string>("", "Unfocus");
+        WeakReferenceMessenger.Default.Unregister<string, string>("", "PropAddressDropdownVisible");
         InitializeComponent();
         BackgroundColor = Color.FromArgb("#80000000");
         _chatStatus = chatStatus;

@@ -83,12 +83,14 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
 
         private static INavigation GetNavigation()
         {
-            var page = Application.Current?.Windows.FirstOrDefault()?.Page;
-            if (page == null)
+            // The window's own modal stack: popups are no shell navigation (the shell would route to them by name, and
+            // a popup shown over another one could not be taken off).
+            var window = Application.Current?.Windows.FirstOrDefault();
+            if (window?.Page == null)
             {
                 throw new InvalidOperationException("The app has no window to show a popup on.");
             }
-            return page.Navigation;
+            return window.Navigation;
         }
     }
 }
