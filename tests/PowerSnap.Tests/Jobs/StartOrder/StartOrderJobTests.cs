@@ -1,0 +1,117 @@
+using System.Reflection;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using PowerSnap.Helpers;
+using PowerSnap.Host;
+using PowerSnap.ViewModels;
+using PowerSnap.ViewModels.ChatBot;
+using Renvetor.ElneLia.Mobile.Shared.ChatBotTemplate;
+
+namespace PowerSnap.Tests.Jobs.StartOrder;
+
+/// <summary>
+/// J11: a signed-up user starts a title order from the dashboard and answers the chat bot, with a break in between.
+/// </summary>
+[Collection("POWERSNAP_SERVER")]
+public class StartOrderJobTests
+{
+    private static Page Popup() => Application.Current.Windows[0].Navigation.ModalStack.LastOrDefault();
+
+    private static ChatBotPageViewModel Chat() => Popup()?.BindingContext as ChatBotPageViewModel;
+
+    /// <summary>The chat as the user reads it: each bubble's text with its buttons (a used one marked "-").</summary>
+    private static string Shown() => Phone.Run(() => Chat() == null ? "" : string.Join("\n", Chat().BotMessages.Select(m =>
+        (m.ISent ? "> " : "") + (m.FileVisibility ? "[" + m.FileName + "]" : m.Content)
+        + (m.ButtonCollection == null ? "" : " [" + string.Join("|", m.ButtonCollection.Select(b => b.ButtonText + (b.IsEnable ? "" : "-"))) + "]"))));
+
+    /// <summary>Waits (the bot answers over the network, the app pauses before some questions) until it holds.</summary>
+    private static void Until(Func<bool> condition, Func<string> shown)
+    {
+        for (var i = 0; i < 100 && !Phone.Run(condition); i++)
+        {
+            Thread.Sleep(100);
+        }
+        Assert.True(Phone.Run(condition), "not shown:\n" + shown());
+    }
+
+    private static void Asks(string text) => Until(() => Chat()?.BotMessages.LastOrDefault(m => !m.ISent)?.Content?.Contains(text) == true, Shown);
+
+    /// <summary>Taps one of the buttons the bot offers under its last question.</summary>
+    private static void Answer(JobSession s, string button)
+    {
+        Phone.Run(() => Chat().ButtonCommand.Execute(Chat().BotMessages.Last(m => m.ButtonCollection != null).ButtonCollection.Single(b => b.ButtonText == button)));
+        s.Do("");
+    }
+
+    /// <summary>Types into the chat's message entry, a letter at a time.</summary>
+    private static void Type(JobSession s, string text)
+    {
+        for (var i = 1; i <= text.Length; i++)
+        {
+            Phone.Run(() => Popup().GetVisualTreeDescendants().OfType<Entry>().Single().Text = text.Substring(0, i));
+        }
+        s.Do("");
+    }
+
+    [Fact]
+    public async Task An_order_started_on_the_dashboard_is_answered_paused_resumed_and_submitted_with_its_contract()
+    {
+        await using var s = await JobSession.StartAsync();
+        s.SignUp();
+        var dashboard = ServiceHelper.GetService<DashBoardPageViewModel>();
+
+        s.Do("tap StartOrder");
+        Assert.Equal("ChatBotView", s.PageName());
+        Asks("Are you the listing agent");
+        Assert.StartsWith("Hi Ada!\nI can help you open a title order with Lakeshore Title.\n", Shown());
+        Answer(s, "Listing");
+        // The company works in two states: the app asks which one, then looks addresses up in it.
+        Asks("What state is the subject property address in?");
+        Answer(s, "IL");
+        Asks("What is the subject property address?");
+        Type(s, "Lake Shore");
+        Until(() => Chat().PropertyAddressList.Count == 1, () => s.Do("page"));
+        Phone.Run(() => typeof(ChatBotAutoPopulateTemplate).GetMethod("DropdownListView_ItemSelected", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(Popup().GetVisualTreeDescendants().OfType<ChatBotAutoPopulateTemplate>().Single(), new object[] { null, new TappedEventArgs(Chat().PropertyAddressList[0]) }));
+        s.Do("tap SendButton");
+        Asks("What is your client's name?");
+        Type(s, "Jane Doe");
+        s.Do("tap SendButton");
+        Asks("Who is your sales representative at Lakeshore Title?");
+        Answer(s, "Not sure");
+        Asks("Any additional instructions");
+        Answer(s, "None");
+        Asks("How would you like to share the purchase contract?");
+
+        s.Do("tap MinimizeButton");
+        Assert.Equal("DashBoardPage", s.PageName());
+        Assert.True(dashboard.BotIconVisible);
+        s.Do("tap StartOrder");
+        Asks("How would you like to share the purchase contract?");
+        Assert.Contains("> 1200 N Lake Shore Dr, Chicago, IL -60610\nWhat is your client's name?\n> Jane Doe\n", Shown());
+
+        Answer(s, "Upload a File \n (Max 15 MB)");
+        Assert.Equal("ChatBotPDFViewer", s.PageName());
+        s.Do("tap \uf00c");
+        Until(() => Shown().Contains("> [contract.pdf]"), Shown);
+        Answer(s, "Continue");
+        Asks("Listing agent for Jane Doe, property 1200 N Lake Shore Dr, Chicago, IL -60610. Shall I submit it?");
+        Answer(s, "Submit");
+        Asks("Is there anything else?");
+        var inbox = Regex.Match(Shown(), @"Orders_(\d{15,18})@orders-inbox\.example");
+        Assert.True(inbox.Success, Shown());
+        s.Do("tap CloseButton");
+        Assert.Equal("DashBoardPage", s.PageName());
+        Assert.False(dashboard.BotIconVisible);
+
+        // Saved on minimize, on submit (with the contract), when the inbox address came, and on close.
+        List<JsonObject> saves = null;
+        Until(() => (saves = s.Server.BotOrders.Values.SingleOrDefault()?.ToList())?.Count == 4, () => string.Join("\n", saves ?? new()));
+        var submitted = (JsonObject)saves.Single(o => o["ChatBotData"]["IsChatCompleted"].GetValue<bool>())["ChatBotData"];
+        Assert.Equal("contract.pdf", submitted["FileName"].GetValue<string>());
+        Assert.True(submitted["FileSize"].GetValue<int>() > 100);
+        Assert.Equal("{\"SalesRepresentative\":null,\"AgentType\":\"Listing\",\"ClientDetails\":\"Jane Doe\",\"PropertyAddress\":\"1200 N Lake Shore Dr, Chicago, IL -60610\",\"AdditionalDetails\":null}",
+            submitted["OrderDetails"].ToJsonString());
+        Assert.Equal(inbox.Groups[1].Value, saves[^1]["ChatBotData"]["OrderUniqueNumber"].GetValue<string>());
+    }
+}
