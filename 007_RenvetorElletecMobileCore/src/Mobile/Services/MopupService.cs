@@ -83,6 +83,8 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
 
         private static INavigation GetNavigation()
         {
+            // The window's own modal stack: popups are no shell navigation (the shell would route to them by name, and
+            // a popup shown over another one could not be taken off).
             var window = Application.Current?.Windows.FirstOrDefault();
             if (window?.Page == null)
             {
