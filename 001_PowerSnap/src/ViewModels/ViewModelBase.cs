@@ -389,10 +389,26 @@ public abstract class ViewModelBase : INotifyPropertyChanged
             AppStorageHelper.SaveMessageNotificationDefaultSettings(_services, true);
     }
 
+    /// <summary>Opens the notification settings with the user's saved preferences, the page's switches by name.</summary>
     protected async Task NavigateToNotificationSettingsPage()
     {
+        var user = _services.AppCache.State.UserInfo;
+        var response = await _services.UserService.GetNotificationSettings(App.DeviceDensity, App.DeviceType,
+            user?.CompanyCode, user?.UserId, user?.UserCode);
+        var navigationParameter = new Dictionary<string, object>();
+        var preferences = response.IsOK() ? response.Data.Item1?.Preference : null;
+        if (preferences?.Count > 0)
+        {
+            foreach (var (type, prefix) in new[] { ("Document", "Document"), ("Task", "Progress"), ("Messaging", "Message") })
+            {
+                var preference = preferences.Find(x => x.Type == type);
+                navigationParameter[prefix + "Push"] = preference?.PushEnabled == "1";
+                navigationParameter[prefix + "Text"] = preference?.TextEnabled == "1";
+                navigationParameter[prefix + "Email"] = preference?.EmailEnabled == "1";
+            }
+        }
         await ThreadingHelpers.InvokeOnMainThreadAsync(async () =>
-            await AppNavigationService.NavigateToAsync("NotificationSettingsPage"));
+            await AppNavigationService.NavigateToAsync("NotificationSettingsPage", navigationParameter));
     }
 
     /// <summary>Asks for the push permission and registers the device's token for the signed-in user.</summary>

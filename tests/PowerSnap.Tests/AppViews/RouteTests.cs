@@ -21,7 +21,7 @@ public class RouteTests
             "CalculatorOutputPage", "AdditionalDocsPage", "AboutPage", "SendUsFeedbackPage", "SampleQuoteOutputPage",
             "PrivacyTOUPage", "EmailQuotePage", "FileCardOutputPage", "FileCardSharePage", "NotificationSettingsPage",
             "LoginConfirmationPage", "LoginNewUserPage", "VerifyOtpPage", "CompareCalculatorOutputPage", "TeamsScreen",
-            "WelcomeLaunchPage", "AddTeamMatePage", "//roottab/dashboard/dashboardpage", "//root/authsection/auth/profilepage"
+            "WelcomeLaunchPage", "AddTeamMatePage", "//root/authsection/auth/profilepage"
         };
         Phone.Start();
 

@@ -92,7 +92,8 @@ public class ViewModelLocator
         Microsoft.Maui.Controls.Routing.UnRegisterRoute(pageName);
         if (pageName == "DashBoardPage")
         {
-            Microsoft.Maui.Controls.Routing.RegisterRoute("//roottab/dashboard/dashboardpage", typeof(Views.DashBoardPage));
+            // The shell's own dashboard item already has this route: registering it again made every page two deep over the
+            // dashboard ambiguous to go back from.
         }
         else if (pageName == "ProfilePage") 
         {
