@@ -148,10 +148,12 @@ namespace PowerSnap.Host
                 command.Execute(argument);
                 return;
             }
-            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text.
+            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text, else the innermost one holding a label of that text (of one or more words).
             var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
-                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase));
+                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase))
+                ?? views.LastOrDefault(v => (v is Button || Tappable(v)) && v.GetVisualTreeDescendants().OfType<Label>()
+                    .Any(l => string.Equals(l.Text, text == null ? name : $"{name} {text}", StringComparison.OrdinalIgnoreCase)));
             if (view is IButtonController button)
             {
                 button.SendClicked();
