@@ -148,12 +148,13 @@ namespace PowerSnap.Host
                 command.Execute(argument);
                 return;
             }
-            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text, else the innermost one holding a label of that text (of one or more words).
+            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text, else the innermost one holding a label of that text (of one or more words), else by its AutomationId.
             var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
                 ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase))
                 ?? views.LastOrDefault(v => (v is Button || Tappable(v)) && v.GetVisualTreeDescendants().OfType<Label>()
-                    .Any(l => string.Equals(l.Text, text == null ? name : $"{name} {text}", StringComparison.OrdinalIgnoreCase)));
+                    .Any(l => string.Equals(l.Text, text == null ? name : $"{name} {text}", StringComparison.OrdinalIgnoreCase)))
+                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && v.AutomationId == name);
             if (view is IButtonController button)
             {
                 button.SendClicked();
