@@ -1,4 +1,5 @@
 using Renvetor.ELLETEC.Mobile.Core.Interfaces;
+using Renvetor.ELLETEC.Mobile.Core.Pages;
 
 namespace Renvetor.ELLETEC.Mobile.Core.Services
 {
@@ -20,18 +21,18 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
         {
             if (parameters == null)
             {
-                await Shell.Current.GoToAsync(route, animate);
+                await BeneathPopups(route, () => Shell.Current.GoToAsync(route, animate));
             }
             else
             {
-                await Shell.Current.GoToAsync(route, animate, new Dictionary<string, object>(parameters));
+                await BeneathPopups(route, () => Shell.Current.GoToAsync(route, animate, new Dictionary<string, object>(parameters)));
             }
             InitialiseCurrentPage();
         }
 
         public async Task GoToAsync(string route, bool animate = false)
         {
-            await Shell.Current.GoToAsync(route, animate);
+            await BeneathPopups(route, () => Shell.Current.GoToAsync(route, animate));
             InitialiseCurrentPage();
         }
 
@@ -81,6 +82,36 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
                 await Shell.Current.Navigation.PopAsync(false);
             }
             InitialiseCurrentPage();
+        }
+
+        /// <summary>
+        /// Popups lie over the pages and are no part of the Shell's route: for a move relative to the page shown (a page
+        /// pushed, ".."), those on top of the window's modal stack are taken off while the Shell moves, and those still
+        /// shown are put back over the page it shows. A move to an absolute route leaves every modal page by itself.
+        /// </summary>
+        private static async Task BeneathPopups(string route, Func<Task> move)
+        {
+            var navigation = Shell.Current.Navigation;
+            var popups = new Stack<Page>();
+            while (!route.StartsWith("/") && navigation.ModalStack.Count > 0 && navigation.ModalStack[navigation.ModalStack.Count - 1] is PopupPage)
+            {
+                popups.Push(await navigation.PopModalAsync(false));
+            }
+            try
+            {
+                await move();
+            }
+            finally
+            {
+                while (popups.Count > 0)
+                {
+                    var popup = popups.Pop();
+                    if (MopupService.Instance.PopupStack.Contains(popup))
+                    {
+                        await navigation.PushModalAsync(popup, false);
+                    }
+                }
+            }
         }
 
         private void InitialiseCurrentPage()
