@@ -1,15 +1,19 @@
 using System.Windows.Input;
 using Microsoft.Maui.Controls;
+using Renvetor.ElneLia.Mobile.Models.Models;
 
 namespace PowerSnap.Templates;
 
 /// <summary>
 /// The property-address input of a calculator: what is typed goes to SearchText and runs Command (the address
-/// look-up); the addresses found (ParentContext.PropertyAddressList) are listed below, and a tap on one runs
-/// PropertyAddressSelectedCommand with it. Completing the entry runs GetPropertyTaxCommand with the text.
+/// look-up) and to the calculator's control; the addresses found (ParentContext.PropertyAddressList) are listed below,
+/// and a tap on one puts it in the entry and runs PropertyAddressSelectedCommand with it. Completing the entry runs
+/// GetPropertyTaxCommand with the text.
 /// </summary>
 public class AutoPopulateTemplate : ContentView
 {
+    private bool _choosing;
+
     public static readonly BindableProperty ParentContextProperty =
         BindableProperty.Create(nameof(ParentContext), typeof(object), typeof(AutoPopulateTemplate));
 
@@ -34,7 +38,13 @@ public class AutoPopulateTemplate : ContentView
         var entry = new Entry { Placeholder = "Property address", FontSize = 15 };
         entry.SetBinding(Entry.TextProperty, new Binding(nameof(SearchText), BindingMode.TwoWay, source: this));
         entry.SetBinding(AutomationIdProperty, new Binding("AutomationId", stringFormat: "AutoPopulateTemplateEntry{0}"));
-        entry.TextChanged += (sender, e) => Run(Command, null);
+        entry.TextChanged += (sender, e) =>
+        {
+            if (BindingContext is CalculatorControl control)
+                control.DefaultValue = e.NewTextValue;
+            if (!_choosing)
+                Run(Command, null);
+        };
         entry.Completed += (sender, e) => Run(GetPropertyTaxCommand, SearchText);
 
         var addresses = new VerticalStackLayout { Spacing = 0 };
@@ -86,8 +96,14 @@ public class AutoPopulateTemplate : ContentView
         var address = new Label { FontSize = 14, Padding = new Thickness(8, 12), LineBreakMode = LineBreakMode.TailTruncation };
         address.SetBinding(Label.TextProperty, "DisplayAddress");
         var tap = new TapGestureRecognizer();
-        tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(nameof(PropertyAddressSelectedCommand), source: this));
-        tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+        // The address chosen fills the entry (without a new look-up), then goes to the command.
+        tap.Tapped += (sender, e) =>
+        {
+            _choosing = true;
+            SearchText = (address.BindingContext as PropertyAddress)?.DisplayAddress;
+            _choosing = false;
+            Run(PropertyAddressSelectedCommand, address.BindingContext);
+        };
         address.GestureRecognizers.Add(tap);
         return address;
     }

@@ -107,6 +107,7 @@ namespace PowerSnap.Views
                     && control.SelectedIndex != picker.SelectedIndex)
                 {
                     control.SelectedIndex = picker.SelectedIndex;
+                    control.DefaultValue = picker.SelectedItem as string;
                     RunViewModelCommand(vm => vm.PickerCellCommand, control);
                 }
             };

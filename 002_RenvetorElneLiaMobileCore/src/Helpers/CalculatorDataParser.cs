@@ -77,7 +77,8 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
                     AllowNegative = inpItem.AllowNegative,
                     MaxAllowedValue = String.IsNullOrEmpty(inpItem.MaxAllowedValue) ? -1 : Convert.ToInt32(inpItem.MaxAllowedValue),
                     AboveLimitErrorMsg = inpItem.AboveLimitErrorMsg,
-                    ValidValues = inpItem.ValidValues,
+                    // A field without valid values keeps none (an undefined JsonElement can't be saved with a quote).
+                    ValidValues = inpItem.ValidValues.ValueKind == JsonValueKind.Undefined ? null : inpItem.ValidValues,
                     VisibilityControls = inpItem.VisibilityControls
                 };
 
