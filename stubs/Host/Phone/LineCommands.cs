@@ -118,7 +118,8 @@ namespace PowerSnap.Host
 
         private static void Set(string name, string text)
         {
-            var model = CurrentPage()?.BindingContext;
+            // A popup without a view model takes what is typed in it through its own properties.
+            var model = CurrentPage()?.BindingContext ?? CurrentPage();
             var property = model?.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
             if (property == null || !property.CanWrite)
             {
@@ -148,12 +149,16 @@ namespace PowerSnap.Host
                 command.Execute(argument);
                 return;
             }
-            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text.
+            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text (which may
+            // have several words).
+            name = text == null ? name : name + " " + text;
             var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
                 ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase));
             if (view is IButtonController button)
             {
+                button.SendPressed();
+                button.SendReleased();
                 button.SendClicked();
                 return;
             }
