@@ -118,7 +118,8 @@ namespace PowerSnap.Host
 
         private static void Set(string name, string text)
         {
-            var model = CurrentPage()?.BindingContext;
+            // A popup without a view model takes what is typed in it through its own properties.
+            var model = CurrentPage()?.BindingContext ?? CurrentPage();
             var property = model?.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
             if (property == null || !property.CanWrite)
             {
@@ -148,7 +149,8 @@ namespace PowerSnap.Host
                 command.Execute(argument);
                 return;
             }
-            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text, else the innermost one holding a label of that text (of one or more words), else by its AutomationId.
+            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text (which may
+            // have several words), else the innermost one holding a label of that text, else by its AutomationId.
             var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
             var shown = text == null ? name : name + " " + text;
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
@@ -157,6 +159,8 @@ namespace PowerSnap.Host
                 ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && v.AutomationId == name);
             if (view is IButtonController button)
             {
+                button.SendPressed();
+                button.SendReleased();
                 button.SendClicked();
                 return;
             }
