@@ -39,6 +39,12 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
                 _popupStack.Remove(page);
                 throw;
             }
+            if (!_popupStack.Contains(page))
+            {
+                // Removed while it was being pushed: take it off now that it is on the modal stack.
+                await RemoveModalAsync(page);
+                return;
+            }
             if (animate)
             {
                 await page.AppearingAnimation();
@@ -64,7 +70,17 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
             {
                 await page.DisappearingAnimation();
             }
+            await RemoveModalAsync(page);
+        }
+
+        private static async Task RemoveModalAsync(PopupPage page)
+        {
             var navigation = GetNavigation();
+            if (!navigation.ModalStack.Contains(page))
+            {
+                // Still being pushed: PushAsync takes it off.
+                return;
+            }
             // Pages above it are taken off and put back, since a modal page can only be popped from the top.
             var above = new Stack<Page>();
             while (navigation.ModalStack.Count > 0 && navigation.ModalStack[navigation.ModalStack.Count - 1] != page)
