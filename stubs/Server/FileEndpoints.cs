@@ -11,7 +11,7 @@ public static class FileEndpoints
 {
     public static void Map(RouteGroupBuilder api, ServerState state)
     {
-        // The agent's own files, or with IsShared those shared by accepted invites; filtered by status and period.
+        // The agent's own files, with IsShared also those shared by accepted invites; filtered by status and by period (past months or a year).
         api.MapPost("/CombinedCoreOrderList", (JsonObject request, HttpRequest http) => SignedIn(state, http, () =>
         {
             var body = Req.Body(request);
@@ -229,13 +229,16 @@ public static class FileEndpoints
 
     static List<object> Cards(ServerState state, string phone, bool shared, string status, string period)
     {
-        var files = shared ? Shares(state, phone) : state.FilesOf(phone).Select(f => (File: f, Invite: (TeamInvite)null)).ToList();
-        var months = int.TryParse(new string((period ?? "").Where(char.IsDigit).ToArray()), out var m) ? m : 0;
+        var files = state.FilesOf(phone).Select(f => (File: f, Invite: (TeamInvite)null)).Concat(shared ? Shares(state, phone) : new()).ToList();
+        var number = int.TryParse(new string((period ?? "").Where(char.IsDigit).ToArray()), out var m) ? m : 0;
+        var year = number > 999 ? number : 0;
+        var months = number > 999 ? 0 : number;
         lock (state.Lock)
         {
             return files
                 .Where(s => string.IsNullOrEmpty(status) || status == "All" || status.Split(',').Contains(Req.Str(s.File, "OrdStatus")))
                 .Where(s => months == 0 || Time(Req.Str(s.File, "OrderDate")) >= DateTime.Now.AddMonths(-months))
+                .Where(s => year == 0 || Time(Req.Str(s.File, "OrderDate")).Year == year)
                 .Select(s =>
                 {
                     var (documents, progress, messages) = Badges(state, phone, s.File);
