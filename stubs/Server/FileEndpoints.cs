@@ -66,10 +66,21 @@ public static class FileEndpoints
                 detail["SharedBy"] = invite?.InviterName;
                 detail["InvitationId"] = invite?.Id.ToString();
                 var (documentCount, progressCount, messageCount) = Badges(state, phone, file);
+                // Every contact group comes as a list, empty where the file has nobody in it, as the app reads them.
+                var contacts = file["Contacts"]?.DeepClone().AsObject() ?? new JsonObject();
+                var groups = new[] { ("ContactOnFile", new[] { "ClosingOfficer", "Processor", "MarketingRep", "ListingAgent", "SellingAgent" }), ("BuyerSeller", new[] { "Buyer", "Seller" }) };
+                foreach (var (group, names) in groups)
+                {
+                    var members = (contacts[group] ??= new JsonObject()).AsObject();
+                    foreach (var name in names)
+                    {
+                        members[name] ??= new JsonArray();
+                    }
+                }
                 return Reply.Plain(new
                 {
                     FileDetail = detail,
-                    Contacts = file["Contacts"],
+                    Contacts = contacts,
                     Tasks = file["Tasks"],
                     DocumentCount = documentCount.ToString(),
                     ProgressCount = progressCount.ToString(),

@@ -900,8 +900,9 @@ namespace PowerSnap.ViewModels
         }
 
         /// <summary>
-        /// Opens the Files tab. A signed-in user gets the pending invites and files; otherwise the phone is verified
-        /// again, the token is refreshed with biometrics, or the user goes to the login confirmation page.
+        /// Opens the Files tab. A signed-in user gets the pending invites and files, then the file that a push
+        /// notification named; otherwise the phone is verified again, the token is refreshed with biometrics, or the
+        /// user goes to the login confirmation page.
         /// </summary>
         public async Task FilesTabTapped()
         {
@@ -919,6 +920,10 @@ namespace PowerSnap.ViewModels
                 else
                 {
                     ShowQuotesOnly();
+                }
+                if (!string.IsNullOrEmpty(App.Type) && !string.IsNullOrEmpty(App.OrderRefNum))
+                {
+                    await NavigateToProgress(App.OrderRefNum, App.RequestorType);
                 }
                 return;
             }

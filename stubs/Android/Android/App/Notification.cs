@@ -8,5 +8,8 @@ namespace Android.App
         public string Title { get; internal set; }
 
         public string Text { get; internal set; }
+
+        /// <summary>What tapping the notification starts.</summary>
+        public PendingIntent ContentIntent { get; internal set; }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the phone: the notification service. It keeps the channels and prints each notification it shows.
+// Stand-in for the phone: the notification service. It keeps the channels, prints each notification it shows and keeps
+// it among the active ones (the status bar).
 using Android.Content;
 
 namespace Android.App
@@ -8,6 +9,8 @@ namespace Android.App
         internal static readonly NotificationManager Instance = new NotificationManager();
 
         private readonly Dictionary<string, NotificationChannel> _channels = new Dictionary<string, NotificationChannel>();
+
+        private readonly List<Android.Service.Notification.StatusBarNotification> _active = new List<Android.Service.Notification.StatusBarNotification>();
 
         public static NotificationManager FromContext(Context context)
         {
@@ -28,6 +31,12 @@ namespace Android.App
                 return;
             }
             Console.WriteLine($"[phone] notification {id} on {notification.ChannelId}: {notification.Title}: {notification.Text}");
+            _active.Add(new Android.Service.Notification.StatusBarNotification(id, notification));
+        }
+
+        public Android.Service.Notification.StatusBarNotification[] GetActiveNotifications()
+        {
+            return _active.ToArray();
         }
     }
 }

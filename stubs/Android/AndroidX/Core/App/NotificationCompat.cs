@@ -44,6 +44,7 @@ namespace AndroidX.Core.App
 
             public Builder SetContentIntent(PendingIntent intent)
             {
+                _notification.ContentIntent = intent;
                 return this;
             }
 
