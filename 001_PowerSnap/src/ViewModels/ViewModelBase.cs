@@ -603,7 +603,11 @@ public abstract class ViewModelBase : INotifyPropertyChanged
         user.PhoneValidated = true;
         user.PhoneValidatedDateTime = DateTime.Now.ToString(CultureInfo.InvariantCulture);
         user.BiometricEnabled = BiometricToggled || user.BiometricEnabled;
-        var response = await _services.UserService.CreateUserAsync(App.DeviceDensity, App.DeviceType, user);
+        // The pictures go up only when the profile page changes them: their fields hold an upload, not the URLs kept here.
+        var request = user.ShallowCopy();
+        request.ProfilePicUrl = null;
+        request.CompanyLogoPicUrl = null;
+        var response = await _services.UserService.CreateUserAsync(App.DeviceDensity, App.DeviceType, request);
         if (!response.IsOK())
         {
             AppSpinner.HideLoading();
