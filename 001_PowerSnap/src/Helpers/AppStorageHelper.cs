@@ -216,7 +216,7 @@ public static class AppStorageHelper
 
         if (services.AppCache.State.SelectedTeamMateFilesValue == null && services.AppCache.State.SelectedTeamMateDatesValue == null)
         {
-            services.AppCache.State.SelectedTeamMateFilesValue = "Open Files";
+            services.AppCache.State.SelectedTeamMateFilesValue = "Open";
             services.AppCache.State.SelectedTeamMateDatesValue = "Past 6 Months";
         }
         else
