@@ -218,15 +218,38 @@ public abstract class ViewModelBase : INotifyPropertyChanged
         WeakReferenceMessenger.Default.Register<ViewModelBase, ShellNavigatingEventArgs, string>(this, $"{route}OnShellNavigatingIn",
             async (vm, args) =>
             {
+                if (IsPopupChange(args.Current, args.Target))
+                    return;
                 CurrentViewModelType = vm.GetType();
                 // A value handed on for this page (GoToAsync<T>, SetInitialiser) is set before the page's own steps.
                 AppInitialiserService?.Initialise(vm);
                 await vm.RunNavigationHook(() => vm.OnShellNavigatingIn(route, args));
             });
         WeakReferenceMessenger.Default.Register<ViewModelBase, ShellNavigatingEventArgs, string>(this, $"{route}OnShellNavigatingOut",
-            async (vm, args) => await vm.RunNavigationHook(() => vm.OnShellNavigatingOut(route, args)));
+            async (vm, args) =>
+            {
+                if (!IsPopupChange(args.Current, args.Target))
+                    await vm.RunNavigationHook(() => vm.OnShellNavigatingOut(route, args));
+            });
         WeakReferenceMessenger.Default.Register<ViewModelBase, ShellNavigatedEventArgs, string>(this, $"{route}OnShellNavigated",
-            async (vm, args) => await vm.RunNavigationHook(() => vm.OnShellNavigated(route, args)));
+            async (vm, args) =>
+            {
+                if (!IsPopupChange(args.Previous, args.Current))
+                    await vm.RunNavigationHook(() => vm.OnShellNavigated(route, args));
+            });
+    }
+
+    /// <summary>
+    /// True when a navigation only opens a popup, or closes one back to the page beneath. Popups are pages on the window's
+    /// modal stack in this build, pushed without a route of their own ("D_FAULT_..."), so the shell reports them; on the
+    /// phone a popup lies over the page, which is neither left nor entered again.
+    /// </summary>
+    private static bool IsPopupChange(ShellNavigationState from, ShellNavigationState to)
+    {
+        static bool IsPopup(string route) => route.Split('/').Last().StartsWith("D_FAULT_", StringComparison.Ordinal);
+        var fromRoute = from?.Location?.OriginalString ?? string.Empty;
+        var toRoute = to?.Location?.OriginalString ?? string.Empty;
+        return IsPopup(toRoute) || (IsPopup(fromRoute) && fromRoute.Substring(0, Math.Max(0, fromRoute.LastIndexOf('/'))) == toRoute);
     }
 
     private async Task RunNavigationHook(Func<Task> hook)
@@ -389,10 +412,26 @@ public abstract class ViewModelBase : INotifyPropertyChanged
             AppStorageHelper.SaveMessageNotificationDefaultSettings(_services, true);
     }
 
+    /// <summary>Opens the notification settings with the user's saved preferences, the page's switches by name.</summary>
     protected async Task NavigateToNotificationSettingsPage()
     {
+        var user = _services.AppCache.State.UserInfo;
+        var response = await _services.UserService.GetNotificationSettings(App.DeviceDensity, App.DeviceType,
+            user?.CompanyCode, user?.UserId, user?.UserCode);
+        var navigationParameter = new Dictionary<string, object>();
+        var preferences = response.IsOK() ? response.Data.Item1?.Preference : null;
+        if (preferences?.Count > 0)
+        {
+            foreach (var (type, prefix) in new[] { ("Document", "Document"), ("Task", "Progress"), ("Messaging", "Message") })
+            {
+                var preference = preferences.Find(x => x.Type == type);
+                navigationParameter[prefix + "Push"] = preference?.PushEnabled == "1";
+                navigationParameter[prefix + "Text"] = preference?.TextEnabled == "1";
+                navigationParameter[prefix + "Email"] = preference?.EmailEnabled == "1";
+            }
+        }
         await ThreadingHelpers.InvokeOnMainThreadAsync(async () =>
-            await AppNavigationService.NavigateToAsync("NotificationSettingsPage"));
+            await AppNavigationService.NavigateToAsync("NotificationSettingsPage", navigationParameter));
     }
 
     /// <summary>Asks for the push permission and registers the device's token for the signed-in user.</summary>
@@ -603,7 +642,11 @@ public abstract class ViewModelBase : INotifyPropertyChanged
         user.PhoneValidated = true;
         user.PhoneValidatedDateTime = DateTime.Now.ToString(CultureInfo.InvariantCulture);
         user.BiometricEnabled = BiometricToggled || user.BiometricEnabled;
-        var response = await _services.UserService.CreateUserAsync(App.DeviceDensity, App.DeviceType, user);
+        // The pictures go up only when the profile page changes them: their fields hold an upload, not the URLs kept here.
+        var request = user.ShallowCopy();
+        request.ProfilePicUrl = null;
+        request.CompanyLogoPicUrl = null;
+        var response = await _services.UserService.CreateUserAsync(App.DeviceDensity, App.DeviceType, request);
         if (!response.IsOK())
         {
             AppSpinner.HideLoading();
