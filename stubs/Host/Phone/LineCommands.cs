@@ -154,7 +154,8 @@ namespace PowerSnap.Host
             name = text == null ? name : name + " " + text;
             var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
-                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase));
+                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase))
+                ?? views.FirstOrDefault(v => Tappable(v) && v.GetVisualTreeDescendants().OfType<Label>().Any(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)));
             if (view is IButtonController button)
             {
                 button.SendPressed();

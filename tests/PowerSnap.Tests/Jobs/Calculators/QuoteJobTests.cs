@@ -1,0 +1,199 @@
+using PowerSnap.Helpers;
+using PowerSnap.Host;
+using PowerSnap.ViewModels;
+using Renvetor.ElneLia.Mobile.Models.Models;
+using Xunit;
+
+namespace PowerSnap.Tests.Jobs.Calculators;
+
+/// <summary>
+/// J5-J9: the dashboard's quotes and calculators, run from the app's start by a user who has just signed up with
+/// Lakeshore Title (its calculators: Buyer Estimate, Seller Net Sheet, Monthly Payment, Rent vs Buy).
+/// </summary>
+[Collection("POWERSNAP_SERVER")]
+public class QuoteJobTests
+{
+    [Fact]
+    public async Task DashboardOpensTheSampleQuoteAndListsTheCompanysCalculators()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+
+        session.Do("tap SampleQuoteOutPagePageClickedCommand");
+        Assert.Equal("SampleQuoteOutputPage", session.PageName());
+        session.Do("back");
+
+        session.Do("tap ViewCalculatorCommand");
+        var menu = session.Do("page");
+        Assert.Contains("MultipleInputSectionPopup", menu);
+        foreach (var calculator in new[] { "Buyer Estimate", "Seller Net Sheet", "Monthly Payment", "Rent vs Buy" })
+        {
+            Assert.Contains($"button: [{calculator}]", menu);
+        }
+    }
+
+    [Fact]
+    public async Task ServerCalculatorRefusesAMissingStateThenComputesEveryScenarioWithTheLookedUpTax()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        session.Do("tap ViewCalculatorCommand");
+        session.Do("tap Buyer Estimate");
+
+        session.Do("tap DoCalculateCommand");
+        Assert.Contains("text: Please select State", session.Do("page"));
+        session.Do("tap OK");
+
+        Pick("State", "Illinois");
+        session.Do("set PropertySearchText 1200 Lake");
+        session.Do("tap 1200 N Lake Shore Dr, Chicago, IL -60610");
+        Assert.Equal("$8,610.00", Control("AnnualTaxes").DefaultValue);
+        Assert.Equal("1200 N Lake Shore Dr, Chicago, IL -60610", Control("PropertyAddress").DefaultValue);
+
+        session.Do("tap DoCalculateCommand");
+        Assert.Equal("CalculatorOutputPage", session.PageName());
+        var output = Phone.Run(() => (CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext);
+        Assert.Equal(new[] { "Standard Owner Policy", "Enhanced Owner Policy" }, output.CustomScrollableHeaderList.Select(h => h.Header));
+        var standard = output.FinalCalcOutputData.DisplayValue;
+        session.Do("tap HeaderItemTappedCommand Enhanced Owner Policy");
+        Assert.NotEqual(standard, output.FinalCalcOutputData.DisplayValue);
+
+        session.Do("tap CompareAllCommand");
+        Assert.Equal("CompareCalculatorOutputPage", session.PageName());
+        Assert.Contains(output.ListOfCompareHeader, c => c.ItemName == "Title Charges" && c.Values.Count == 2);
+    }
+
+    [Fact]
+    public async Task MonthlyPaymentIsComputedOnThePhoneAndAnEmptyInputIsRefused()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        session.Do("tap ViewCalculatorCommand");
+        session.Do("tap Monthly Payment");
+
+        var loan = Control("LoanAmount").DefaultValue;
+        Phone.Run(() => Control("LoanAmount").DefaultValue = "");
+        session.Do("tap DoCalculateCommand");
+        Assert.Contains("text: Please enter Loan amount", session.Do("page"));
+        session.Do("tap OK");
+
+        Phone.Run(() => Control("LoanAmount").DefaultValue = loan);
+        session.Do("tap DoCalculateCommand");
+        Assert.Equal("StaticCalcOutputPage", session.PageName());
+        var items = Phone.Run(() => ((StaticCalcOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).CalculatorOutputData.SectionItems.SubItems);
+        Assert.Equal("$1,902.00", items[^1].DisplayValue);
+    }
+
+    [Fact]
+    public async Task SavedQuoteIsListedATakenNameIsRefusedAndReopenedQuoteIsOverwrittenOnConfirm()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        CalculateBuyerEstimate(session);
+        Save(session, "Lake house");
+        Assert.Equal(new[] { "Lake house" }, SavedQuotes().Select(q => q.QuoteName));
+
+        // Another quote under the same name (whatever its case) is refused.
+        CalculateBuyerEstimate(session);
+        session.Do("tap SaveQuoteClickedCommand");
+        session.Do("set QuoteInputResult lake house");
+        session.Do("tap OkButton");
+        Assert.Contains("text: This name has already been assigned to a past quote.", WaitForPopup(session));
+        session.Do("tap OK");
+        session.Do("tap GoToPreviousPageCommand");
+        session.Do("tap Exit");
+
+        // The quote reopened, recalculated and saved under its own name: the server asks, the user confirms.
+        session.Do("tap SavedQuoteCardTappedCommand " + SavedQuotes().Single().QuoteId);
+        session.Do("tap EditCriteriaCommand");
+        Phone.Run(() => Control("SalesPrice").DefaultValue = "$350,000.00");
+        session.Do("tap DoCalculateCommand");
+        session.Do("tap SaveQuoteClickedCommand");
+        session.Do("tap OkButton");
+        Assert.Contains("text: Would you like to overwrite your existing quote?", session.Do("page"));
+        session.Do("tap OkButton");
+        Assert.Contains("text: Your quote has been successfully saved", WaitForPopup(session));
+        session.Do("tap OK");
+
+        Assert.Equal("DashBoardPage", session.PageName());
+        var quote = Assert.Single(SavedQuotes());
+        Assert.Equal(("Lake house", "$350,000.00"), (quote.QuoteName, quote.Price));
+    }
+
+    [Fact]
+    public async Task SavedQuoteReopensWithItsResultsIsEditedAndDeleted()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        CalculateBuyerEstimate(session);
+        Save(session, "Lake house");
+
+        session.Do("tap SavedQuoteCardTappedCommand " + SavedQuotes().Single().QuoteId);
+        Assert.Equal("CalculatorOutputPage", session.PageName());
+        var results = Phone.Run(() => ((CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).FinalCalcOutputData.DisplayValue);
+        Assert.StartsWith("$", results);
+
+        session.Do("tap EditCriteriaCommand");
+        Assert.Equal("InputPage", session.PageName());
+        Assert.Equal("Illinois", Control("State").DefaultValue);
+        Phone.Run(() => Control("SalesPrice").DefaultValue = "$350,000.00");
+        session.Do("tap DoCalculateCommand");
+        var edited = Phone.Run(() => ((CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).FinalCalcOutputData.DisplayValue);
+        Assert.NotEqual(results, edited);
+        session.Do("tap GoToPreviousPageCommand");
+        session.Do("tap Exit");
+
+        session.Do("tap MoreOptionTappedCommand Lake house");
+        session.Do("tap Delete");
+        Assert.Contains("text: Delete Quote?", session.Do("page"));
+        session.Do("tap Delete");
+        Assert.Empty(SavedQuotes());
+    }
+
+    private static void CalculateBuyerEstimate(JobSession session)
+    {
+        session.Do("tap ViewCalculatorCommand");
+        session.Do("tap Buyer Estimate");
+        Pick("State", "Illinois");
+        session.Do("tap DoCalculateCommand");
+        Assert.Equal("CalculatorOutputPage", session.PageName());
+    }
+
+    private static void Save(JobSession session, string name)
+    {
+        session.Do("tap SaveQuoteClickedCommand");
+        session.Do("set QuoteInputResult " + name);
+        session.Do("tap OkButton");
+        Assert.Contains("text: Your quote has been successfully saved", WaitForPopup(session));
+        session.Do("tap OK");
+        Assert.Equal("DashBoardPage", session.PageName());
+    }
+
+    /// <summary>The alert that the app shows a second after a save.</summary>
+    private static string WaitForPopup(JobSession session)
+    {
+        for (var i = 0; i < 30 && !session.Do("page").Contains("MessageAlertOkView"); i++)
+        {
+            Thread.Sleep(100);
+        }
+        return session.Do("page");
+    }
+
+    /// <summary>A value picked in a picker of the input page, as the user picks it.</summary>
+    private static void Pick(string controlId, string value)
+    {
+        Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
+            .First(p => (p.BindingContext as CalculatorControl)?.ControlId == controlId).SelectedItem = value);
+    }
+
+    /// <summary>An input of the input page shown (typing into its entry sets its value).</summary>
+    private static CalculatorControl Control(string controlId)
+    {
+        return Phone.Run(() => ((InputPageViewModel)Shell.Current.CurrentPage.BindingContext).InputControls.First(c => c.ControlId == controlId));
+    }
+
+    private static List<Quotes> SavedQuotes()
+    {
+        return Phone.Run(() => ServiceHelper.GetService<DashBoardPageViewModel>().QuotesList.ToList());
+    }
+}
