@@ -171,8 +171,8 @@ namespace PowerSnap
             services.AddSingleton<VerifyOtpPageViewModel>();
             services.AddSingleton<LoginNewUserPageViewModel>();
             services.AddSingleton<EmailQuotePageViewModel>();
-            services.AddSingleton<ChatBotPageViewModel>();
-            services.AddSingleton<ChatbotPdfViewerViewModel>();
+            services.AddTransient<ChatBotPageViewModel>();
+            services.AddTransient<ChatbotPdfViewerViewModel>();
             services.AddSingleton<AppRatingViewModel>();
             services.AddSingleton<AddTeamMatePageViewModel>();
             services.AddSingleton<TeamsScreenViewModel>();

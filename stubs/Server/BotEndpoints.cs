@@ -82,7 +82,7 @@ public static class BotEndpoints
             }
         });
 
-        // SaveBotOrder posts to the API root with no operation name; the order is kept per conversation.
+        // SaveBotOrder posts to the API root with no operation name; each save is kept, by conversation.
         IResult SaveBotOrder(JsonObject request)
         {
             var body = Req.Body(request);
@@ -97,7 +97,12 @@ public static class BotEndpoints
             order["ChatBotData"]["FileSize"] = string.IsNullOrEmpty(file) ? 0 : file.Length * 3 / 4;
             lock (state.Lock)
             {
-                state.BotOrders[Req.Str(chat, "ConversationId")] = order;
+                var id = Req.Str(chat, "ConversationId");
+                if (!state.BotOrders.TryGetValue(id, out var saves))
+                {
+                    state.BotOrders[id] = saves = new List<JsonObject>();
+                }
+                saves.Add(order);
             }
             if (chat["IsChatCompleted"]?.GetValue<bool>() == true)
             {
@@ -122,7 +127,9 @@ public static class BotEndpoints
         switch (conversation.Step)
         {
             case "Start":
-                Say(conversation, "Hi $Default_User_First_Name! I can help you open a title order with $Default_Company_Name.");
+                // The app fills in one of its placeholders a message, so the name and the company come in two.
+                Say(conversation, "Hi $Default_User_First_Name!");
+                Say(conversation, "I can help you open a title order with $Default_Company_Name.");
                 Ask(conversation, "AgentType", "Are you the listing agent, the selling agent, or both?", "Listing", "Selling", "Both");
                 break;
             case "AgentType" when text is "Listing" or "Selling" or "Both":

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using PowerSnap.Host;
 using Renvetor.ELLETEC.Mobile.Core.Services;
 
@@ -34,17 +35,31 @@ public sealed class JobSession : IAsyncDisposable
         Environment.SetEnvironmentVariable("POWERSNAP_SERVER", origin);
 
         Phone.Start();
+        var session = new JobSession(server);
+        session.Relaunch(freshInstall: true);
+        return session;
+    }
+
+    /// <summary>
+    /// Starts the app again on the same phone, with the data it left (or none, as after a fresh install), and returns what
+    /// the screen shows first.
+    /// </summary>
+    public string Relaunch(bool freshInstall = false)
+    {
         Phone.Run(() =>
         {
-            Preferences.Default.Clear();
-            SecureStorage.Default.RemoveAll();
-            foreach (var folder in new[] { FileSystem.AppDataDirectory, FileSystem.CacheDirectory })
+            if (freshInstall)
             {
-                if (Directory.Exists(folder))
+                Preferences.Default.Clear();
+                SecureStorage.Default.RemoveAll();
+                foreach (var folder in new[] { FileSystem.AppDataDirectory, FileSystem.CacheDirectory })
                 {
-                    foreach (var file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                    if (Directory.Exists(folder))
                     {
-                        File.Delete(file);
+                        foreach (var file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                        {
+                            File.Delete(file);
+                        }
                     }
                 }
             }
@@ -58,9 +73,8 @@ public sealed class JobSession : IAsyncDisposable
         while (Phone.Answers.TryDequeue(out _))
         {
         }
-        var session = new JobSession(server);
-        session.FirstScreen = global::PowerSnap.Host.Program.Launch();
-        return session;
+        FirstScreen = global::PowerSnap.Host.Program.Launch();
+        return FirstScreen;
     }
 
     /// <summary>Runs a line command and returns what the phone printed.</summary>
@@ -101,6 +115,9 @@ public sealed class JobSession : IAsyncDisposable
         var line = Phone.Execute("page").Split('\n').LastOrDefault(l => l.StartsWith("page: ")) ?? string.Empty;
         return line.Length > 6 ? line.Substring(6).Split(' ', '(')[0].Trim() : string.Empty;
     }
+
+    /// <summary>What the stand-in server holds now, to check what a job stored there.</summary>
+    public global::PowerSnap.StandInServer.ServerState Server => _server.Services.GetRequiredService<global::PowerSnap.StandInServer.ServerState>();
 
     /// <summary>The last one-time code the server issued for a phone number or email address.</summary>
     public string Code(string phoneOrEmail)
