@@ -1,3 +1,5 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace PowerSnap.Tests.Jobs.Settings;
@@ -8,6 +10,48 @@ namespace PowerSnap.Tests.Jobs.Settings;
 [Collection("POWERSNAP_SERVER")]
 public class SettingsJobTests
 {
+    [Fact]
+    public async Task NotificationSettingsOpenWithThePushDefaultsAndKeepWhatTheUserChangedOnLeaving()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        // The settings are for users signed in to their files; leaving the dashboard for the profile tab.
+        session.Do("tap LoginButtonClickCommand");
+        session.Do("tap ConfirmButtonClickCommand");
+        session.Do("go //roottab/profile/profilepage");
+
+        session.Do("tap ProfilePageMoreTappedCommand");
+        session.Do("tap Notification Settings");
+        var defaults = session.Do("page");
+        Assert.Contains("DocumentPush = True", defaults);
+        Assert.Contains("MessagePush = True", defaults);
+        Assert.Contains("MessageEmail = False", defaults);
+
+        session.Do("set MessagePush false");
+        session.Do("set DocumentEmail true");
+        session.Do("back");
+        var saved = await SavedPreferences("1001");
+        Assert.Equal("0", saved["Messaging"]["PushEnabled"].GetValue<string>());
+        Assert.Equal("1", saved["Document"]["EmailEnabled"].GetValue<string>());
+
+        session.Do("tap ProfilePageMoreTappedCommand");
+        session.Do("tap Notification Settings");
+        var reopened = session.Do("page");
+        Assert.Contains("MessageAll = False", reopened);
+        Assert.Contains("DocumentEmail = True", reopened);
+    }
+
+    /// <summary>The user's preferences as the server keeps them, by type.</summary>
+    private static async Task<Dictionary<string, JsonNode>> SavedPreferences(string userId)
+    {
+        using var client = new HttpClient();
+        var response = await client.PostAsJsonAsync($"{Environment.GetEnvironmentVariable("POWERSNAP_SERVER")}/api/GetNotificationSettingsInfo",
+            new { Message = new { Body = new { UserId = userId } } });
+        var text = await response.Content.ReadAsStringAsync();
+        var body = JsonNode.Parse(text.Substring(1, text.Length - 2).Replace("\\", string.Empty))["Message"]["Body"];
+        return body["Preference"].AsArray().ToDictionary(p => p["Type"].GetValue<string>(), p => p);
+    }
+
     [Fact]
     public async Task AboutShowsTheVersionAndOpensThePrivacyPolicyAndTermsFromTheSettings()
     {
