@@ -1,5 +1,10 @@
 using System.Net.Http.Json;
+using System.Reflection;
 using System.Text.Json.Nodes;
+using Microsoft.Extensions.DependencyInjection;
+using PowerSnap.Host;
+using PowerSnap.ViewModels;
+using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Xunit;
 
 namespace PowerSnap.Tests.Jobs.Settings;
@@ -50,6 +55,31 @@ public class SettingsJobTests
         var text = await response.Content.ReadAsStringAsync();
         var body = JsonNode.Parse(text.Substring(1, text.Length - 2).Replace("\\", string.Empty))["Message"]["Body"];
         return body["Preference"].AsArray().ToDictionary(p => p["Type"].GetValue<string>(), p => p);
+    }
+
+    [Fact]
+    public async Task RatingPopupAfterItsIntervalTakesAScoreAndACommentAndSubmitsThem()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        var services = Phone.Run(() => IPlatformApplication.Current.Services);
+        // The app was first used eight days ago: past the first survey's interval (a week), as a calculator's or a file's
+        // output page checks before it asks.
+        Phone.Run(() => services.GetRequiredService<IPowerSnapApiServices>().AppCache.State.AppRatingModel.AppRatingDateTime = DateTime.Now.AddDays(-8));
+        Phone.Run(() => typeof(ViewModelBase).GetMethod("ShowAppRatingPopup", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(services.GetRequiredService<DashBoardPageViewModel>(), new object[] { "Show App Rating Popup From CalculatorPage" }));
+        Assert.Contains("How likely are you to recommend PowerSnap", session.Do("page"));
+
+        session.Do("tap SliderValueChangeCommand 10");
+        session.Do("tap AppRatingPopupViewSendButton");
+        Assert.Contains("What do you like most about PowerSnap?", session.Do("page"));
+        session.Do("tap FeedbackTextChanged Quick quotes");
+        session.Do("tap AppRatingPopupViewSendButton");
+        Assert.Equal("DashBoardPage", session.PageName());
+
+        using var client = new HttpClient();
+        var config = JsonNode.Parse(await client.GetStringAsync($"{Environment.GetEnvironmentVariable("POWERSNAP_SERVER")}/api/AppRatingConfig/1001/device"));
+        Assert.Equal(10, config["Message"]["Body"]["AppScore"]["Score"].GetValue<int>());
     }
 
     [Fact]
