@@ -56,6 +56,14 @@ public sealed class JobSession : IAsyncDisposable
         });
         // The view models of an earlier run's app would still answer the new app's navigation messages.
         CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
+        // The chat bot keeps its connection in statics, which a new app process starts without: the secret and the
+        // client of an earlier run's server, and a chat left open.
+        global::PowerSnap.ViewModels.ChatBot.BotConnectorService.ChatBotDirectlineSecret = null;
+        global::PowerSnap.ViewModels.ChatBot.BotConnectorService.Client = null;
+        global::PowerSnap.ViewModels.ChatBot.BotConnectorService.Started = false;
+        global::PowerSnap.ViewModels.ChatBot.BotConnectorService.ConversationId = null;
+        global::PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.BotService = null;
+        global::PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.IsSubscribed = false;
         while (Phone.Answers.TryDequeue(out _))
         {
         }

@@ -5,6 +5,7 @@ using PowerSnap.Helpers;
 using PowerSnap.Host;
 using PowerSnap.ViewModels;
 using PowerSnap.ViewModels.ChatBot;
+using Renvetor.ElneLia.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Shared.ChatBotTemplate;
 
 namespace PowerSnap.Tests.Jobs.StartOrder;
@@ -113,5 +114,30 @@ public class StartOrderJobTests
         Assert.Equal("{\"SalesRepresentative\":null,\"AgentType\":\"Listing\",\"ClientDetails\":\"Jane Doe\",\"PropertyAddress\":\"1200 N Lake Shore Dr, Chicago, IL -60610\",\"AdditionalDetails\":null}",
             submitted["OrderDetails"].ToJsonString());
         Assert.Equal(inbox.Groups[1].Value, saves[^1]["ChatBotData"]["OrderUniqueNumber"].GetValue<string>());
+        Assert.Single(ServiceHelper.GetService<IPowerSnapApiServices>().AppCache.State.StartOrderSubmittedDatetime);
+    }
+
+    [Fact]
+    public async Task Five_orders_within_the_hour_hold_the_next_one_back_until_the_oldest_is_an_hour_old()
+    {
+        await using var s = await JobSession.StartAsync();
+        s.SignUp();
+        var submitted = ServiceHelper.GetService<IPowerSnapApiServices>().AppCache.State.StartOrderSubmittedDatetime;
+        var now = DateTime.Now;
+        var recent = new[] { 40, 30, 20, 10 }.Select(minutes => now.AddMinutes(-minutes));
+
+        submitted.AddRange(recent.Prepend(now.AddMinutes(-50.5)));
+        s.Do("tap StartOrder");
+
+        Assert.Contains("text: Maximum orders have been reached.  Please wait 9 minutes to submit your next order.", s.Do("page"));
+        s.Do("tap OK");
+        Assert.Equal(5, submitted.Count);
+
+        submitted.Clear();
+        submitted.AddRange(recent.Prepend(now.AddMinutes(-61)));
+        s.Do("tap StartOrder");
+
+        Assert.Equal("ChatBotView", s.PageName());
+        Assert.Equal(4, submitted.Count);
     }
 }
