@@ -118,7 +118,8 @@ namespace PowerSnap.Host
 
         private static void Set(string name, string text)
         {
-            var model = CurrentPage()?.BindingContext;
+            // A popup without a view model takes what is typed in it through its own properties.
+            var model = CurrentPage()?.BindingContext ?? CurrentPage();
             var property = model?.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
             if (property == null || !property.CanWrite)
             {
@@ -148,12 +149,18 @@ namespace PowerSnap.Host
                 command.Execute(argument);
                 return;
             }
-            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text.
+            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text (which may
+            // have several words), else the innermost one holding a label of that text, else by its AutomationId.
             var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
+            var shown = text == null ? name : name + " " + text;
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
-                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), name, StringComparison.OrdinalIgnoreCase));
+                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), shown, StringComparison.OrdinalIgnoreCase))
+                ?? views.LastOrDefault(v => (v is Button || Tappable(v)) && v.GetVisualTreeDescendants().OfType<Label>().Any(l => string.Equals(l.Text, shown, StringComparison.OrdinalIgnoreCase)))
+                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && v.AutomationId == name);
             if (view is IButtonController button)
             {
+                button.SendPressed();
+                button.SendReleased();
                 button.SendClicked();
                 return;
             }
@@ -179,7 +186,8 @@ namespace PowerSnap.Host
                 return button.Text;
             if (!string.IsNullOrEmpty(view.StyleId))
                 return view.StyleId;
-            return view.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).FirstOrDefault(t => !string.IsNullOrEmpty(t)) ?? view.GetType().Name;
+            // An icon font's glyph is no letter: the row is named by its first text.
+            return view.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).FirstOrDefault(t => t != null && t.Any(char.IsLetterOrDigit)) ?? view.GetType().Name;
         }
 
         private static void Watch(Task task, string what)
