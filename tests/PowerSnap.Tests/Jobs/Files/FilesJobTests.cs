@@ -116,4 +116,30 @@ public class FilesJobTests
         Assert.Contains("SelectedTab = \"Contacts\"", mapped);
         Assert.Contains($"{Phone1}|LKT-24001|Documents", session.Server.Viewed.Keys);
     }
+
+    [Fact]
+    public async Task MessageThreadIsReadAndAMessageSent()
+    {
+        await using var session = await SignedInAsync();
+        session.Do("tap FetchFileDetailCommand LKT-24001");
+        session.Do("tap HeaderItemTappedCommand Messages");
+
+        TapRow("ContactSelectedCommand", "MsgContactList", c => ((Renvetor.ElneLia.Mobile.Models.Models.MessageContact)c).Name == "Dana Whitfield");
+        var thread = session.Do("page");
+        session.Do("set CurrentMessage The buyer asks to close on Friday.");
+        Phone.Run(() =>
+        {
+            var page = Application.Current.Windows[0].Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
+            var send = page.GetVisualTreeDescendants().OfType<Button>().First(b => b.AutomationId == "MessageSendButton");
+            ((IButtonController)send).SendPressed();
+            ((IButtonController)send).SendReleased();
+            ((IButtonController)send).SendClicked();
+        });
+        session.Do("page");
+
+        Assert.Contains("The title commitment is uploaded.", thread);
+        var messages = session.Server.File("LKT-24001")["Messages"][0]["Thread"].AsArray();
+        Assert.All(messages, m => Assert.True(m["IsRead"].GetValue<bool>()));
+        Assert.Equal("The buyer asks to close on Friday.", messages.Last()["MessageText"].GetValue<string>());
+    }
 }
