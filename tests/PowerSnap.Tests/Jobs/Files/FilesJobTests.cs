@@ -142,4 +142,22 @@ public class FilesJobTests
         Assert.All(messages, m => Assert.True(m["IsRead"].GetValue<bool>()));
         Assert.Equal("The buyer asks to close on Friday.", messages.Last()["MessageText"].GetValue<string>());
     }
+
+    [Fact]
+    public async Task DocumentGoesByEmailFromItsMenu()
+    {
+        await using var session = await SignedInAsync();
+        session.Do("tap FetchFileDetailCommand LKT-24001");
+        session.Do("tap HeaderItemTappedCommand Documents");
+
+        TapRow("DocumentMenuTappedCommand", "Documents", d => ((Renvetor.ElneLia.Mobile.Models.Models.Documents)d).DocumentName == "Closing Disclosure");
+        Assert.Equal("MultipleInputSectionPopup", session.PageName());
+        session.Do("tap Email");
+
+        var share = session.Do("page");
+        Assert.Equal("FileCardSharePage", session.PageName());
+        Assert.Contains("DocumentUrl = \"http://127.0.0.1:", share);
+        Assert.Contains("/api/documents/LKT-24001/1\"", share);
+        Assert.Contains("EmailContactModel { Name=Dana Whitfield, EmailId=dana.whitfield@lakeshore-title.test", share);
+    }
 }
