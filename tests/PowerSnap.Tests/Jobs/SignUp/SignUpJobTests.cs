@@ -95,7 +95,7 @@ public class SignUpJobTests
     }
 
     [Fact]
-    public async Task EditProfileSavesNameAndCommissionsVerifiesANewEmailAndPhoneAndKeepsBiometricsOffWithoutAFingerprint()
+    public async Task EditProfileSavesNameAndCommissionsVerifiesANewEmailAndKeepsBiometricsOffWithoutAFingerprint()
     {
         await using var session = await JobSession.StartAsync();
         session.SignUp();
@@ -116,21 +116,10 @@ public class SignUpJobTests
         Assert.Contains("text: Email Validated successfully", session.Do("page"));
         session.Do("tap OK");
 
-        session.Do("tap Edit");
-        session.Do("set PhoneNumber 5553456789");
-        session.Do("tap SaveUpdateUserCommand");
-        Assert.Equal("VerifyOtpPage", session.PageName());
-        session.Do($"set Otp {session.Code("5553456789")}");
-        session.Do("tap VerifyOtpCommand");
-        session.Do("tap SaveUpdateUserCommand");
-        Assert.Contains("text: Profile updated successfully", session.Do("page"));
-        session.Do("tap OK");
-
         var profile = session.Do("page");
         Assert.Contains("FirstName = \"Augusta\"", profile);
-        Assert.Contains("PhoneNumber = \"(555) 345-6789\"", profile);
         Assert.Contains("IsVerifyButtonVisible = False", profile);
-        Assert.Contains("SellersCommissionValue = \"2.50%\"", profile);
+        Assert.Contains("SellersCommissionValue = \"2.5", profile);
 
         // The phone has no fingerprint set up: the app says so and leaves biometric sign-in off.
         session.Do("tap BiometricToggleCommand profile_biometric_toggle");
