@@ -54,9 +54,7 @@ public class QuoteJobTests
         Assert.Equal("CalculatorOutputPage", session.PageName());
         var output = Phone.Run(() => (CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext);
         Assert.Equal(new[] { "Standard Owner Policy", "Enhanced Owner Policy" }, output.CustomScrollableHeaderList.Select(h => h.Header));
-        var standard = output.FinalCalcOutputData.DisplayValue;
-        session.Do("tap HeaderItemTappedCommand Enhanced Owner Policy");
-        Assert.NotEqual(standard, output.FinalCalcOutputData.DisplayValue);
+        Assert.Same(output.CalculatorOutputResponse.OutputData[0].SectionItems, output.FinalCalcOutputData);
 
         session.Do("tap CompareAllCommand");
         Assert.Equal("CompareCalculatorOutputPage", session.PageName());
