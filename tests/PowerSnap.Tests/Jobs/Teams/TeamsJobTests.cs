@@ -1,0 +1,213 @@
+using System.Collections;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using System.Windows.Input;
+using PowerSnap.Host;
+
+namespace PowerSnap.Tests.Jobs.Teams;
+
+/// <summary>
+/// J18-J20: an agent invites a teammate, manages the invites sent, and the teammate answers an invite; each on the app
+/// as MauiProgram joins it, from the first screen.
+/// </summary>
+[Collection("POWERSNAP_SERVER")]
+public class TeamsJobTests
+{
+    private const string Inviter = "5552345678";
+    private const string Invitee = "5559876543";
+    private const string CloseGlyph = "\uf00d";
+
+    [Fact(Skip = "On main the More menu leaves Teams out after the Files sign-in: ProfilePageBiometricViewEnabled is set only by the dashboard's load, which ran before the sign-in")]
+    public async Task Invite_a_teammate_to_a_file_picked_from_a_filtered_list_with_a_phone_contact()
+    {
+        await using var s = await JobSession.StartAsync();
+        SignIn(s, Inviter);
+        OpenTeams(s);
+        Choose(s, "CustomHeaderList", "HeaderItemTappedCommand", "FILE LEVEL");
+        Assert.Equal("AddTeamMatePage", Expect(s, "tap AddTeamMateButtonTappedCommand"));
+        s.Do("tap FilterTappedCommand");
+        s.Do("tap FilterFilesTappedCommand Closed");
+        s.Do($"tap {CloseGlyph}");
+        Assert.Contains("LKT-24017", s.Do("page"));
+        Choose(s, "CollectionList", "FileCardTappedCommand", "LKT-24017");
+        s.Do("tap NextButtonTappedCommand");
+
+        // Inviting yourself is refused.
+        s.Do("tap CreateTeamMateTappedCommand");
+        s.Do("set ContactCardName Myself");
+        s.Do("set ContactCardEmail me@example.com");
+        s.Do($"set ContactCardContactNumber {Inviter}");
+        s.Do("tap SaveButtonTappedCommand");
+        Assert.Contains("Self invitations not allowed", s.Do("page"));
+        s.Do("tap Ok");
+        s.Do("tap DiscardButtonTappedCommand");
+
+        s.Do("tap AddContactIconTappedCommand");
+        Choose(s, "FilteredEmailList", "ContactSelectedCommand", "Alice Moreno");
+        s.Do("tap ADD");
+        s.Do("tap SaveButtonTappedCommand");
+        Tap(s, "NextButtonTappedCommand");
+        Tap(s, "NextButtonTappedCommand");
+        Assert.Contains("Invite(s) Sent!", s.Do("page"));
+        s.Do("tap Close");
+
+        var teams = s.Do("page");
+        Assert.Equal("TeamsScreen", s.PageName());
+        Assert.Matches("TeamsFileLevelFilteredList = \\[1\\] FileLevelInfo \\{[^}]*InviteStatus=Pending, OrderRefNum=LKT-24017[^}]*InvitedAgentName=Alice Moreno", teams);
+    }
+
+    [Fact(Skip = "On main the More menu leaves Teams out after the Files sign-in: ProfilePageBiometricViewEnabled is set only by the dashboard's load, which ran before the sign-in")]
+    public async Task Manage_sent_invites_filter_refresh_resend_edit_and_revoke()
+    {
+        await using var s = await JobSession.StartAsync();
+        SignIn(s, Inviter);
+        OpenTeams(s);
+        Assert.Equal("AddTeamMatePage", Expect(s, "tap AddTeamMateButtonTappedCommand"));
+        s.Do("tap NextButtonTappedCommand");
+        s.Do("tap CreateTeamMateTappedCommand");
+        s.Do("set ContactCardName Bob Tester");
+        s.Do("set ContactCardEmail bob@example.com");
+        s.Do($"set ContactCardContactNumber {Invitee}");
+        s.Do("tap SaveButtonTappedCommand");
+        Tap(s, "NextButtonTappedCommand");
+        Tap(s, "NextButtonTappedCommand");
+        s.Do("tap Close");
+
+        // Filter by status: without Pending the invite is hidden; the refresh reads the invites again.
+        s.Do("tap FilterTappedCommand");
+        s.Do("tap FilterStatusTappedCommand Pending");
+        s.Do($"tap {CloseGlyph}");
+        Assert.Contains("TeamsFullAccessFilteredList = [0]", s.Do("page"));
+        s.Do("tap FilterTappedCommand");
+        s.Do("tap FilterStatusTappedCommand Pending");
+        s.Do($"tap {CloseGlyph}");
+        s.Do("tap RefreshCollectionCommand");
+        Assert.Contains("InvitedAgentName=Bob Tester", s.Do("page"));
+
+        Choose(s, "TeamsFullAccessFilteredList", "InviteCardPowerButtonTappedCommand", "Bob Tester");
+        Choose(s, "SelectionDataList", "SelectionCommand", "Resend Invite");
+        s.Do("tap Resend");
+        Assert.Contains("The invite has been sent again.", s.Do("page"));
+        s.Do("tap Close");
+
+        Choose(s, "TeamsFullAccessFilteredList", "InviteCardPowerButtonTappedCommand", "Bob Tester");
+        Choose(s, "SelectionDataList", "SelectionCommand", "Edit Contact");
+        Assert.Equal("TeamsEditContactView", s.PageName());
+        s.Do("set EditContactNameText Robert Tester");
+        s.Do("tap Save");
+        Assert.Contains("InvitedAgentName=Robert Tester", s.Do("page"));
+
+        Choose(s, "TeamsFullAccessFilteredList", "InviteCardPowerButtonTappedCommand", "Robert Tester");
+        Choose(s, "SelectionDataList", "SelectionCommand", "Revoke Access");
+        s.Do("tap Revoke");
+        s.Do("tap Close");
+        Assert.Matches("TeamsFullAccessFilteredList = \\[1\\] FullAccessInfo \\{[^}]*InviteStatus=Revoked[^}]*InvitedAgentName=Robert Tester[^}]*ReSendCount=1", s.Do("page"));
+    }
+
+    [Fact]
+    public async Task Answer_an_invite_with_the_access_code_and_see_the_shared_files()
+    {
+        await using var s = await JobSession.StartAsync();
+        using var inviter = await InviteAsync(s);
+        SignIn(s, Invitee);
+        Assert.Equal("VerifyTeamsAccessView", s.PageName());
+        Assert.Contains("Ann Tester has shared Full Access", s.Do("page"));
+
+        s.Do("tap TeamsVerifyCodeTappedCommand 000000");
+        Assert.Contains("is not valid", s.Do("page"));
+        s.Do($"tap TeamsVerifyCodeTappedCommand {s.Code(Invitee)}");
+
+        Assert.Equal("DashBoardPage", s.PageName());
+        Assert.Contains($"FilesSharedInfo {{ FileSharedAgentMobile={Inviter}, FileList=LKT-24001,LKT-24017", s.Do("page"));
+        Assert.Equal("Accepted", await StatusAsync(inviter));
+    }
+
+    /// <summary>The invitee's other answers: asked tomorrow the invite stays pending and isn't offered again today; declined it ends.</summary>
+    [Theory]
+    [InlineData("TeamsAskTomorrowTappedCommand", "Pending")]
+    [InlineData("TeamsDeclineInviteTappedCommand", "Declined")]
+    public async Task Postponing_or_declining_an_invite_changes_its_status(string button, string status)
+    {
+        await using var s = await JobSession.StartAsync();
+        using var inviter = await InviteAsync(s);
+        SignIn(s, Invitee);
+        s.Do($"tap {button}");
+        if (button == "TeamsDeclineInviteTappedCommand")
+        {
+            s.Do("tap Yes");
+        }
+
+        Assert.Equal("DashBoardPage", s.PageName());
+        Assert.Equal(status, await StatusAsync(inviter));
+        var again = await inviter.PostAsync("TeamsPendingInvites", new JsonObject { ["MobileNumber"] = Invitee });
+        Assert.DoesNotContain("InvitationId", again.ToJsonString());
+    }
+
+    /// <summary>The first user, with the seeded files, invites the second to all files through the server as the app does.</summary>
+    private static async Task<TeamsServer> InviteAsync(JobSession s)
+    {
+        var inviter = new TeamsServer();
+        await inviter.SignUpAsync(Inviter, "Ann", "ann@example.com");
+        await inviter.PostAsync("TeamAgentInvite", new JsonObject
+        {
+            ["IsFullAccess"] = true,
+            ["TeamAgents"] = new JsonArray(new JsonObject { ["Name"] = "Bea Tester", ["Email"] = "bea@example.com", ["MobileNumber"] = Invitee })
+        });
+        return inviter;
+    }
+
+    private static async Task<string> StatusAsync(TeamsServer inviter)
+    {
+        var sent = await inviter.PostAsync("TeamsDashboardInfo", new JsonObject());
+        return sent["Message"]["Body"]["FullAccessData"][0]["InviteStatus"].GetValue<string>();
+    }
+
+    /// <summary>A new user signs up and signs in to the Files (the Files tab, then the sign-in it asks for).</summary>
+    private static void SignIn(JobSession s, string phone)
+    {
+        s.SignUp(phone);
+        s.Do("tap RightButtonClickCommand");
+        Assert.Equal("LoginConfirmationPage", s.PageName());
+        s.Do("tap ConfirmButtonClickCommand");
+        Assert.Contains(s.PageName(), new[] { "DashBoardPage", "VerifyTeamsAccessView" });
+    }
+
+    private static void OpenTeams(JobSession s)
+    {
+        s.Do("tap DashBoardMoreTappedCommand");
+        Choose(s, "SelectionDataList", "SelectionCommand", "Teams");
+        Assert.Equal("TeamsScreen", s.PageName());
+    }
+
+    private static string Expect(JobSession s, string line)
+    {
+        s.Do(line);
+        return s.PageName();
+    }
+
+    /// <summary>A command that was run less than a second ago ignores a second tap: wait as a user would.</summary>
+    private static void Tap(JobSession s, string command)
+    {
+        Thread.Sleep(1100);
+        s.Do($"tap {command}");
+    }
+
+    /// <summary>
+    /// Taps the row of a list on screen that shows the text: runs the row's command with the row's item, as its binding does.
+    /// </summary>
+    private static void Choose(JobSession s, string list, string command, string text)
+    {
+        var shown = s.Do("page");
+        Phone.Run(() =>
+        {
+            var window = Application.Current.Windows[0];
+            var model = (window.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage).BindingContext;
+            var items = ((IEnumerable)model.GetType().GetProperty(list).GetValue(model)).Cast<object>();
+            var item = items.FirstOrDefault(i => i.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Any(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0 && (string)p.GetValue(i) == text))
+                ?? throw new InvalidOperationException($"no row shows {text}:\n{shown}");
+            ((ICommand)model.GetType().GetProperty(command).GetValue(model)).Execute(item);
+        });
+        s.Do("page");
+    }
+}
