@@ -82,7 +82,9 @@ public static class SettingsEndpoints
                 {
                     return Reply.PlainError("ERR_012", "The rating could not be saved.");
                 }
-                state.Ratings[userId] = new JsonObject { ["Score"] = score, ["CreatedDate"] = DateTime.Now.ToString("s", CultureInfo.InvariantCulture) };
+                // The app reads the date as Eastern time (GetEstDateTime), as it writes its own copy.
+                var eastern = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.UtcNow, "America/New_York");
+                state.Ratings[userId] = new JsonObject { ["Score"] = score, ["CreatedDate"] = eastern.ToString("s", CultureInfo.InvariantCulture), ["Feedback"] = Req.Str(body, "Feedback") };
             }
             Console.WriteLine($"Rating from user {userId}: {score} {Req.Str(body, "Feedback")}");
             return Reply.Plain(new { Status = "Success" });

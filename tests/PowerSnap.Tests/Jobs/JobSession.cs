@@ -78,6 +78,8 @@ public sealed class JobSession : IAsyncDisposable
         global::PowerSnap.ViewModels.ChatBot.BotConnectorService.ConversationId = null;
         global::PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.BotService = null;
         global::PowerSnap.ViewModels.ChatBot.ChatBotPageViewModel.IsSubscribed = false;
+        // The rating settings the app fetched once in an earlier run (a new process fetches them again).
+        global::PowerSnap.App.AppRatingConfigDetail = null;
         while (Phone.Answers.TryDequeue(out _))
         {
         }

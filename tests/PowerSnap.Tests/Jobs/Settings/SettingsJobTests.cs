@@ -1,10 +1,7 @@
 using System.Net.Http.Json;
-using System.Reflection;
 using System.Text.Json.Nodes;
-using Microsoft.Extensions.DependencyInjection;
 using PowerSnap.Host;
-using PowerSnap.ViewModels;
-using Renvetor.ElneLia.Mobile.Core.Interfaces;
+using Renvetor.ElneLia.Mobile.Models.Models;
 using Xunit;
 
 namespace PowerSnap.Tests.Jobs.Settings;
@@ -58,16 +55,20 @@ public class SettingsJobTests
     }
 
     [Fact]
-    public async Task RatingPopupAfterItsIntervalTakesAScoreAndACommentAndSubmitsThem()
+    public async Task RatingSurveyAfterItsIntervalThenTheLikeQuestionAfterAHighScoreAsksTheStoreOnYes()
     {
         await using var session = await JobSession.StartAsync();
         session.SignUp();
-        var services = Phone.Run(() => IPlatformApplication.Current.Services);
-        // The app was first used eight days ago: past the first survey's interval (a week), as a calculator's or a file's
-        // output page checks before it asks.
-        Phone.Run(() => services.GetRequiredService<IPowerSnapApiServices>().AppCache.State.AppRatingModel.AppRatingDateTime = DateTime.Now.AddDays(-8));
-        Phone.Run(() => typeof(ViewModelBase).GetMethod("ShowAppRatingPopup", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(services.GetRequiredService<DashBoardPageViewModel>(), new object[] { "Show App Rating Popup From CalculatorPage" }));
+        // A week (the first survey's interval) after the first use, a calculator's output asks for a score.
+        AgeKeptSurveyDate(8);
+        session.Relaunch();
+        session.Do("tap ViewCalculatorCommand");
+        session.Do("tap Buyer Estimate");
+        Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
+            .First(p => (p.BindingContext as CalculatorControl)?.ControlId == "State").SelectedItem = "Illinois");
+        session.Do("set PropertySearchText 1200 Lake");
+        session.Do("tap 1200 N Lake Shore Dr, Chicago, IL -60610");
+        session.Do("tap DoCalculateCommand");
         Assert.Contains("How likely are you to recommend PowerSnap", session.Do("page"));
 
         session.Do("tap SliderValueChangeCommand 10");
@@ -75,11 +76,71 @@ public class SettingsJobTests
         Assert.Contains("What do you like most about PowerSnap?", session.Do("page"));
         session.Do("tap FeedbackTextChanged Quick quotes");
         session.Do("tap AppRatingPopupViewSendButton");
-        Assert.Equal("DashBoardPage", session.PageName());
+        Assert.Equal("CalculatorOutputPage", session.PageName());
+        JsonObject rating;
+        lock (session.Server.Lock)
+        {
+            rating = session.Server.Ratings["1001"];
+        }
+        Assert.Equal(10, rating["Score"].GetValue<int>());
+        Assert.Equal("Quick quotes", rating["Feedback"].GetValue<string>());
 
-        using var client = new HttpClient();
-        var config = JsonNode.Parse(await client.GetStringAsync($"{Environment.GetEnvironmentVariable("POWERSNAP_SERVER")}/api/AppRatingConfig/1001/device"));
-        Assert.Equal(10, config["Message"]["Body"]["AppScore"]["Score"].GetValue<int>());
+        // A month (the review interval) after that score, the dashboard asks whether the user likes the app.
+        lock (session.Server.Lock)
+        {
+            rating["CreatedDate"] = DateTime.Parse(rating["CreatedDate"].GetValue<string>()).AddDays(-31).ToString("s");
+        }
+        session.Relaunch();
+        var printed = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(TextWriter.Synchronized(printed));
+        try
+        {
+            WaitFor(() => session.Do("page").Contains("Do you like PowerSnap!?"));
+            session.Do("tap Yes");
+            WaitFor(() => printed.ToString().Contains("StoreReview stand-in: no app store here, no review requested."));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal("DashBoardPage", session.PageName());
+    }
+
+    [Fact]
+    public async Task LikeQuestionAnsweredNoOpensTheFeedbackPage()
+    {
+        await using var session = await JobSession.StartAsync();
+        // The user gave 9 a month ago (the server keeps the score and its Eastern time).
+        lock (session.Server.Lock)
+        {
+            var eastern = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.UtcNow, "America/New_York");
+            session.Server.Ratings["1001"] = new JsonObject { ["Score"] = 9, ["CreatedDate"] = eastern.AddDays(-31).ToString("s") };
+        }
+        session.SignUp();
+
+        WaitFor(() => session.Do("page").Contains("Do you like PowerSnap!?"));
+        session.Do("tap No");
+        Assert.Equal("SendUsFeedbackPage", session.PageName());
+    }
+
+    /// <summary>Moves the date the app keeps for its rating survey back by some days, as if they had passed.</summary>
+    private static void AgeKeptSurveyDate(int days)
+    {
+        var file = Path.Combine(Phone.Run(() => FileSystem.AppDataDirectory), PowerSnap.Helpers.Constants.AppCacheFileName);
+        var state = JsonNode.Parse(File.ReadAllText(file));
+        state["AppRatingModel"]["AppRatingDateTime"] = state["AppRatingModel"]["AppRatingDateTime"].GetValue<DateTime>().AddDays(-days);
+        File.WriteAllText(file, state.ToJsonString());
+    }
+
+    /// <summary>Waits for what the app shows after a pause of its own (the like question and the review wait five seconds).</summary>
+    private static void WaitFor(Func<bool> shown)
+    {
+        for (var tries = 0; !shown(); tries++)
+        {
+            Assert.True(tries < 30, "not shown after 15 seconds");
+            Thread.Sleep(500);
+        }
     }
 
     [Fact]
@@ -117,6 +178,12 @@ public class SettingsJobTests
         session.Do("tap Send us feedback");
         Assert.Contains("FeatureListView = [6] Select | Calculators", session.Do("page"));
 
+        // Without a feature and three letters the app keeps SEND off, so a tap sends nothing; the command run anyway is
+        // refused by the server, whose message the app shows.
+        session.Do("set MessageValue ok");
+        session.Do("tap SEND");
+        Assert.Contains("IsSendButtonEnabled = False", session.Do("page"));
+        Assert.Equal("SendUsFeedbackPage", session.PageName());
         session.Do("tap SendButtonTappedCommand");
         Assert.Contains("Please choose a feature and enter your feedback.", session.Do("page"));
         session.Do("tap OK");
