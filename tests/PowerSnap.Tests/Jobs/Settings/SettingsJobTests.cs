@@ -62,6 +62,7 @@ public class SettingsJobTests
         // A week (the first survey's interval) after the first use, a calculator's output asks for a score.
         AgeKeptSurveyDate(8);
         session.Relaunch();
+        WaitFor(() => session.PageName() == "DashBoardPage");
         session.Do("tap ViewCalculatorCommand");
         session.Do("tap Buyer Estimate");
         Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
@@ -133,7 +134,10 @@ public class SettingsJobTests
         File.WriteAllText(file, state.ToJsonString());
     }
 
-    /// <summary>Waits for what the app shows after a pause of its own (the like question and the review wait five seconds).</summary>
+    /// <summary>
+    /// Waits for what the app shows after a pause of its own (the like question and the review wait five seconds, a
+    /// relaunch reaches the dashboard after the launch page).
+    /// </summary>
     private static void WaitFor(Func<bool> shown)
     {
         for (var tries = 0; !shown(); tries++)
