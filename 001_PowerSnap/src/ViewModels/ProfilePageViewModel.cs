@@ -751,6 +751,8 @@ namespace PowerSnap.ViewModels
                                 }
                             }
                         });
+                        // Asked once: the move made here leaves the page without asking again.
+                        _shouldNavigationTurnOn = true;
                         await AppNavigationService.GoToShellRootAsync(isPop: true, targetUri: targetUriStr);
                     }
                     Base64ImageString = null;

@@ -128,4 +128,48 @@ public class SignUpJobTests
         session.Do("tap OK");
         Assert.Contains("BiometricToggled = False", session.Do("page"));
     }
+
+    [Fact]
+    public async Task ChangingThePhoneNumberRefusesAnotherUsersNumberThenTakesTheSmsCodeAndSavesTheNewNumber()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        lock (session.Server.Lock)
+        {
+            session.Server.Users["9"] = new System.Text.Json.Nodes.JsonObject { ["UserId"] = "9", ["Phone"] = "(555) 987-6543" };
+        }
+        session.Do("go //roottab/profile/profilepage");
+
+        session.Do("set PhoneNumber 5559876543");
+        session.Do("tap SaveUpdateUserCommand");
+        Assert.Contains("text: This mobile number is already associated with an account", session.Do("page"));
+        session.Do("tap OK");
+        Assert.Contains("PhoneNumber = \"(555) 234-5678\"", session.Do("page"));
+
+        session.Do("set PhoneNumber 5559871234");
+        session.Do("tap SaveUpdateUserCommand");
+        Assert.Equal("VerifyOtpPage", session.PageName());
+        session.Do($"set Otp {session.Code("5559871234")}");
+        session.Do("tap VerifyOtpCommand");
+        Assert.Contains("PhoneNumber = \"(555) 987-1234\"", session.Do("page"));
+        session.Do("tap SaveUpdateUserCommand");
+        Assert.Contains("text: Profile updated successfully", session.Do("page"));
+        Assert.NotNull(session.Server.UserByPhone("5559871234"));
+    }
+
+    [Fact]
+    public async Task LeavingTheProfileWithAChangeAsksOnceThenGoesWithoutIt()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        session.Do("go //roottab/profile/profilepage");
+        session.Do("set FirstName Augusta");
+
+        session.Do("go //roottab/dashboard");
+        Assert.Contains("text: You have made changes to your profile, do you wish to navigate away?", session.Do("page"));
+        session.Do("tap Yes");
+
+        Assert.Equal("DashBoardPage", session.PageName());
+        Assert.Equal("Ada", session.Server.UserByPhone(Phone)["FirstName"].GetValue<string>());
+    }
 }
