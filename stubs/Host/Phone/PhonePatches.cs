@@ -1,9 +1,11 @@
 // Phone stand-in host: the few platform methods that MAUI can't complete without a platform, answered by the phone:
 // permission checks and requests come back granted, alerts and action sheets go to the line loop, and a picked file
-// opens from the phone's folder.
+// opens from the phone's folder; a picked photo is scaled down by SkiaSharp, the phone's image backend.
 using System.Reflection;
 using HarmonyLib;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Graphics.Platform;
+using SkiaSharp;
 
 namespace PowerSnap.Host
 {
@@ -20,6 +22,7 @@ namespace PowerSnap.Host
             Patch(harmony, typeof(Page).GetMethod(nameof(Page.DisplayActionSheetAsync),
                 new[] { typeof(string), typeof(string), typeof(string), typeof(FlowDirection), typeof(string[]) }), nameof(ActionSheet));
             Patch(harmony, typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic), nameof(OpenRead));
+            Patch(harmony, typeof(PlatformImage).GetMethod(nameof(PlatformImage.Downsize), new[] { typeof(float), typeof(bool) }), nameof(Downsize));
         }
 
         private static void Patch(Harmony harmony, MethodInfo original, string prefix)
@@ -61,6 +64,19 @@ namespace PowerSnap.Host
         private static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
         {
             __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
+            return false;
+        }
+
+        /// <summary>The image scaled down, keeping its shape, so that neither side is longer than maxWidthOrHeight, as PNG.</summary>
+        private static bool Downsize(PlatformImage __instance, float maxWidthOrHeight, ref Microsoft.Maui.Graphics.IImage __result)
+        {
+            using var bitmap = SKBitmap.Decode(__instance.Bytes);
+            var scale = Math.Min(1f, maxWidthOrHeight / Math.Max(bitmap.Width, bitmap.Height));
+            var size = new SKImageInfo(Math.Max(1, (int)(bitmap.Width * scale)), Math.Max(1, (int)(bitmap.Height * scale)));
+            using var scaled = bitmap.Resize(size, new SKSamplingOptions(SKFilterMode.Linear));
+            using var image = SKImage.FromBitmap(scaled);
+            using var png = image.Encode(SKEncodedImageFormat.Png, 100);
+            __result = new PlatformImage(png.ToArray(), Microsoft.Maui.Graphics.ImageFormat.Png);
             return false;
         }
     }

@@ -1,7 +1,8 @@
-// Phone stand-in host: the phone's gallery, camera and file picker. They hand back a small PNG photo or a PDF
+// Phone stand-in host: the phone's gallery, camera and file picker. They hand back a PNG photo or a PDF
 // document that the phone keeps in its "Pictures" folder.
 using System.Text;
 using Microsoft.Maui.Media;
+using SkiaSharp;
 
 namespace PowerSnap.Host
 {
@@ -13,8 +14,12 @@ namespace PowerSnap.Host
         {
             _folder = folder;
             Directory.CreateDirectory(folder);
-            // A 1 x 1 pixel PNG and a one-page PDF.
-            File.WriteAllBytes(Photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+            // A 1200 x 600 pixel PNG, larger than the app keeps, and a one-page PDF.
+            using (var photo = new SKBitmap(1200, 600))
+            {
+                photo.Erase(SKColors.SteelBlue);
+                File.WriteAllBytes(Photo, SKImage.FromBitmap(photo).Encode().ToArray());
+            }
             File.WriteAllText(Document, "%PDF-1.4\n1 0 obj<</Type/Catalog/Pages 2 0 R>>endobj\n2 0 obj<</Type/Pages/Kids[3 0 R]/Count 1>>endobj\n3 0 obj<</Type/Page/Parent 2 0 R/MediaBox[0 0 612 792]>>endobj\ntrailer<</Root 1 0 R>>\n%%EOF\n", Encoding.ASCII);
         }
 

@@ -172,4 +172,30 @@ public class SignUpJobTests
         Assert.Equal("DashBoardPage", session.PageName());
         Assert.Equal("Ada", session.Server.UserByPhone(Phone)["FirstName"].GetValue<string>());
     }
+
+    [Fact]
+    public async Task APhotoAndALogoFromTheGalleryAreScaledDownCroppedSquareAndSaved()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        session.Do("go //roottab/profile/profilepage");
+
+        foreach (var button in new[] { "Profile photo", "Company logo" })
+        {
+            session.Do($"tap {button}");
+            session.Do("Gallery");
+            Assert.Equal("ProfilePhotoEditPage", session.PageName());
+            session.Do("tap Crop");
+        }
+        session.Do("tap SaveUpdateUserCommand");
+        Assert.Contains("text: Profile updated successfully", session.Do("page"));
+
+        // The phone's 1200 x 600 photo: at most 800 wide, then the square in its middle.
+        var userId = session.Server.UserByPhone(Phone)["UserId"].GetValue<string>();
+        foreach (var kind in new[] { "profile", "logo" })
+        {
+            using var picture = SkiaSharp.SKBitmap.Decode(session.Server.Pictures[$"{userId}/{kind}"]);
+            Assert.Equal((400, 400), (picture.Width, picture.Height));
+        }
+    }
 }
