@@ -28,7 +28,9 @@ public class BaseContentPage : ContentPage
 
     protected override void OnDisappearing()
     {
-        IsPopupChange = _coveredByPopup = MopupService.Instance.PopupStack.Count > 0 && Shell.Current?.CurrentPage == this;
+        // A popup pushed on the window's modal stack is already the shell's current page when the page beneath disappears.
+        IsPopupChange = _coveredByPopup = MopupService.Instance.PopupStack.Count > 0
+            && (Shell.Current?.CurrentPage == this || Shell.Current?.CurrentPage is Renvetor.ELLETEC.Mobile.Core.Pages.PopupPage);
         base.OnDisappearing();
     }
 }

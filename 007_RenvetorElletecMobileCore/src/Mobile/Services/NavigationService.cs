@@ -91,7 +91,8 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
         /// </summary>
         private static async Task BeneathPopups(string route, Func<Task> move)
         {
-            var navigation = Shell.Current.Navigation;
+            // The window's, where MopupService shows them: taken off through the Shell, each was a move away from the page.
+            var navigation = Shell.Current.Window.Navigation;
             var popups = new Stack<Page>();
             while (!route.StartsWith("/") && navigation.ModalStack.Count > 0 && navigation.ModalStack[navigation.ModalStack.Count - 1] is PopupPage)
             {

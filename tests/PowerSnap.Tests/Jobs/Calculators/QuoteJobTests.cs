@@ -21,6 +21,10 @@ public class QuoteJobTests
 
         session.Do("tap SampleQuoteOutPagePageClickedCommand");
         Assert.Equal("SampleQuoteOutputPage", session.PageName());
+        // A new user has no quote: the sample's figures ship with the app.
+        var shown = Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text).ToList());
+        Assert.Contains("Est. Sales Price $300,000.00", shown);
+        Assert.Contains("$71,915.00", shown);
         session.Do("back");
 
         session.Do("tap ViewCalculatorCommand");
@@ -56,9 +60,50 @@ public class QuoteJobTests
         Assert.Equal(new[] { "Standard Owner Policy", "Enhanced Owner Policy" }, output.CustomScrollableHeaderList.Select(h => h.Header));
         Assert.Same(output.CalculatorOutputResponse.OutputData[0].SectionItems, output.FinalCalcOutputData);
 
+        // The other scenario's tab shows its figures (the spinner over the page does not reload the first one).
+        session.Do("tap HeaderItemTappedCommand Enhanced Owner Policy");
+        Assert.Same(output.CalculatorOutputResponse.OutputData[1].SectionItems, Phone.Run(() => output.FinalCalcOutputData));
+        Assert.NotEqual(output.CalculatorOutputResponse.OutputData[0].SectionItems.DisplayValue, output.FinalCalcOutputData.DisplayValue);
+
         session.Do("tap CompareAllCommand");
         Assert.Equal("CompareCalculatorOutputPage", session.PageName());
         Assert.Contains(output.ListOfCompareHeader, c => c.ItemName == "Title Charges" && c.Values.Count == 2);
+    }
+
+    [Fact]
+    public async Task SellerNetSheetAsksForTheCommissionsOnceRefusesAWrongOneAndCalculatesWithThem()
+    {
+        await using var session = await JobSession.StartAsync();
+        session.SignUp();
+        session.Do("tap ViewCalculatorCommand");
+        session.Do("tap Seller Net Sheet");
+        Assert.Equal("SetCommissionPage", session.PageName());
+
+        session.Do("set SellersCommissionValue 3.125");
+        session.Do("tap NextButtonTappedCommand");
+        Assert.Contains("text: Enter valid Seller's Commission Value", session.Do("page"));
+        session.Do("tap OK");
+
+        session.Do("tap SellersCommissionFocusedCommand");
+        session.Do("set SellersCommissionValue 2.5");
+        session.Do("tap SellersCommissionUnfocusedCommand");
+        session.Do("tap NextButtonTappedCommand");
+        Assert.Equal("InputPage", session.PageName());
+        Assert.Equal("2.50", Control("SellerCommission").DefaultValue);
+        Assert.Equal("2.50", session.Server.Users.Values.Single()["SellerCommission"].GetValue<string>());
+
+        Pick("State", "Illinois");
+        session.Do("tap DoCalculateCommand");
+        var items = Phone.Run(() => ((CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).FinalCalcOutputData.SubItems
+            .SelectMany(i => i.SubItems ?? new List<SectionItems>()).ToList());
+        Assert.Equal("$8,750.00", items.Single(i => i.DisplayName == "Listing Agent Commission").DisplayValue);
+        session.Do("tap GoToPreviousPageCommand");
+        session.Do("tap Exit");
+
+        // Saved once, the commissions are not asked for again.
+        session.Do("tap ViewCalculatorCommand");
+        session.Do("tap Seller Net Sheet");
+        Assert.Equal("InputPage", session.PageName());
     }
 
     [Fact]
