@@ -118,6 +118,46 @@ public class StartOrderJobTests
     }
 
     [Fact]
+    public async Task An_order_opened_from_a_quote_answers_the_address_itself_and_saves_the_quote_with_it()
+    {
+        await using var s = await JobSession.StartAsync();
+        s.SignUp();
+        s.Do("tap ViewCalculatorCommand");
+        s.Do("tap Buyer Estimate");
+        Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
+            .First(p => (p.BindingContext as Renvetor.ElneLia.Mobile.Models.Models.CalculatorControl)?.ControlId == "State").SelectedItem = "Illinois");
+        s.Do("set PropertySearchText 1200 Lake");
+        s.Do("tap 1200 N Lake Shore Dr, Chicago, IL -60610");
+        s.Do("tap DoCalculateCommand");
+
+        s.Do("tap ViewMoreCommand");
+        s.Do("tap Open Order");
+        Assert.Equal("ChatBotView", s.PageName());
+        Asks("Are you the listing agent");
+        Answer(s, "Selling");
+        // The quote's address goes to the bot without being asked for.
+        Asks("What is your client's name?");
+        Assert.Contains("\nGot it!\n1200 N Lake Shore Dr, Chicago, IL -60610\nWhat is your client's name?", Shown());
+        Type(s, "Jane Doe");
+        s.Do("tap SendButton");
+        Asks("Who is your sales representative");
+        Answer(s, "Not sure");
+        Asks("Any additional instructions");
+        Answer(s, "None");
+        Asks("How would you like to share the purchase contract?");
+        Answer(s, "Send via E-mail \n (Max 15 MB)");
+        Asks("Please email the contract to Orders_");
+
+        // Saved when the inbox address came, with the quote's inputs and figures.
+        JsonObject quote = null;
+        Until(() => (quote = s.Server.BotOrders.Values.SingleOrDefault()?.LastOrDefault()?["QuoteData"] as JsonObject) != null, () => "no quote saved");
+        Assert.Equal("BUYEST", quote["CalculatorCode"].GetValue<string>());
+        var input = JsonNode.Parse(quote["InputData"].GetValue<string>())["InputObject"];
+        Assert.Contains(input["Fields"].AsArray(), f => f["Value"]?.GetValue<string>() == "1200 N Lake Shore Dr, Chicago, IL -60610");
+        Assert.Contains("\"$76,220.00\"", input["OutputObject"]["Body"].ToJsonString());
+    }
+
+    [Fact]
     public async Task Five_orders_within_the_hour_hold_the_next_one_back_until_the_oldest_is_an_hour_old()
     {
         await using var s = await JobSession.StartAsync();
