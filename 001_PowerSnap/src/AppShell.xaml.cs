@@ -31,7 +31,8 @@ namespace PowerSnap
         }
         public void OnShellNavigating(object sender, ShellNavigatingEventArgs e)
         {
-            var currentroute = e?.Current?.Location?.OriginalString?.Split('/').LastOrDefault();
+            // A popup pushed during a navigation stays in the location ("D_FAULT_..."): the page left is the one beneath.
+            var currentroute = e?.Current?.Location?.OriginalString?.Split('/').LastOrDefault(r => !r.StartsWith("D_FAULT_", StringComparison.Ordinal));
 
             PreviousRoute = e?.Current?.Location?.OriginalString;
             currentroute = currentroute == "auth" ? "loginpage" : currentroute;
