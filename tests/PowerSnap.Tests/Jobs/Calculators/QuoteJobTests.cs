@@ -148,7 +148,7 @@ public class QuoteJobTests
         Assert.Empty(SavedQuotes());
     }
 
-    private static void CalculateBuyerEstimate(JobSession session)
+    internal static void CalculateBuyerEstimate(JobSession session)
     {
         session.Do("tap ViewCalculatorCommand");
         session.Do("tap Buyer Estimate");
@@ -157,7 +157,7 @@ public class QuoteJobTests
         Assert.Equal("CalculatorOutputPage", session.PageName());
     }
 
-    private static void Save(JobSession session, string name)
+    internal static void Save(JobSession session, string name)
     {
         session.Do("tap SaveQuoteClickedCommand");
         session.Do("set QuoteInputResult " + name);
