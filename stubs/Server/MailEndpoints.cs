@@ -91,6 +91,10 @@ public static class MailEndpoints
             {
                 text.AppendLine($"  Task: {Req.Str(task, "TaskName")} {Req.Str(task, "Status")} {Req.Str(task, "Date")}");
             }
+            lock (state.Lock)
+            {
+                state.FileMails.Add(mail);
+            }
             Console.Write(text);
             return Reply.Plain(new { Status = "true" });
         });

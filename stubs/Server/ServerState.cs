@@ -66,6 +66,11 @@ public class ServerState
     public List<TeamInvite> Invites { get; } = new();
 
     /// <summary>
+    /// The mails of a file's documents and progress that SendEmail sent, as the app asked for them.
+    /// </summary>
+    public List<JsonObject> FileMails { get; } = new();
+
+    /// <summary>
     /// Access tokens the sign-in stand-in issued, with the time each runs out.
     /// </summary>
     public Dictionary<string, DateTime> AccessTokens { get; } = new();

@@ -48,6 +48,8 @@ namespace PowerSnap.Host
                 if (string.IsNullOrEmpty(folder))
                     folder = Path.Combine(Path.GetTempPath(), "powersnap-phone-" + Guid.NewGuid().ToString("N"));
                 var fileSystem = new PhoneFileSystem(folder);
+                // The app's documents folder is its own data folder, as on Android (downloads are saved there).
+                Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", fileSystem.AppDataDirectory);
                 var launcher = new PhoneLauncher();
                 var picker = new PhonePicker(Path.Combine(folder, "Pictures"));
                 SetService(typeof(DeviceInfo), new PhoneDeviceInfo());

@@ -37,6 +37,14 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer {
             public object LoadDataTemplate() => root.CreateContactItemTemplate().CreateContent();
         }
 
+        /// <summary>
+        /// A font family of the app's resources, which are OnPlatform values where no device build resolved them.
+        /// </summary>
+        private static string Font(string key) {
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<string> onPlatform ? onPlatform : (string)value;
+        }
+
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
         [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("FileCardEmailVwRef")]
         [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("parentPopupStack")]
@@ -120,7 +128,7 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer {
                 AutomationId = "EmailContactListPopupCloseButton",
                 Text = "\uF00D",
                 BackgroundColor = Colors.Transparent,
-                FontFamily = (string)Application.Current.Resources["FontAwesomeSolid"],
+                FontFamily = Font("FontAwesomeSolid"),
                 FontSize = 17.0,
                 TextColor = (Color)Application.Current.Resources["WhiteColor"],
                 VerticalOptions = LayoutOptions.EndAndExpand,
@@ -160,7 +168,7 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer {
             headerLabel.AutomationId = "EmailContactListPopupHeaderLabel";
             Grid.SetRow(headerLabel, 0);
             headerLabel.Text = "Select Contacts from the list below";
-            headerLabel.FontFamily = (string)Application.Current.Resources["NunitoExtraBold"];
+            headerLabel.FontFamily = Font("NunitoExtraBold");
             headerLabel.FontSize = 16.0;
             headerLabel.TextColor = (Color)Application.Current.Resources["BlackColor"];
             headerLabel.VerticalOptions = LayoutOptions.Center;
@@ -244,7 +252,7 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer {
             noContactsGrid.BackgroundColor = (Color)Application.Current.Resources["WhiteBackgroundColor"];
             var noContactsLabel = new Label {
                 Text = "No Contacts",
-                FontFamily = (string)Application.Current.Resources["NunitoExtraBold"],
+                FontFamily = Font("NunitoExtraBold"),
                 FontSize = 16.0,
                 TextColor = (Color)Application.Current.Resources["BlackColor"],
                 VerticalOptions = LayoutOptions.Center,
@@ -256,7 +264,7 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer {
 
             addButton.AutomationId = "EmailContactListPopupAddButton";
             Grid.SetRow(addButton, 1);
-            addButton.FontFamily = (string)Application.Current.Resources["NunitoBold"];
+            addButton.FontFamily = Font("NunitoBold");
             addButton.CornerRadius = 10;
             addButton.HeightRequest = 40.0;
             addButton.HorizontalOptions = LayoutOptions.FillAndExpand;

@@ -73,13 +73,13 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
         }
 
         /// <summary>
-        /// Leaves the page on top, named by the caller.
+        /// Leaves the page on top, named by the caller (beneath the popups shown, as a move to "..").
         /// </summary>
         public async Task PopAsync(string pageName)
         {
             if (Shell.Current.Navigation.NavigationStack.Count > 1)
             {
-                await Shell.Current.Navigation.PopAsync(false);
+                await BeneathPopups("..", () => Shell.Current.Navigation.PopAsync(false));
             }
             InitialiseCurrentPage();
         }
@@ -87,11 +87,13 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
         /// <summary>
         /// Popups lie over the pages and are no part of the Shell's route: for a move relative to the page shown (a page
         /// pushed, ".."), those on top of the window's modal stack are taken off while the Shell moves, and those still
-        /// shown are put back over the page it shows. A move to an absolute route leaves every modal page by itself.
+        /// shown are put back over the page it shows. A move to an absolute route leaves every modal page by itself. They
+        /// go through the window's modal stack, as MopupService shows them: through the Shell the page beneath took their
+        /// removal for its own leaving ("..").
         /// </summary>
         private static async Task BeneathPopups(string route, Func<Task> move)
         {
-            var navigation = Shell.Current.Navigation;
+            var navigation = Shell.Current.Window.Navigation;
             var popups = new Stack<Page>();
             while (!route.StartsWith("/") && navigation.ModalStack.Count > 0 && navigation.ModalStack[navigation.ModalStack.Count - 1] is PopupPage)
             {

@@ -95,7 +95,7 @@ public class FilesJobTests
         Assert.Contains("SelectedTab = \"Messages\"", file);
     }
 
-    [Fact(Skip = "Since the job branches were merged, the Documents tab of the opened file shows no badge, so the app sends no UpdateLastViewedDateTime: open in issue 14")]
+    [Fact]
     public async Task FileDetailsReachTheContactsAndClearTheBadgeOfTheTabViewed()
     {
         await using var session = await SignedInAsync();
@@ -144,20 +144,52 @@ public class FilesJobTests
     }
 
     [Fact]
-    public async Task DocumentGoesByEmailFromItsMenu()
+    public async Task DocumentsAreDownloadedEmailedAndSharedWithTheProgress()
     {
         await using var session = await SignedInAsync();
         session.Do("tap FetchFileDetailCommand LKT-24001");
         session.Do("tap HeaderItemTappedCommand Documents");
 
-        TapRow("DocumentMenuTappedCommand", "Documents", d => ((Renvetor.ElneLia.Mobile.Models.Models.Documents)d).DocumentName == "Closing Disclosure");
-        Assert.Equal("MultipleInputSectionPopup", session.PageName());
-        session.Do("tap Email");
+        var opened = session.Do("tap DownloadDocumentCommand Closing Disclosure");
+        var path = opened.Split("launcher: open file ")[1].Split(" (")[0];
+        Assert.EndsWith("/files/Documents/Closing Disclosure.pdf", path);
+        Assert.Contains("(LKT-24001 Closing Disclosure) Tj", File.ReadAllText(path));
 
-        var share = session.Do("page");
+        session.Do("tap DocumentMenuTappedCommand Title Commitment");
+        session.Do("tap Email");
         Assert.Equal("FileCardSharePage", session.PageName());
-        Assert.Contains("DocumentUrl = \"http://127.0.0.1:", share);
-        Assert.Contains("/api/documents/LKT-24001/1\"", share);
-        Assert.Contains("EmailContactModel { Name=Dana Whitfield, EmailId=dana.whitfield@lakeshore-title.test", share);
+        session.Do("set ChipText buyer@example.com");
+        session.Do("tap EmailIdEnterUnfocusedCommand");
+        session.Do("set MessageValue The title commitment, as promised.");
+        session.Do("tap SendButtonTappedCommand");
+        Assert.Contains("Your email has been sent.", session.Do("page"));
+        session.Do("tap OK");
+
+        session.Do("tap FileCardPowerButtonTappedCommand");
+        session.Do("tap Share Progress and Documents");
+        session.Do("tap AttachTappedCommand");
+        session.Do("tap BoxView");
+        session.Do("tap ATTACH");
+        session.Do("tap OpenContactCommand");
+        Phone.Run(() =>
+        {
+            var popup = Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack
+                .OfType<Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer.FileCardEmailContactListPopup>().Last();
+            popup.ContactSelectedCommand.Execute(popup.FilteredFileContactList.First(c => c.Name == "Dana Whitfield"));
+        });
+        session.Do("tap ADD");
+        session.Do("set IsAttachProgress true");
+        session.Do("set MessageValue Where the file stands.");
+        session.Do("tap SendButtonTappedCommand");
+        Assert.Contains("Document(s) and File Progress Shared!", session.Do("page"));
+        session.Do("tap Exit");
+
+        Assert.Equal("FileCardOutputPage", session.PageName());
+        var mails = session.Server.FileMails;
+        Assert.Equal("buyer@example.com", mails[0]["Email"].GetValue<string>());
+        Assert.EndsWith("/api/documents/LKT-24001/0", mails[0]["DocumentUrl"].GetValue<string>());
+        Assert.Equal("dana.whitfield@lakeshore-title.test", mails[1]["Email"].GetValue<string>());
+        Assert.Equal(new[] { "Closing Disclosure" }, mails[1]["Documents"].AsArray().Select(d => d["Name"].GetValue<string>()));
+        Assert.Equal(new[] { "Order received", "Title search", "Closing scheduled" }, mails[1]["Tasks"].AsArray().Select(t => t["TaskName"].GetValue<string>()));
     }
 }
