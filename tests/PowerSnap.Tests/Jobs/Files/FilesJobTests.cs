@@ -56,6 +56,37 @@ public class FilesJobTests
         Assert.True(session.Server.AccessTokens.ContainsKey(tokens.AccessToken));
     }
 
+    /// <summary>
+    /// The token runs out on the server: the next call sends the user to sign in again, since this phone has no
+    /// biometrics to refresh the token with; the refresh token kept then gets a new access token (as a biometric
+    /// re-sign-in asks for it).
+    /// </summary>
+    [Fact]
+    public async Task ExpiredTokenAsksForTheSignInAgainAndTheKeptRefreshTokenRenewsIt()
+    {
+        await using var session = await SignedInAsync();
+        var expired = Phone.Run(() => App.Services.AppCache.State.AuthInfo.AccessToken);
+        lock (session.Server.Lock)
+        {
+            session.Server.AccessTokens[expired] = DateTime.UtcNow.AddSeconds(-1);
+        }
+
+        session.Do("tap FetchFileDetailCommand LKT-24001");
+        Assert.Equal("LoginConfirmationPage", session.PageName());
+        session.Do("tap BiometricToggleCommand");
+        Assert.Contains("Biometric sign-in is not set up on this device.", session.Do("page"));
+        session.Do("tap OK");
+        session.Do("tap BiometricReLaunchCommand");
+        Assert.Equal("LoginConfirmationPage", session.PageName());
+        session.Do("tap ConfirmButtonClickCommand");
+
+        Assert.Contains("OrderRefNum=LKT-24001", session.Do("page"));
+        var state = Phone.Run(() => App.Services.AppCache.State);
+        Assert.NotEqual(expired, state.AuthInfo.AccessToken);
+        var refreshed = (await App.Services.LoginService.RefreshAccessToken(state.CurrentTenantDetails, state.AuthInfo.RefreshToken)).Data.accessToken;
+        Assert.True(session.Server.AccessTokens[refreshed] > DateTime.UtcNow);
+    }
+
     [Fact]
     public async Task FilesAreListedWithBadgesAndFilteredByStatus()
     {
