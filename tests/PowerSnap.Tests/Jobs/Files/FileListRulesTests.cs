@@ -46,4 +46,19 @@ public class FileListRulesTests
 
         Assert.Equal(badge, card.FileCardNotificationCount);
     }
+
+    [Theory]
+    [InlineData("120", "0", null, 99, null, null)]
+    [InlineData("3", "1", "2", 3, 1, 2)]
+    public void FileTabsShowTheDetailCountsUpTo99AndNoBadgeForNone(string documents, string progress, string messages, int? documentsBadge, int? progressBadge, int? messagesBadge)
+    {
+        var dashboard = (DashBoardPageViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(DashBoardPageViewModel));
+        var detail = new FileCardDetailResponse { DocumentCount = documents, ProgressCount = progress, MessageCount = messages };
+
+        typeof(DashBoardPageViewModel).GetMethod("UpdateFileDetailBadge", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dashboard, new object[] { detail });
+
+        var badges = dashboard.FileDetailsHeader.ToDictionary(h => h.Header, h => h.BadgeCount);
+        Assert.Equal(new int?[] { null, null, documentsBadge, messagesBadge, progressBadge },
+            new[] { "File Information", "Contacts", "Documents", "Messages", "Progress" }.Select(h => badges[h]));
+    }
 }

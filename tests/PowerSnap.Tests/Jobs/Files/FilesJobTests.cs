@@ -101,6 +101,13 @@ public class FilesJobTests
         var closed = session.Do("page");
         Assert.Contains("CollectionList = [1] FileCardListResponse { OrderRefNum=LKT-24017, OrdStatus=Closed", closed);
         Assert.Contains("FileChipText = \"Closed\"", closed);
+
+        lock (session.Server.Lock)
+        {
+            session.Server.File("LKT-24001")["OrdStatus"] = "Closed";
+        }
+        session.Do("tap RefreshCollectionCommand");
+        Assert.Contains("CollectionList = [2] FileCardListResponse { OrderRefNum=LKT-24001, OrdStatus=Closed", session.Do("page"));
     }
 
     [Fact]
