@@ -65,6 +65,9 @@ public class SettingsJobTests
         WaitFor(() => session.PageName() == "DashBoardPage");
         session.Do("tap ViewCalculatorCommand");
         session.Do("tap Buyer Estimate");
+        // Under load the calculator's inputs come a moment after its page.
+        WaitFor(() => Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
+            .Any(p => (p.BindingContext as CalculatorControl)?.ControlId == "State")));
         Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
             .First(p => (p.BindingContext as CalculatorControl)?.ControlId == "State").SelectedItem = "Illinois");
         session.Do("set PropertySearchText 1200 Lake");
