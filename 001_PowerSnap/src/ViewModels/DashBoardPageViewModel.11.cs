@@ -102,6 +102,7 @@ namespace PowerSnap.ViewModels
                     }
                 }
                 SaveUserIdAndAppRatingDateTime(navigatedFromRoute);
+                _services.AppCache.State.ProfilePageBiometricViewEnabled = AppStorageHelper.GetBiometrics(_services) ?? BiometricsValidator.Check(_services) == "Active";
                 GenerateFilterChipList();
                 await GetToken();
                 _services.AppCache.State.IsNavigatedFrom = "";

@@ -17,7 +17,7 @@ public class TeamsJobTests
     private const string Invitee = "5559876543";
     private const string CloseGlyph = "\uf00d";
 
-    [Fact(Skip = "On main the More menu leaves Teams out after the Files sign-in: ProfilePageBiometricViewEnabled is set only by the dashboard's load, which ran before the sign-in")]
+    [Fact]
     public async Task Invite_a_teammate_to_a_file_picked_from_a_filtered_list_with_a_phone_contact()
     {
         await using var s = await JobSession.StartAsync();
@@ -56,7 +56,7 @@ public class TeamsJobTests
         Assert.Matches("TeamsFileLevelFilteredList = \\[1\\] FileLevelInfo \\{[^}]*InviteStatus=Pending, OrderRefNum=LKT-24017[^}]*InvitedAgentName=Alice Moreno", teams);
     }
 
-    [Fact(Skip = "On main the More menu leaves Teams out after the Files sign-in: ProfilePageBiometricViewEnabled is set only by the dashboard's load, which ran before the sign-in")]
+    [Fact]
     public async Task Manage_sent_invites_filter_refresh_resend_edit_and_revoke()
     {
         await using var s = await JobSession.StartAsync();
@@ -101,7 +101,9 @@ public class TeamsJobTests
         Choose(s, "SelectionDataList", "SelectionCommand", "Revoke Access");
         s.Do("tap Revoke");
         s.Do("tap Close");
-        Assert.Matches("TeamsFullAccessFilteredList = \\[1\\] FullAccessInfo \\{[^}]*InviteStatus=Revoked[^}]*InvitedAgentName=Robert Tester[^}]*ReSendCount=1", s.Do("page"));
+        Assert.Matches("TeamsFullAccessFilteredList = \\[1\\] FullAccessInfo \\{[^}]*InviteStatus=Revoked[^}]*InvitedAgentName=Robert Tester", s.Do("page"));
+        var stored = Assert.Single(s.Server.Invites);
+        Assert.Equal(("Revoked", "Robert Tester", 1), (stored.Status, stored.InviteeName, stored.ReSendCount));
     }
 
     [Fact]
