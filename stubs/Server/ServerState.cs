@@ -1,4 +1,5 @@
 // Stand-in server: everything it knows, in memory, seeded from the small files in Data/.
+using System.Globalization;
 using System.Text.Json.Nodes;
 
 namespace PowerSnap.StandInServer;
@@ -13,7 +14,10 @@ public class ServerState
         var companies = Seed("companies.json");
         AppInfo = companies["AppInfo"].AsObject();
         Companies = companies["Companies"].AsArray().Select(c => c.AsObject()).ToList();
-        Files = Seed("files.json").AsArray().Select(f => f.AsObject()).ToList();
+        // The seeded files keep their distance from today: every date moves by the days from the data's reference day to today.
+        var files = Seed("files.json");
+        var days = (DateTime.Today - DateTime.ParseExact(Req.Str(files, "ReferenceDay"), "MM/dd/yyyy", CultureInfo.InvariantCulture)).Days;
+        Files = files["Files"].AsArray().Select(f => Shift(f, days).AsObject()).ToList();
     }
 
     /// <summary>
@@ -95,6 +99,34 @@ public class ServerState
     {
         using var stream = typeof(ServerState).Assembly.GetManifestResourceStream("Data." + file);
         return JsonNode.Parse(stream);
+    }
+
+    /// <summary>
+    /// Moves every date in the node ("MM/dd/yyyy" or "yyyy-MM-ddTHH:mm:ss") by the days given, in the same form.
+    /// </summary>
+    static JsonNode Shift(JsonNode node, int days)
+    {
+        var children = node is JsonObject o ? o.Select(p => p.Key).ToList() : new List<string>();
+        foreach (var item in node as JsonArray ?? new JsonArray())
+        {
+            Shift(item, days);
+        }
+        foreach (var key in children)
+        {
+            var text = node[key] is JsonValue value && value.TryGetValue(out string s) ? s : null;
+            foreach (var format in new[] { "MM/dd/yyyy", "yyyy-MM-ddTHH:mm:ss" })
+            {
+                if (DateTime.TryParseExact(text, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+                {
+                    node[key] = date.AddDays(days).ToString(format, CultureInfo.InvariantCulture);
+                }
+            }
+            if (text == null)
+            {
+                Shift(node[key], days);
+            }
+        }
+        return node;
     }
 
     public string NewUserId() => (++_nextUser).ToString();

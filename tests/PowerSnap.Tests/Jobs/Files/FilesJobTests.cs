@@ -108,6 +108,44 @@ public class FilesJobTests
         }
         session.Do("tap RefreshCollectionCommand");
         Assert.Contains("CollectionList = [2] FileCardListResponse { OrderRefNum=LKT-24001, OrdStatus=Closed", session.Do("page"));
+
+        // A shorter period leaves out the file ordered four months ago (the seeded dates keep their distance from today).
+        session.Do("tap FilterTappedCommand");
+        session.Do("tap FilterDatesTappedCommand Past 3 Months");
+        session.Do("tap \uf00d");
+        Assert.Contains("CollectionList = [1] FileCardListResponse { OrderRefNum=LKT-24001, OrdStatus=Closed", session.Do("page"));
+
+        // Shared with me is on from the start: the closed files of the teammate whose invite was accepted come with a
+        // refresh, and leave with the filter turned off.
+        lock (session.Server.Lock)
+        {
+            session.Server.File("SSS-31005")["OrdStatus"] = "Closed";
+            session.Server.Invites.Add(new global::PowerSnap.StandInServer.TeamInvite { Id = 1, InviterName = "Sam Teammate", InviterPhone = "5559876543", InviteePhone = Phone1, IsFullAccess = true, Status = "Accepted" });
+        }
+        session.Do("tap RefreshCollectionCommand");
+        var shared = session.Do("page");
+        Assert.Contains("IsSharedWithMeSelected = True", shared);
+        Assert.Contains("CollectionList = [2]", shared);
+        Assert.Contains("OrderRefNum=SSS-31005, OrdStatus=Closed", shared);
+        session.Do("tap FilterTappedCommand");
+        session.Do("tap FilterSharedTappedCommand");
+        session.Do("tap \uf00d");
+        Assert.Contains("CollectionList = [1] FileCardListResponse { OrderRefNum=LKT-24001, OrdStatus=Closed", session.Do("page"));
+
+        // Load more shows the next page of the list after the first 20 cards.
+        lock (session.Server.Lock)
+        {
+            for (var n = 0; n < 20; n++)
+            {
+                var copy = session.Server.File("LKT-24001").DeepClone().AsObject();
+                copy["OrderRefNum"] = $"LKT-25{n:D3}";
+                session.Server.Files.Add(copy);
+            }
+        }
+        session.Do("tap RefreshCollectionCommand");
+        Assert.Contains("CollectionList = [20]", session.Do("page"));
+        session.Do("tap LoadMoreCollectionData");
+        Assert.Contains("CollectionList = [21]", session.Do("page"));
     }
 
     [Fact]
