@@ -106,25 +106,31 @@ public class ServerState
     /// </summary>
     static JsonNode Shift(JsonNode node, int days)
     {
-        var children = node is JsonObject o ? o.Select(p => p.Key).ToList() : new List<string>();
-        foreach (var item in node as JsonArray ?? new JsonArray())
+        switch (node)
         {
-            Shift(item, days);
-        }
-        foreach (var key in children)
-        {
-            var text = node[key] is JsonValue value && value.TryGetValue(out string s) ? s : null;
-            foreach (var format in new[] { "MM/dd/yyyy", "yyyy-MM-ddTHH:mm:ss" })
-            {
-                if (DateTime.TryParseExact(text, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+            case JsonArray array:
+                foreach (var item in array)
                 {
-                    node[key] = date.AddDays(days).ToString(format, CultureInfo.InvariantCulture);
+                    Shift(item, days);
                 }
-            }
-            if (text == null)
-            {
-                Shift(node[key], days);
-            }
+                break;
+            case JsonObject obj:
+                foreach (var key in obj.Select(p => p.Key).ToList())
+                {
+                    if (obj[key] is not JsonValue value || !value.TryGetValue(out string text))
+                    {
+                        Shift(obj[key], days);
+                        continue;
+                    }
+                    foreach (var format in new[] { "MM/dd/yyyy", "yyyy-MM-ddTHH:mm:ss" })
+                    {
+                        if (DateTime.TryParseExact(text, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+                        {
+                            obj[key] = date.AddDays(days).ToString(format, CultureInfo.InvariantCulture);
+                        }
+                    }
+                }
+                break;
         }
         return node;
     }
