@@ -222,11 +222,24 @@ public class QuoteJobTests
         return session.Do("page");
     }
 
-    /// <summary>A value picked in a picker of the input page, as the user picks it.</summary>
-    private static void Pick(string controlId, string value)
+    /// <summary>
+    /// A value picked in a picker of the input page, as the user picks it (under load the calculator's inputs come a
+    /// moment after its page).
+    /// </summary>
+    internal static void Pick(string controlId, string value)
     {
-        Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
-            .First(p => (p.BindingContext as CalculatorControl)?.ControlId == controlId).SelectedItem = value);
+        for (var tries = 0; ; tries++)
+        {
+            var picker = Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
+                .FirstOrDefault(p => (p.BindingContext as CalculatorControl)?.ControlId == controlId));
+            if (picker != null)
+            {
+                Phone.Run(() => picker.SelectedItem = value);
+                return;
+            }
+            Assert.True(tries < 30, $"no {controlId} picker after 15 seconds");
+            Thread.Sleep(500);
+        }
     }
 
     /// <summary>An input of the input page shown (typing into its entry sets its value).</summary>

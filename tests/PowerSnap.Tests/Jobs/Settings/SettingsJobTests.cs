@@ -1,7 +1,6 @@
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
 using PowerSnap.Host;
-using Renvetor.ElneLia.Mobile.Models.Models;
 using Xunit;
 
 namespace PowerSnap.Tests.Jobs.Settings;
@@ -65,11 +64,7 @@ public class SettingsJobTests
         WaitFor(() => session.PageName() == "DashBoardPage");
         session.Do("tap ViewCalculatorCommand");
         session.Do("tap Buyer Estimate");
-        // Under load the calculator's inputs come a moment after its page.
-        WaitFor(() => Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
-            .Any(p => (p.BindingContext as CalculatorControl)?.ControlId == "State")));
-        Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
-            .First(p => (p.BindingContext as CalculatorControl)?.ControlId == "State").SelectedItem = "Illinois");
+        Calculators.QuoteJobTests.Pick("State", "Illinois");
         session.Do("set PropertySearchText 1200 Lake");
         session.Do("tap 1200 N Lake Shore Dr, Chicago, IL -60610");
         session.Do("tap DoCalculateCommand");

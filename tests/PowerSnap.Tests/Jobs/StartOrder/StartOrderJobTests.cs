@@ -124,8 +124,7 @@ public class StartOrderJobTests
         s.SignUp();
         s.Do("tap ViewCalculatorCommand");
         s.Do("tap Buyer Estimate");
-        Phone.Run(() => Shell.Current.CurrentPage.GetVisualTreeDescendants().OfType<Picker>()
-            .First(p => (p.BindingContext as Renvetor.ElneLia.Mobile.Models.Models.CalculatorControl)?.ControlId == "State").SelectedItem = "Illinois");
+        Calculators.QuoteJobTests.Pick("State", "Illinois");
         s.Do("set PropertySearchText 1200 Lake");
         s.Do("tap 1200 N Lake Shore Dr, Chicago, IL -60610");
         s.Do("tap DoCalculateCommand");
