@@ -82,7 +82,8 @@ public static class BotEndpoints
             }
         });
 
-        // SaveBotOrder posts to the API root with no operation name; each save is kept, by conversation.
+        // SaveBotOrder posts to the API root with no operation name. The chat saves at its milestones, on minimize and on
+        // close: one order per conversation, which each later save updates.
         IResult SaveBotOrder(JsonObject request)
         {
             var body = Req.Body(request);
@@ -91,29 +92,59 @@ public static class BotEndpoints
             {
                 return Reply.PlainError("ERR_040", "The order could not be saved.");
             }
-            var order = body.DeepClone().AsObject();
+            var save = body.DeepClone().AsObject();
             var file = Req.Str(chat, "FileStream");
-            order["ChatBotData"]["FileStream"] = null;
-            order["ChatBotData"]["FileSize"] = string.IsNullOrEmpty(file) ? 0 : file.Length * 3 / 4;
+            save["ChatBotData"]["FileStream"] = null;
+            if (!string.IsNullOrEmpty(file))
+            {
+                save["ChatBotData"]["FileSize"] = file.Length * 3 / 4;
+            }
+            JsonObject order;
+            bool submitted;
             lock (state.Lock)
             {
                 var id = Req.Str(chat, "ConversationId");
-                if (!state.BotOrders.TryGetValue(id, out var saves))
+                if (!state.BotOrders.TryGetValue(id, out order))
                 {
-                    state.BotOrders[id] = saves = new List<JsonObject>();
+                    state.BotOrders[id] = order = new JsonObject { ["ChatBotData"] = new JsonObject { ["FileSize"] = 0 } };
                 }
-                saves.Add(order);
+                var wasSubmitted = order["ChatBotData"]["IsChatCompleted"]?.GetValue<bool>() == true;
+                Update(order, save);
+                // A submitted order stays submitted, and is printed once.
+                var completed = chat["IsChatCompleted"]?.GetValue<bool>() == true;
+                order["ChatBotData"]["IsChatCompleted"] = wasSubmitted || completed;
+                submitted = completed && !wasSubmitted;
+                order = order.DeepClone().AsObject();
             }
-            if (chat["IsChatCompleted"]?.GetValue<bool>() == true)
+            if (submitted)
             {
-                var details = chat["OrderDetails"];
-                Console.WriteLine($"Order Orders_{Req.Str(chat, "OrderUniqueNumber")} submitted by {Req.Str(body["UserData"], "Email")}: "
+                var stored = order["ChatBotData"];
+                var details = stored["OrderDetails"];
+                Console.WriteLine($"Order Orders_{Req.Str(stored, "OrderUniqueNumber")} submitted by {Req.Str(order["UserData"], "Email")}: "
                     + $"{Req.Str(details, "AgentType")} agent, client {Req.Str(details, "ClientDetails")}, property {Req.Str(details, "PropertyAddress")}, "
-                    + $"sales representative {Req.Str(details, "SalesRepresentative")}, contract {Req.Str(chat, "FileName") ?? "by email"}");
+                    + $"sales representative {Req.Str(details, "SalesRepresentative")}, contract {Req.Str(stored, "FileName") ?? "by email"}");
             }
             return Reply.Plain(new[] { order });
         }
         api.MapPost("/", SaveBotOrder);
+    }
+
+    /// <summary>
+    /// Takes a save's values into the stored order; what the save leaves out (null) keeps its stored value.
+    /// </summary>
+    static void Update(JsonObject order, JsonObject save)
+    {
+        foreach (var (name, value) in save.ToList())
+        {
+            if (value is JsonObject part && order[name] is JsonObject stored)
+            {
+                Update(stored, part);
+            }
+            else if (value != null)
+            {
+                order[name] = value.DeepClone();
+            }
+        }
     }
 
     static string Bearer(HttpRequest http) => http.Headers.Authorization.ToString().Split(' ').LastOrDefault();
@@ -168,9 +199,7 @@ public static class BotEndpoints
                 Ask(conversation, "Emailed", "Let me know once the email is on its way.", "I've sent the email");
                 break;
             case "Submit" when text == "Submit":
-                Say(conversation, conversation.InboxShown
-                    ? "Thank you! Your order has been submitted."
-                    : "Thank you! Your order has been submitted. Send any further documents for it to $Default_EmailId");
+                Say(conversation, "Thank you! Your order has been submitted.");
                 Ask(conversation, "Done", "Is there anything else?", "All Done");
                 break;
             default:
@@ -181,10 +210,16 @@ public static class BotEndpoints
     }
 
     /// <summary>
-    /// Repeats the answers (with the order details as an entity, which the app reads) and offers to submit.
+    /// Shows the order's inbox address, if the contract step has not, for the app numbers the order by it; then repeats the
+    /// answers (with the order details as an entity, which the app reads) and offers to submit.
     /// </summary>
     static void Summary(BotConversation conversation)
     {
+        if (!conversation.InboxShown)
+        {
+            conversation.InboxShown = true;
+            Say(conversation, "Thanks! Send any further documents for this order to $Default_EmailId");
+        }
         var answers = conversation.Answers;
         var details = new JsonObject { ["type"] = "OrderDetails" };
         foreach (var name in new[] { "AgentType", "ClientName", "PropertyAddress", "SalesRepresentativeName", "AddtionalInstructions" })

@@ -90,10 +90,10 @@ public class ServerState
     public Dictionary<string, DateTime> Viewed { get; } = new();
 
     /// <summary>
-    /// Orders sent by SaveBotOrder, by conversation id: each save in turn (the body as sent, the file itself left out),
-    /// as the chat saves at its milestones, on minimize and on close.
+    /// Orders sent by SaveBotOrder, by conversation id: the body as the saves left it (the file itself left out, its size
+    /// kept).
     /// </summary>
-    public Dictionary<string, List<JsonObject>> BotOrders { get; } = new();
+    public Dictionary<string, JsonObject> BotOrders { get; } = new();
 
     public static JsonNode Seed(string file)
     {

@@ -105,15 +105,16 @@ public class StartOrderJobTests
         Assert.Equal("DashBoardPage", s.PageName());
         Assert.False(dashboard.BotIconVisible);
 
-        // Saved on minimize, on submit (with the contract), when the inbox address came, and on close.
-        List<JsonObject> saves = null;
-        Until(() => (saves = s.Server.BotOrders.Values.SingleOrDefault()?.ToList())?.Count == 4, () => string.Join("\n", saves ?? new()));
-        var submitted = (JsonObject)saves.Single(o => o["ChatBotData"]["IsChatCompleted"].GetValue<bool>())["ChatBotData"];
+        // One order, saved on minimize, when the inbox address came, on submit (with the contract) and on close: submitted
+        // under the number that the chat showed.
+        JsonObject submitted = null;
+        Until(() => (submitted = s.Server.BotOrders.Values.SingleOrDefault()?["ChatBotData"] as JsonObject)?["IsChatCompleted"].GetValue<bool>() == true,
+            () => submitted?.ToJsonString());
+        Assert.Equal(inbox.Groups[1].Value, submitted["OrderUniqueNumber"].GetValue<string>());
         Assert.Equal("contract.pdf", submitted["FileName"].GetValue<string>());
         Assert.True(submitted["FileSize"].GetValue<int>() > 100);
         Assert.Equal("{\"SalesRepresentative\":null,\"AgentType\":\"Listing\",\"ClientDetails\":\"Jane Doe\",\"PropertyAddress\":\"1200 N Lake Shore Dr, Chicago, IL -60610\",\"AdditionalDetails\":null}",
             submitted["OrderDetails"].ToJsonString());
-        Assert.Equal(inbox.Groups[1].Value, saves[^1]["ChatBotData"]["OrderUniqueNumber"].GetValue<string>());
         Assert.Single(ServiceHelper.GetService<IPowerSnapApiServices>().AppCache.State.StartOrderSubmittedDatetime);
     }
 
@@ -149,7 +150,7 @@ public class StartOrderJobTests
 
         // Saved when the inbox address came, with the quote's inputs and figures.
         JsonObject quote = null;
-        Until(() => (quote = s.Server.BotOrders.Values.SingleOrDefault()?.LastOrDefault()?["QuoteData"] as JsonObject) != null, () => "no quote saved");
+        Until(() => (quote = s.Server.BotOrders.Values.SingleOrDefault()?["QuoteData"] as JsonObject) != null, () => "no quote saved");
         Assert.Equal("BUYEST", quote["CalculatorCode"].GetValue<string>());
         var input = JsonNode.Parse(quote["InputData"].GetValue<string>())["InputObject"];
         Assert.Contains(input["Fields"].AsArray(), f => f["Value"]?.GetValue<string>() == "1200 N Lake Shore Dr, Chicago, IL -60610");
