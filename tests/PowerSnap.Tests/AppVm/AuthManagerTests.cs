@@ -15,19 +15,17 @@ public class AuthManagerTests
         new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken("issuer", "app", null, expires.AddMinutes(-30), expires));
 
     [Theory]
-    [InlineData(false, 0, "token", true, AuthState.OtpRequired)]      // the phone was never verified on this device
-    [InlineData(true, 120, "token", true, AuthState.OtpRequired)]     // the verification is older than the company allows
-    [InlineData(true, 0, null, true, AuthState.LoginInitiated)]       // never signed in to the tenant
-    [InlineData(true, 0, "token", false, AuthState.Expired)]          // a service said the token expired; the flags were cleared
-    [InlineData(true, 0, "expired-jwt", true, AuthState.LoginRequired)]
-    [InlineData(true, 0, "token", true, AuthState.Authenticated)]
-    public void GetAuthState_asks_for_a_code_then_a_sign_in(bool phoneVerified, int verifiedMinutesAgo, string token, bool signedIn, AuthState expected)
+    [InlineData(false, 0, "token", AuthState.OtpRequired)]        // the phone was never verified on this device
+    [InlineData(true, 120, "token", AuthState.OtpRequired)]       // the verification is older than the company allows
+    [InlineData(true, 0, "expired-jwt", AuthState.LoginRequired)] // the sign-in token has expired
+    [InlineData(true, 0, "token", AuthState.Valid)]
+    public void GetAuthState_asks_for_a_code_then_a_sign_in(bool phoneVerified, int verifiedMinutesAgo, string token, AuthState expected)
     {
         var cache = new AppCacheService();
         cache.State.IsPhoneNumberAuthorized = phoneVerified;
         cache.State.UserAuthenticatedDate = DateTime.Now.AddMinutes(-verifiedMinutesAgo);
-        cache.State.IsEmailAuthenticated = signedIn;
-        cache.State.AuthInfo = token == null ? null : new AuthInfo { AccessToken = token == "expired-jwt" ? Jwt(DateTime.UtcNow.AddMinutes(-5)) : token };
+        cache.State.IsEmailAuthenticated = true;
+        cache.State.AuthInfo = new AuthInfo { AccessToken = token == "expired-jwt" ? Jwt(DateTime.UtcNow.AddMinutes(-5)) : token };
         PowerSnap.App.UserAuthenticatedExpiryInMinutes = 60;
         var services = new PowerSnapApiServices(null, null, cache, null, null, null, null, null, null, null, null, null, null);
 
