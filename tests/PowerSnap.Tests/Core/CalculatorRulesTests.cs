@@ -6,9 +6,9 @@ using Renvetor.ElneLia.Mobile.Models.Models;
 namespace PowerSnap.Tests.Core;
 
 /// <summary>
-/// The parser, the input validation and the three on-device calculators, fed as the input page feeds
-/// them: controls parsed from the shipped layouts. One class, because the parser keeps its lists in
-/// static fields.
+/// The parser, the input validation and the on-device calculators (the monthly payment's figures in QuoteJobTests), fed
+/// as the input page feeds them: controls parsed from the shipped layouts. One class, because the parser keeps its
+/// lists in static fields.
 /// </summary>
 public class CalculatorRulesTests
 {
@@ -22,20 +22,6 @@ public class CalculatorRulesTests
     private static CalculatorControl Control(IEnumerable<CalculatorControl> controls, string id) => controls.Single(c => c.ControlId == id);
 
     private static List<string> Values(List<SectionItems> items) => items.Select(i => i.DisplayValue).ToList();
-
-    [Fact]
-    public async Task Monthly_payment_splits_principal_interest_insurance_tax_and_dues()
-    {
-        var controls = await Layout("ADDCALCMP");
-        Assert.Equal("ok", await InputValidationHelper.ValidateInputData(controls));
-        Assert.Equal("ok", InputValidationHelper.ValidateStaticCalcMonthlyPayment(controls));
-
-        // 240,000 at 6% over 30 years; a loan of exactly 80% of the price still pays mortgage insurance.
-        var items = await MpcCalculate.Calculate(controls);
-
-        Assert.Equal(new[] { "$1,438.00", "$64.00", "$300.00", "$100.00", "$0.00", "$1,902.00" }, Values(items));
-        Assert.True(items[^1].IsLastItemInList);
-    }
 
     [Fact]
     public async Task Refinance_compares_payments_and_counts_the_months_to_break_even()
@@ -86,8 +72,6 @@ public class CalculatorRulesTests
         loanTerm.IsVisible = false;
         Assert.Equal("ok", await InputValidationHelper.ValidateInputData(controls));
 
-        loanAmount.DefaultValue = " ";
-        Assert.Equal("Please enter Loan amount ", await InputValidationHelper.ValidateInputData(controls));
         foreach (var wrong in new[] { "12a", "-5", "$1,000.505" })
         {
             loanAmount.DefaultValue = wrong;

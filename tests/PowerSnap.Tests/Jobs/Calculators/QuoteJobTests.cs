@@ -123,12 +123,14 @@ public class QuoteJobTests
         Phone.Run(() => Control("LoanAmount").DefaultValue = loan);
         session.Do("tap DoCalculateCommand");
         Assert.Equal("StaticCalcOutputPage", session.PageName());
+        // 240,000 at 6% over 30 years: principal and interest, mortgage insurance (a loan of exactly 80% of the price
+        // still pays it), insurance, tax, dues and the total.
         var items = Phone.Run(() => ((StaticCalcOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).CalculatorOutputData.SectionItems.SubItems);
-        Assert.Equal("$1,902.00", items[^1].DisplayValue);
+        Assert.Equal(new[] { "$1,438.00", "$64.00", "$300.00", "$100.00", "$0.00", "$1,902.00" }, items.Select(i => i.DisplayValue));
     }
 
     [Fact]
-    public async Task SavedQuoteIsListedATakenNameIsRefusedAndReopenedQuoteIsOverwrittenOnConfirm()
+    public async Task SavedQuoteIsListedATakenNameIsRefusedAndReopenedQuoteIsEditedOverwrittenAndDeleted()
     {
         await using var session = await JobSession.StartAsync();
         session.SignUp();
@@ -146,11 +148,19 @@ public class QuoteJobTests
         session.Do("tap GoToPreviousPageCommand");
         session.Do("tap Exit");
 
-        // The quote reopened, recalculated and saved under its own name: the server asks, the user confirms.
+        // The quote reopens with its results and its inputs, is recalculated and saved under its own name: the server
+        // asks, the user confirms.
         session.Do("tap SavedQuoteCardTappedCommand " + SavedQuotes().Single().QuoteId);
+        Assert.Equal("CalculatorOutputPage", session.PageName());
+        var results = Phone.Run(() => ((CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).FinalCalcOutputData.DisplayValue);
+        Assert.StartsWith("$", results);
         session.Do("tap EditCriteriaCommand");
+        Assert.Equal("InputPage", session.PageName());
+        Assert.Equal("Illinois", Control("State").DefaultValue);
         Phone.Run(() => Control("SalesPrice").DefaultValue = "$350,000.00");
         session.Do("tap DoCalculateCommand");
+        var edited = Phone.Run(() => ((CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).FinalCalcOutputData.DisplayValue);
+        Assert.NotEqual(results, edited);
         session.Do("tap SaveQuoteClickedCommand");
         session.Do("tap OkButton");
         Assert.Contains("text: Would you like to overwrite your existing quote?", session.Do("page"));
@@ -161,30 +171,6 @@ public class QuoteJobTests
         Assert.Equal("DashBoardPage", session.PageName());
         var quote = Assert.Single(SavedQuotes());
         Assert.Equal(("Lake house", "$350,000.00"), (quote.QuoteName, quote.Price));
-    }
-
-    [Fact]
-    public async Task SavedQuoteReopensWithItsResultsIsEditedAndDeleted()
-    {
-        await using var session = await JobSession.StartAsync();
-        session.SignUp();
-        CalculateBuyerEstimate(session);
-        Save(session, "Lake house");
-
-        session.Do("tap SavedQuoteCardTappedCommand " + SavedQuotes().Single().QuoteId);
-        Assert.Equal("CalculatorOutputPage", session.PageName());
-        var results = Phone.Run(() => ((CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).FinalCalcOutputData.DisplayValue);
-        Assert.StartsWith("$", results);
-
-        session.Do("tap EditCriteriaCommand");
-        Assert.Equal("InputPage", session.PageName());
-        Assert.Equal("Illinois", Control("State").DefaultValue);
-        Phone.Run(() => Control("SalesPrice").DefaultValue = "$350,000.00");
-        session.Do("tap DoCalculateCommand");
-        var edited = Phone.Run(() => ((CalculatorOutputPageViewModel)Shell.Current.CurrentPage.BindingContext).FinalCalcOutputData.DisplayValue);
-        Assert.NotEqual(results, edited);
-        session.Do("tap GoToPreviousPageCommand");
-        session.Do("tap Exit");
 
         session.Do("tap MoreOptionTappedCommand Lake house");
         session.Do("tap Delete");

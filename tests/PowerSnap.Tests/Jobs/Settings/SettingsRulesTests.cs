@@ -65,13 +65,12 @@ public class SettingsRulesTests : IClassFixture<SignedUpApp>
     }
 
     [Theory]
-    [InlineData(null, 40, true, false, false)]  // never scored
-    [InlineData(10, 29, true, false, false)]    // within the review interval (30 days) since the score
-    [InlineData(8, 40, true, false, false)]     // below the lowest score that asks (9)
-    [InlineData(9, 40, false, false, false)]    // feedback off on the server
-    [InlineData(9, 40, true, true, false)]      // answered already
-    [InlineData(9, 31, true, false, true)]
-    public async Task LikeQuestionComesOnceTheReviewIntervalHasPassedSinceAHighScore(int? score, int daysAgo, bool feedbackEnabled, bool answered, bool asks)
+    [InlineData(null, 40, true, false)]  // never scored
+    [InlineData(10, 29, true, false)]    // within the review interval (30 days) since the score
+    [InlineData(8, 40, true, false)]     // below the lowest score that asks (9)
+    [InlineData(9, 40, false, false)]    // feedback off on the server
+    [InlineData(9, 40, true, true)]      // answered already
+    public async Task LikeQuestionIsNotAskedWithoutAHighScoreOlderThanTheReviewInterval(int? score, int daysAgo, bool feedbackEnabled, bool answered)
     {
         var eastern = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.UtcNow, "America/New_York");
         Phone.Run(() =>
@@ -83,19 +82,8 @@ public class SettingsRulesTests : IClassFixture<SignedUpApp>
 
         var question = Phone.Run(() => Dashboard.ShowDoYouLikePowerSnapPopup());
 
-        // Where it asks, the dashboard waits five seconds first.
-        Assert.Equal(asks, !question.IsCompleted);
-        if (asks)
-        {
-            for (var tries = 0; !_session.Do("page").Contains("Do you like PowerSnap!?"); tries++)
-            {
-                Assert.True(tries < 30, "not asked after 15 seconds");
-                Thread.Sleep(500);
-            }
-            _session.Do("tap No");
-            Assert.Equal("SendUsFeedbackPage", _session.PageName());
-            _session.Do("back");
-        }
+        // Where it asks (SettingsJobTests), the dashboard waits five seconds first.
+        Assert.True(question.IsCompleted);
         await question;
     }
 
