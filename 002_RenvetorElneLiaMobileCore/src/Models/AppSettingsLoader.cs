@@ -11,16 +11,6 @@ namespace Renvetor.ElneLia.Mobile.Core.Models
     {
         public const string ServerVariable = "POWERSNAP_SERVER";
         public const string DefaultOrigin = "http://127.0.0.1:5080";
-        private const string ResourceName = "Renvetor.ElneLia.Mobile.Core.appsettings.json";
-
-        /// <summary>
-        /// Loads the settings file embedded in this assembly.
-        /// </summary>
-        public static AppSettings Load()
-        {
-            using var stream = typeof(AppSettingsLoader).Assembly.GetManifestResourceStream(ResourceName);
-            return Load(stream);
-        }
 
         public static AppSettings Load(Stream json)
         {

@@ -79,7 +79,7 @@ public class ServiceCallTests
         Environment.SetEnvironmentVariable(AppSettingsLoader.ServerVariable, listener.Origin);
         try
         {
-            return AppSettingsLoader.Load();
+            return Jobs.JobSession.Settings();
         }
         finally
         {

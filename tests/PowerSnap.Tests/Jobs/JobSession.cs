@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using PowerSnap.Host;
 using Renvetor.ELLETEC.Mobile.Core.Services;
+using Renvetor.ElneLia.Mobile.Core.Models;
 
 namespace PowerSnap.Tests.Jobs;
 
@@ -128,6 +129,16 @@ public sealed class JobSession : IAsyncDisposable
 
     /// <summary>What the stand-in server holds now, to check what a job stored there.</summary>
     public global::PowerSnap.StandInServer.ServerState Server => _server.Services.GetRequiredService<global::PowerSnap.StandInServer.ServerState>();
+
+    /// <summary>
+    /// The app's own settings file, read as MauiProgram reads it (POWERSNAP_SERVER's origin in place of the default), for
+    /// a view model or service that a test makes alone.
+    /// </summary>
+    public static AppSettings Settings()
+    {
+        using var file = typeof(global::PowerSnap.MauiProgram).Assembly.GetManifestResourceStream("PowerSnap.appsettings.json");
+        return AppSettingsLoader.Load(file);
+    }
 
     /// <summary>The last one-time code the server issued for a phone number or email address.</summary>
     public string Code(string phoneOrEmail)

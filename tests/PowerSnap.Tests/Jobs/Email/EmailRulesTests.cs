@@ -2,7 +2,6 @@ using System.Reflection;
 using PowerSnap.ViewModels;
 using Renvetor.ELLETEC.Mobile.Core.Interfaces;
 using Renvetor.ElneLia.Mobile.Core.Helpers;
-using Renvetor.ElneLia.Mobile.Core.Models;
 using Renvetor.ElneLia.Mobile.Models.Models;
 using Xunit;
 
@@ -64,7 +63,7 @@ public class EmailRulesTests
         IPlatformApplication.Current = new PhoneApp(alerts);
         try
         {
-            var page = new EmailQuotePageViewModel(null, AppSettingsLoader.Load()) { EmailIdValue = to, SubjectValue = subject, MessageValue = message };
+            var page = new EmailQuotePageViewModel(null, JobSession.Settings()) { EmailIdValue = to, SubjectValue = subject, MessageValue = message };
 
             var valid = await (Task<bool>)typeof(EmailQuotePageViewModel).GetMethod("ValidateFields", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, null);
 

@@ -1,7 +1,6 @@
 using System.Reflection;
 using PowerSnap.Helpers;
 using PowerSnap.ViewModels;
-using Renvetor.ElneLia.Mobile.Core.Models;
 using Renvetor.ELLETEC.RestClient.Models;
 using Renvetor.ElneLia.Mobile.Core.Services.Infrastructure;
 using Renvetor.ElneLia.Mobile.Core.Services.Response;
@@ -48,7 +47,7 @@ public class SignUpRulesTests
     public void Profile_refuses_a_bad_number_email_or_commission(string phone, string email, string buyers, string sellers, string others, string expected)
     {
         var services = new PowerSnapApiServices(null, null, new AppCacheService(), null, null, null, null, null, null, null, null, null, null);
-        var profile = new ProfilePageViewModel(services, AppSettingsLoader.Load())
+        var profile = new ProfilePageViewModel(services, JobSession.Settings())
         {
             FirstName = "Ada",
             LastName = "Byron",
