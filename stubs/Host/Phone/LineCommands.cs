@@ -1,15 +1,21 @@
 // Phone stand-in host: the touch screen as line commands. page shows the page on screen and its view model;
-// set, tap, go and back act on it; quit ends the host.
+// set, tap, type, choose, go and back act on it; push hands the app a push message and notification taps the last
+// notification shown; quit ends the host.
 using System.Collections;
 using System.Globalization;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Input;
 
 namespace PowerSnap.Host
 {
     public static class LineCommands
     {
-        private const string Help = "commands: page | set NAME VALUE | tap NAME [ARG] | go ROUTE | back | quit";
+        private const string Help = "commands: page | set NAME VALUE | tap NAME [ARG] | type FIELD TEXT | choose FIELD ITEM | go ROUTE | back"
+            + " | push KEY=VALUE ... | notification | quit";
+
+        /// <summary>The rows of lists that the screen showed for the command that runs (the stand-in has no platform to keep them).</summary>
+        private static readonly List<View> _rows = new List<View>();
 
         /// <summary>Runs one line command on the main thread.</summary>
         public static void Execute(string line)
@@ -18,6 +24,7 @@ namespace PowerSnap.Host
             var command = parts.Length > 0 ? parts[0].ToLowerInvariant() : "";
             var name = parts.Length > 1 ? parts[1] : null;
             var argument = parts.Length > 2 ? parts[2] : null;
+            var rest = name == null ? null : argument == null ? name : name + " " + argument;
             try
             {
                 switch (command)
@@ -32,6 +39,22 @@ namespace PowerSnap.Host
                         break;
                     case "tap" when name != null:
                         Tap(name, argument);
+                        break;
+                    case "type" when name != null:
+                        TypeInto(rest);
+                        break;
+                    case "choose" when name != null:
+                        Choose(rest);
+                        break;
+                    case "push" when name != null:
+                        Push(rest);
+                        break;
+                    case "notification":
+                        var shown = global::Android.App.NotificationManager.FromContext(null).GetActiveNotifications();
+                        if (shown.Length == 0)
+                            Phone.Print("notification: none shown");
+                        else
+                            shown[^1].Notification.ContentIntent?.Send();
                         break;
                     case "go" when name != null:
                         Watch(Shell.Current.GoToAsync(name), "go " + name);
@@ -49,6 +72,11 @@ namespace PowerSnap.Host
             catch (Exception e)
             {
                 Phone.Print($"{command}: {e.GetType().Name}: {e.Message}");
+            }
+            finally
+            {
+                _rows.ForEach(r => r.Parent = null);
+                _rows.Clear();
             }
         }
 
@@ -104,15 +132,17 @@ namespace PowerSnap.Host
                 if (commands.Count > 0)
                     Phone.Print($"    commands: {string.Join(", ", commands)}");
             }
-            if (modal || model == null || model == page)
+            // What the screen shows: texts, fields, buttons, and the rows of its lists.
+            foreach (var element in Views(page).Where(Visible))
             {
-                foreach (var element in page.GetVisualTreeDescendants().OfType<VisualElement>().Where(e => e.IsVisible))
-                {
-                    if (element is Label label && !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString()))
-                        Phone.Print($"    text: {label.Text ?? label.FormattedText?.ToString()}");
-                    else if (element is Button || (element is View view && Tappable(view)))
-                        Phone.Print($"    button: [{Describe((View)element)}]");
-                }
+                if (element is Label label && !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString()))
+                    Phone.Print($"    text: {label.Text ?? label.FormattedText?.ToString()}");
+                else if (element is InputView input)
+                    Phone.Print($"    entry: [{Names(input).FirstOrDefault()}] {input.Text}");
+                else if (element is Picker picker)
+                    Phone.Print($"    picker: [{Names(picker).FirstOrDefault()}] {picker.SelectedItem} ({string.Join(" | ", Choices(picker))})");
+                else if (element is Button || Tappable(element))
+                    Phone.Print($"    button: [{Regex.Replace(Describe(element), @"\s+", " ")}]{(element.IsEnabled ? "" : " (disabled)")}");
             }
         }
 
@@ -134,13 +164,16 @@ namespace PowerSnap.Host
         {
             var page = CurrentPage();
             var model = page?.BindingContext;
+            var views = page == null ? new List<View>() : Views(page);
             var property = model?.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase)
                 ?? model?.GetType().GetProperty(name + "Command", BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
             if (property != null && property.GetValue(model) is ICommand command)
             {
                 var type = command.GetType();
                 var argumentType = type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
-                var argument = text == null ? null : Simple(argumentType) ? ConvertTo(text, argumentType) : Item(model, text, argumentType);
+                var argument = text == null ? null
+                    : argumentType == typeof(object) ? Argument(views, model, command, text)
+                    : Simple(argumentType) ? ConvertTo(text, argumentType) : Item(model, text, argumentType);
                 if (!command.CanExecute(argument))
                 {
                     Phone.Print($"tap: {property.Name} is disabled");
@@ -149,13 +182,12 @@ namespace PowerSnap.Host
                 command.Execute(argument);
                 return;
             }
-            // A button or a tappable view of a popup or of a page without a view model, by its x:Name or its text (which may
-            // have several words), else the innermost one holding a label of that text, else by its AutomationId.
-            var views = page?.GetVisualTreeDescendants().OfType<View>().ToList() ?? new List<View>();
+            // A button or a tappable view on screen (a row of a list too), by its x:Name or its text (which may have several
+            // words; an enabled one first), else the innermost one holding a label of that text, else by its AutomationId.
             var shown = text == null ? name : name + " " + text;
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
-                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && string.Equals(Describe(v), shown, StringComparison.OrdinalIgnoreCase))
-                ?? views.LastOrDefault(v => (v is Button || Tappable(v)) && v.GetVisualTreeDescendants().OfType<Label>().Any(l => string.Equals(l.Text, shown, StringComparison.OrdinalIgnoreCase)))
+                ?? views.OrderBy(v => !v.IsEnabled).FirstOrDefault(v => (v is Button || Tappable(v)) && Same(Describe(v), shown))
+                ?? views.LastOrDefault(v => (v is Button || Tappable(v)) && v.GetVisualTreeDescendants().OfType<Label>().Any(l => Same(l.Text, shown)))
                 ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && v.AutomationId == name);
             if (view is IButtonController button)
             {
@@ -251,22 +283,183 @@ namespace PowerSnap.Host
         }
 
         /// <summary>
-        /// The item of the view model's lists (or of the groups in them) that a row on screen shows, found by the text of one
-        /// of its properties, as the user taps the row that shows that text.
+        /// The item of the view model's lists (or of the groups in them, or of a list inside an item) that a row on screen
+        /// shows, found by the text of one of its properties, as the user taps the row that shows that text (the innermost,
+        /// latest one); null if none (for an object parameter), else an error.
         /// </summary>
         private static object Item(object model, string text, Type type)
         {
-            var lists = model.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
-                .Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType))
-                .Select(p => Value(p, model) as IEnumerable).Where(l => l != null).ToList();
-            var items = lists.SelectMany(l => l.Cast<object>()).ToList();
-            items.AddRange(items.OfType<IEnumerable>().Where(g => g is not string).SelectMany(g => g.Cast<object>()).ToList());
-            var item = items.Where(type.IsInstanceOfType).FirstOrDefault(i => i.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
-                .Any(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0
-                    && string.Equals(Value(p, i) as string, text, StringComparison.OrdinalIgnoreCase)));
-            if (item == null)
+            var items = new List<object>();
+            void Add(IEnumerable list, int depth)
+            {
+                foreach (var item in list.Cast<object>().Where(i => i is not Element))
+                {
+                    items.Add(item);
+                    if (depth < 2)
+                        Lists(item).ForEach(l => Add(l, depth + 1));
+                }
+            }
+            Lists(model).ForEach(l => Add(l, 0));
+            var found = items.Where(type.IsInstanceOfType).LastOrDefault(i => i is not string && ShowsText(i, text));
+            if (found == null && type != typeof(object))
                 throw new ArgumentException($"no {type.Name} showing \"{text}\"");
-            return item;
+            return found;
+        }
+
+        /// <summary>The public lists of an object (a group is a list itself).</summary>
+        private static List<IEnumerable> Lists(object owner)
+        {
+            var lists = owner.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType))
+                .Select(p => Value(p, owner) as IEnumerable).Where(l => l != null).ToList();
+            if (owner is IEnumerable group && owner is not string)
+                lists.Add(group);
+            return lists;
+        }
+
+        /// <summary>Whether a value is the text, or an item one of whose texts is.</summary>
+        private static bool ShowsText(object value, string text)
+        {
+            return value is string shown ? Same(shown, text) : value != null && value.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Any(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0 && Same(Value(p, value) as string, text));
+        }
+
+        /// <summary>Texts compared as read: case and runs of white space (line breaks too) aside.</summary>
+        private static bool Same(string shown, string text)
+        {
+            return shown != null && text != null
+                && string.Equals(Regex.Replace(shown.Trim(), @"\s+", " "), Regex.Replace(text.Trim(), @"\s+", " "), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// What a command that takes any object gets for a text: the parameter of the view on screen bound to it that shows
+        /// the text (as tapping that view gives), else the item of the view model's lists that shows it, else the text.
+        /// </summary>
+        private static object Argument(List<View> views, object model, ICommand command, string text)
+        {
+            var bound = views.SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Where(r => r.Command == command)
+                    .Select(r => (View: v, Parameter: r.CommandParameter))
+                    .Append(v is Button b && b.Command == command ? (View: v, Parameter: b.CommandParameter) : default))
+                .LastOrDefault(p => p.View != null && (ShowsText(p.Parameter, text) || p.View.GetVisualTreeDescendants().OfType<Label>().Any(l => Same(l.Text, text))));
+            return bound.View != null ? bound.Parameter : Item(model, text, typeof(object)) ?? text;
+        }
+
+        /// <summary>
+        /// The views on screen: the page's, then the rows of its lists, made from the list's item template for each item as
+        /// the platform shows them (the stand-in has no platform that does; they are let go after the command).
+        /// </summary>
+        private static List<View> Views(Page page)
+        {
+            var views = page.GetVisualTreeDescendants().OfType<View>().ToList();
+            for (var i = 0; i < views.Count; i++)
+            {
+                if (views[i] is not ItemsView list || list.ItemsSource == null || !Visible(list))
+                    continue;
+                foreach (var item in list.ItemsSource.Cast<object>().ToList())
+                {
+                    var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+                    var row = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+                    row.BindingContext = item;
+                    row.Parent = list;
+                    _rows.Add(row);
+                    views.AddRange(row.GetVisualTreeDescendants().OfType<View>());
+                }
+            }
+            return views;
+        }
+
+        /// <summary>Whether a view and all that hold it are visible.</summary>
+        private static bool Visible(Element element)
+        {
+            for (var e = element; e is VisualElement visual; e = e.Parent)
+            {
+                if (!visual.IsVisible)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The names a user knows a field by: its placeholder or title, the label next to it (the first text of the
+        /// nearest of its three closest holders that has one), its AutomationId and its x:Name.
+        /// </summary>
+        private static IEnumerable<string> Names(View field)
+        {
+            var holders = new List<Element>();
+            for (var e = field.Parent; e is View && holders.Count < 3; e = e.Parent)
+                holders.Add(e);
+            var label = holders.Select(h => h.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text)
+                .FirstOrDefault(t => t != null && t.Any(char.IsLetterOrDigit))).FirstOrDefault(t => t != null);
+            var names = new[] { (field as InputView)?.Placeholder, (field as Picker)?.Title, label, field.AutomationId, field.StyleId };
+            return names.Where(n => !string.IsNullOrWhiteSpace(n)).Select(n => Regex.Replace(n, @"\s+", " ").Trim().TrimEnd('*', ':', ' '));
+        }
+
+        /// <summary>The visible field of a type whose name starts the line (the longest), and the rest of the line.</summary>
+        private static (T Field, string Text) Field<T>(string line)
+            where T : View
+        {
+            var found = Views(CurrentPage()).OfType<T>().Where(Visible)
+                .SelectMany(f => Names(f).Select(n => (Field: f, Name: n)))
+                .Where(f => string.Equals(line, f.Name, StringComparison.OrdinalIgnoreCase) || line.StartsWith(f.Name + " ", StringComparison.OrdinalIgnoreCase))
+                .OrderByDescending(f => f.Name.Length).FirstOrDefault();
+            return (found.Field, found.Field == null ? null : line.Substring(found.Name.Length).Trim());
+        }
+
+        /// <summary>Types into an entry as the user does: it takes the focus, is cleared, gets the text a letter at a time, loses the focus.</summary>
+        private static void TypeInto(string line)
+        {
+            var (field, text) = Field<InputView>(line);
+            if (field == null)
+            {
+                Phone.Print($"type: no field on screen starts \"{line}\"");
+                return;
+            }
+            ((IView)field).IsFocused = true;
+            field.Text = string.Empty;
+            for (var i = 1; i <= text.Length; i++)
+                field.Text = text.Substring(0, i);
+            ((IView)field).IsFocused = false;
+            Phone.Print($"type: {Names(field).First()} = \"{field.Text}\"");
+        }
+
+        /// <summary>Chooses a picker's item by its text, as the user picks it from the picker's list.</summary>
+        private static void Choose(string line)
+        {
+            var (picker, text) = Field<Picker>(line);
+            var item = picker == null ? null : (picker.ItemsSource?.Cast<object>() ?? picker.Items).LastOrDefault(i => ShowsText(i, text));
+            if (item == null)
+            {
+                Phone.Print(picker == null ? $"choose: no picker on screen starts \"{line}\"" : $"choose: {Names(picker).First()} has no \"{text}\" ({string.Join(" | ", Choices(picker))})");
+                return;
+            }
+            ((IView)picker).IsFocused = true;
+            picker.SelectedItem = item;
+            ((IView)picker).IsFocused = false;
+            Phone.Print($"choose: {Names(picker).First()} = {picker.SelectedItem}");
+        }
+
+        private static IEnumerable<string> Choices(Picker picker)
+        {
+            return picker.ItemsSource != null ? picker.ItemsSource.Cast<object>().Select(i => Format(i, 1)) : picker.Items;
+        }
+
+        /// <summary>
+        /// Hands a push message to the app's Firebase messaging service as Firebase does: its data, KEY=VALUE pairs (a
+        /// value may have several words).
+        /// </summary>
+        private static void Push(string line)
+        {
+            var push = new global::Android.OS.Bundle();
+            foreach (Match pair in Regex.Matches(line, @"(\S+?)=(.*?)(?=\s+\S+?=|$)"))
+                push.PutString(pair.Groups[1].Value, pair.Groups[2].Value.Trim());
+            // The service whose manifest entry takes Firebase's messaging event.
+            var service = AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => a.GetReferencedAssemblies().Any(r => r.Name == typeof(global::Firebase.Messaging.FirebaseMessagingService).Assembly.GetName().Name))
+                .SelectMany(a => a.GetTypes())
+                .First(t => t.IsSubclassOf(typeof(global::Firebase.Messaging.FirebaseMessagingService))
+                    && t.GetCustomAttributes<global::Android.App.IntentFilterAttribute>().Any(f => f.Actions.Contains("com.google.firebase.MESSAGING_EVENT")));
+            Phone.Print($"push: {push} to {service.Name}");
+            ((global::Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(service)).OnMessageReceived(new global::Firebase.Messaging.RemoteMessage(push));
         }
 
         private static object ConvertTo(string text, Type type)
