@@ -1,5 +1,5 @@
 // Phone stand-in host: the touch screen as line commands. page shows the page on screen and its view model;
-// set, tap, type, choose, go and back act on it; push hands the app a push message and notification taps the last
+// set, tap, type, paste, choose, go and back act on it; push hands the app a push message and notification taps the last
 // notification shown; quit ends the host.
 using System.Collections;
 using System.Globalization;
@@ -11,7 +11,7 @@ namespace PowerSnap.Host
 {
     public static class LineCommands
     {
-        private const string Help = "commands: page | set NAME VALUE | tap NAME [ARG] | type FIELD TEXT | choose FIELD ITEM | go ROUTE | back"
+        private const string Help = "commands: page | set NAME VALUE | tap NAME [ARG] | type FIELD TEXT | paste FIELD TEXT | choose FIELD ITEM | go ROUTE | back"
             + " | push KEY=VALUE ... | notification | quit";
 
         /// <summary>The rows of lists that the screen showed for the command that runs (the stand-in has no platform to keep them).</summary>
@@ -20,7 +20,9 @@ namespace PowerSnap.Host
         /// <summary>Runs one line command on the main thread.</summary>
         public static void Execute(string line)
         {
-            var parts = (line ?? "").Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            // An icon's glyph, which no keyboard has, is typed as page shows it (\uf00c).
+            line = Regex.Replace(line ?? "", @"\\u([0-9a-fA-F]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
+            var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             var command = parts.Length > 0 ? parts[0].ToLowerInvariant() : "";
             var name = parts.Length > 1 ? parts[1] : null;
             var argument = parts.Length > 2 ? parts[2] : null;
@@ -40,8 +42,8 @@ namespace PowerSnap.Host
                     case "tap" when name != null:
                         Tap(name, argument);
                         break;
-                    case "type" when name != null:
-                        TypeInto(rest);
+                    case "type" or "paste" when name != null:
+                        TypeInto(rest, command == "paste");
                         break;
                     case "choose" when name != null:
                         Choose(rest);
@@ -136,13 +138,13 @@ namespace PowerSnap.Host
             foreach (var element in Views(page).Where(Visible))
             {
                 if (element is Label label && !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString()))
-                    Phone.Print($"    text: {label.Text ?? label.FormattedText?.ToString()}");
+                    Phone.Print($"    text: {Readable(label.Text ?? label.FormattedText?.ToString())}");
                 else if (element is InputView input)
                     Phone.Print($"    entry: [{Names(input).FirstOrDefault()}] {input.Text}");
                 else if (element is Picker picker)
                     Phone.Print($"    picker: [{Names(picker).FirstOrDefault()}] {picker.SelectedItem} ({string.Join(" | ", Choices(picker))})");
                 else if (element is Button || Tappable(element))
-                    Phone.Print($"    button: [{Regex.Replace(Describe(element), @"\s+", " ")}]{(element.IsEnabled ? "" : " (disabled)")}");
+                    Phone.Print($"    button: [{Readable(Regex.Replace(Describe(element), @"\s+", " "))}]{(element.IsEnabled ? "" : " (disabled)")}");
             }
         }
 
@@ -204,6 +206,12 @@ namespace PowerSnap.Host
                 return;
             }
             Phone.Print($"tap: no command or button {name}");
+        }
+
+        /// <summary>A text as page prints it: an icon font's glyph (a private-use character) as its code, \uf00c.</summary>
+        private static string Readable(string text)
+        {
+            return Regex.Replace(text, @"[\uE000-\uF8FF]", m => $"\\u{(int)m.Value[0]:x4}");
         }
 
         private static bool Tappable(View view)
@@ -380,16 +388,20 @@ namespace PowerSnap.Host
         }
 
         /// <summary>
-        /// The names a user knows a field by: its placeholder or title, the label next to it (the first text of the
-        /// nearest of its three closest holders that has one), its AutomationId and its x:Name.
+        /// The names a user knows a field by: its placeholder or title, the label by it (in the nearest of its three
+        /// closest holders that has a text: the last text before the field, else the first), its AutomationId and its x:Name.
         /// </summary>
         private static IEnumerable<string> Names(View field)
         {
             var holders = new List<Element>();
             for (var e = field.Parent; e is View && holders.Count < 3; e = e.Parent)
                 holders.Add(e);
-            var label = holders.Select(h => h.GetVisualTreeDescendants().OfType<Label>().Select(l => l.Text)
-                .FirstOrDefault(t => t != null && t.Any(char.IsLetterOrDigit))).FirstOrDefault(t => t != null);
+            var label = holders.Select(h =>
+            {
+                var around = h.GetVisualTreeDescendants().ToList();
+                var labels = around.OfType<Label>().Where(l => l.Text != null && l.Text.Any(char.IsLetterOrDigit)).ToList();
+                return (labels.LastOrDefault(l => around.IndexOf(l) < around.IndexOf(field)) ?? labels.FirstOrDefault())?.Text;
+            }).FirstOrDefault(t => t != null);
             var names = new[] { (field as InputView)?.Placeholder, (field as Picker)?.Title, label, field.AutomationId, field.StyleId };
             return names.Where(n => !string.IsNullOrWhiteSpace(n)).Select(n => Regex.Replace(n, @"\s+", " ").Trim().TrimEnd('*', ':', ' '));
         }
@@ -405,21 +417,32 @@ namespace PowerSnap.Host
             return (found.Field, found.Field == null ? null : line.Substring(found.Name.Length).Trim());
         }
 
-        /// <summary>Types into an entry as the user does: it takes the focus, is cleared, gets the text a letter at a time, loses the focus.</summary>
-        private static void TypeInto(string line)
+        /// <summary>
+        /// Types into an entry as the user does: it takes the focus, is cleared, gets the text a letter at a time, loses the
+        /// focus. Pasted, the text comes in one change, as the keyboard's paste or a code's autofill puts it in (the app's
+        /// text-changed commands skip a change that comes within a second of the last).
+        /// </summary>
+        private static void TypeInto(string line, bool paste)
         {
             var (field, text) = Field<InputView>(line);
             if (field == null)
             {
-                Phone.Print($"type: no field on screen starts \"{line}\"");
+                Phone.Print($"{(paste ? "paste" : "type")}: no field on screen starts \"{line}\"");
                 return;
             }
             ((IView)field).IsFocused = true;
-            field.Text = string.Empty;
-            for (var i = 1; i <= text.Length; i++)
-                field.Text = text.Substring(0, i);
+            if (paste)
+            {
+                field.Text = text;
+            }
+            else
+            {
+                field.Text = string.Empty;
+                for (var i = 1; i <= text.Length; i++)
+                    field.Text = text.Substring(0, i);
+            }
             ((IView)field).IsFocused = false;
-            Phone.Print($"type: {Names(field).First()} = \"{field.Text}\"");
+            Phone.Print($"{(paste ? "paste" : "type")}: {Names(field).First()} = \"{field.Text}\"");
         }
 
         /// <summary>Chooses a picker's item by its text, as the user picks it from the picker's list.</summary>
