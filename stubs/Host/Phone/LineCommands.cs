@@ -166,7 +166,6 @@ namespace PowerSnap.Host
         {
             var page = CurrentPage();
             var model = page?.BindingContext;
-            var views = page == null ? new List<View>() : Views(page);
             var property = model?.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase)
                 ?? model?.GetType().GetProperty(name + "Command", BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
             if (property != null && property.GetValue(model) is ICommand command)
@@ -174,7 +173,7 @@ namespace PowerSnap.Host
                 var type = command.GetType();
                 var argumentType = type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
                 var argument = text == null ? null
-                    : argumentType == typeof(object) ? Argument(views, model, command, text)
+                    : argumentType == typeof(object) ? Argument(page == null ? new List<View>() : Views(page), model, command, text)
                     : Simple(argumentType) ? ConvertTo(text, argumentType) : Item(model, text, argumentType);
                 if (!command.CanExecute(argument))
                 {
@@ -186,6 +185,7 @@ namespace PowerSnap.Host
             }
             // A button or a tappable view on screen (a row of a list too), by its x:Name or its text (which may have several
             // words; an enabled one first), else the innermost one holding a label of that text, else by its AutomationId.
+            var views = page == null ? new List<View>() : Views(page);
             var shown = text == null ? name : name + " " + text;
             var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
                 ?? views.OrderBy(v => !v.IsEnabled).FirstOrDefault(v => (v is Button || Tappable(v)) && Same(Describe(v), shown))
