@@ -2,7 +2,8 @@ namespace Renvetor.ELLETEC.Mobile.Core.Infrastructure
 {
     /// <summary>
     /// A command that ignores further taps while it runs and for a short time after it started, so that a double tap
-    /// runs it once. <see cref="ResetTimer"/> lets it run again at once.
+    /// runs it once. A call with another parameter in that time (an entry's next letter) runs once the time has passed,
+    /// with the latest parameter. <see cref="ResetTimer"/> lets it run again at once.
     /// </summary>
     public class CustomDelegateTimerCommand<T> : CustomDelegateCommand<T>
     {
@@ -11,6 +12,9 @@ namespace Renvetor.ELLETEC.Mobile.Core.Infrastructure
         private readonly Action<object> _onError;
         private bool _isRunning;
         private DateTime _lockedUntil = DateTime.MinValue;
+        private T _lastParameter;
+        private T _latestParameter;
+        private bool _isWaiting;
 
         public CustomDelegateTimerCommand(Action<T> execute, Func<T, bool> canExecute = null)
             : base(execute, canExecute)
@@ -46,12 +50,21 @@ namespace Renvetor.ELLETEC.Mobile.Core.Infrastructure
 
         protected override async Task ExecuteAsync(T parameter)
         {
-            if (_isRunning || DateTime.UtcNow < _lockedUntil || (_canExecuteNow != null && !_canExecuteNow()))
+            if (_isRunning || DateTime.UtcNow < _lockedUntil)
+            {
+                if (!Equals(parameter, _lastParameter))
+                {
+                    RunLater(parameter);
+                }
+                return;
+            }
+            if (_canExecuteNow != null && !_canExecuteNow())
             {
                 return;
             }
             _isRunning = true;
             _lockedUntil = DateTime.UtcNow + Interval;
+            _lastParameter = parameter;
             try
             {
                 await base.ExecuteAsync(parameter);
@@ -65,6 +78,26 @@ namespace Renvetor.ELLETEC.Mobile.Core.Infrastructure
             {
                 _isRunning = false;
             }
+        }
+
+        /// <summary>
+        /// Runs the command with the latest parameter once the time has passed (again later if it still runs then).
+        /// </summary>
+        private void RunLater(T parameter)
+        {
+            _latestParameter = parameter;
+            var dispatcher = Application.Current?.Dispatcher ?? Dispatcher.GetForCurrentThread();
+            if (_isWaiting || dispatcher == null)
+            {
+                return;
+            }
+            _isWaiting = true;
+            var wait = _lockedUntil - DateTime.UtcNow;
+            dispatcher.DispatchDelayed(wait > TimeSpan.Zero ? wait : Interval, () =>
+            {
+                _isWaiting = false;
+                Execute(_latestParameter);
+            });
         }
     }
 }
