@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Renvetor.ElneLia.Mobile.Core.Services.Request;
 using Renvetor.ELLETEC.RestClient.Models;
 using Microsoft.Maui.Devices;
+using Renvetor.ELLETEC.Mobile.Core.Infrastructure;
 
 namespace PowerSnap.ViewModels;
 
@@ -18,8 +19,11 @@ public class NotificationSettingsPageViewModel : ViewModelBase, IQueryAttributab
 
     public NotificationSettingsPageViewModel(IPowerSnapApiServices services, IAppSettings appSettings) : base(services, appSettings)
     {
+        GoToPreviousPageCommand = new CustomDelegateTimerCommand(() => AppNavigationService.GoBackAsync(true), () => true);
 
     }
+
+    public CustomDelegateTimerCommand GoToPreviousPageCommand { get; }
 
     private bool _progressAll;
     public bool ProgressAll
