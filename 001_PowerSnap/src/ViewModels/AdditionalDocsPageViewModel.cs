@@ -81,6 +81,8 @@ public class AdditionalDocsPageViewModel : ViewModelBase
 
     public CustomDelegateTimerCommand<DocInfo> RemoveAdditionalDocCellCommand { get; }
 
+    public CustomDelegateTimerCommand GoToPreviousPageCommand { get; }
+
     private ObservableCollection<DocInfo>? _attachDocuments;
 
     public ObservableCollection<DocInfo>? AttachDocuments
@@ -424,6 +426,9 @@ public class AdditionalDocsPageViewModel : ViewModelBase
 
         RemoveAdditionalDocCellCommand =
             new CustomDelegateTimerCommand<DocInfo>(AdditionalAttachedCellRemoveAction, item => true);
+
+        GoToPreviousPageCommand =
+            new CustomDelegateTimerCommand(() => AppNavigationService.GoBackAsync(true), () => true);
 
         RefreshCollectionCommand = new Command(ExecuteRefreshCollectionCommand);
 
