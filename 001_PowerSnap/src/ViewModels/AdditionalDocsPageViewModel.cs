@@ -464,7 +464,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
 
             AttachDocuments = new ObservableCollection<DocInfo>();
             IsChipVisible = false;
-            Documents = _services.AppCache.State.CompanyDocList;
+            Documents = _services.AppCache.State.CompanyDocList?.ToList();
             if (Documents != null && Documents.Count > 0)
             {
                 var count = 0;
