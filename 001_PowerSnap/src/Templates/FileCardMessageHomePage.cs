@@ -17,6 +17,15 @@ public class FileCardMessageHomePage : ContentView
         var list = new VerticalStackLayout { Spacing = 10, Margin = new Thickness(16) };
         list.SetBinding(BindableLayout.ItemsSourceProperty, "MsgContactList");
         BindableLayout.SetItemTemplate(list, new DataTemplate(CreateContactRow));
+        // The view model sets the last messages on the contacts of its first list and then lists them again: rows are
+        // made anew for each list, as a row kept for the same contact would still show the first list's values.
+        list.PropertyChanging += (sender, e) =>
+        {
+            if (e.PropertyName == BindableLayout.ItemsSourceProperty.PropertyName)
+            {
+                list.Clear();
+            }
+        };
 
         Content = new ScrollView { Content = new VerticalStackLayout { Children = { noContacts, list } } };
     }
