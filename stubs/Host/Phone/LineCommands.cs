@@ -1,5 +1,5 @@
 // Phone stand-in host: the touch screen as line commands. page shows the page on screen and its view model;
-// set, tap, type, paste, choose, go and back act on it; push hands the app a push message and notification taps the last
+// set, tap, type, paste, choose, slide, go and back act on it; push hands the app a push message and notification taps the last
 // notification shown; quit ends the host.
 using System.Collections;
 using System.Globalization;
@@ -11,7 +11,7 @@ namespace PowerSnap.Host
 {
     public static class LineCommands
     {
-        private const string Help = "commands: page | set NAME VALUE | tap NAME [ARG] | type FIELD TEXT | paste FIELD TEXT | choose FIELD ITEM | go ROUTE | back"
+        private const string Help = "commands: page | set NAME VALUE | tap NAME [ARG] | type FIELD TEXT | paste FIELD TEXT | choose FIELD ITEM | slide FIELD VALUE | go ROUTE | back"
             + " | push KEY=VALUE ... | notification | quit";
 
         /// <summary>The rows of lists that the screen showed for the command that runs (the stand-in has no platform to keep them).</summary>
@@ -47,6 +47,9 @@ namespace PowerSnap.Host
                         break;
                     case "choose" when name != null:
                         Choose(rest);
+                        break;
+                    case "slide" when name != null:
+                        Slide(rest);
                         break;
                     case "push" when name != null:
                         Push(rest);
@@ -93,6 +96,11 @@ namespace PowerSnap.Host
             return Shown(modal ?? root);
         }
 
+        private static bool Modal(Page page)
+        {
+            return page.Navigation.ModalStack.Contains(page) || Application.Current.Windows[0].Navigation.ModalStack.Contains(page);
+        }
+
         private static Page Shown(Page page)
         {
             return page switch
@@ -113,8 +121,7 @@ namespace PowerSnap.Host
                 Phone.Print("page: no window");
                 return;
             }
-            var modal = page.Navigation.ModalStack.Contains(page) || Application.Current.Windows[0].Navigation.ModalStack.Contains(page);
-            Phone.Print($"page: {page.GetType().Name}{(modal ? " (popup)" : "")}{(string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\"")}");
+            Phone.Print($"page: {page.GetType().Name}{(Modal(page) ? " (popup)" : "")}{(string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\"")}");
             if (Shell.Current?.CurrentState != null)
                 Phone.Print($"  route: {Shell.Current.CurrentState.Location}");
             var model = page.BindingContext;
@@ -134,7 +141,7 @@ namespace PowerSnap.Host
                 if (commands.Count > 0)
                     Phone.Print($"    commands: {string.Join(", ", commands)}");
             }
-            // What the screen shows: texts, fields, buttons, and the rows of its lists.
+            // What the screen shows: texts, fields, switches and the like, buttons, the rows of its lists, the shell's tabs.
             foreach (var element in Views(page).Where(Visible))
             {
                 if (element is Label label && !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString()))
@@ -143,9 +150,34 @@ namespace PowerSnap.Host
                     Phone.Print($"    entry: [{Names(input).FirstOrDefault()}] {input.Text}");
                 else if (element is Picker picker)
                     Phone.Print($"    picker: [{Names(picker).FirstOrDefault()}] {picker.SelectedItem} ({string.Join(" | ", Choices(picker))})");
+                else if (State(element) is (string kind, string state))
+                    Phone.Print($"    {kind}: [{Names(element).FirstOrDefault()}] {state}{(element.IsEnabled ? "" : " (disabled)")}");
                 else if (element is Button || Tappable(element))
                     Phone.Print($"    button: [{Readable(Regex.Replace(Describe(element), @"\s+", " "))}]{(element.IsEnabled ? "" : " (disabled)")}");
             }
+            foreach (var tab in Tabs(page))
+                Phone.Print($"    tab: [{tab.Title}]{(tab == Shell.Current.CurrentItem.CurrentItem ? " (selected)" : "")}");
+        }
+
+        /// <summary>What a switch, check box, radio button or slider shows: its kind and its state or value; else null.</summary>
+        private static (string Kind, string State)? State(View view)
+        {
+            return view switch
+            {
+                Switch toggle => ("switch", toggle.IsToggled ? "on" : "off"),
+                CheckBox box => ("check box", box.IsChecked ? "checked" : "unchecked"),
+                RadioButton radio => ("radio button", radio.IsChecked ? "checked" : "unchecked"),
+                Slider slider => ("slider", string.Format(CultureInfo.InvariantCulture, "{0} ({1} to {2})", slider.Value, slider.Minimum, slider.Maximum)),
+                _ => null
+            };
+        }
+
+        /// <summary>The tabs of the shell's tab bar when the page on screen shows it (no popup over it).</summary>
+        private static IReadOnlyList<ShellSection> Tabs(Page page)
+        {
+            var item = Shell.Current?.CurrentItem;
+            var shown = item?.Items.Count > 1 && !Modal(page) && Shell.GetTabBarIsVisible(page);
+            return shown ? ((IShellItemController)item).GetItems() : Array.Empty<ShellSection>();
         }
 
         private static void Set(string name, string text)
@@ -166,14 +198,17 @@ namespace PowerSnap.Host
         {
             var page = CurrentPage();
             var model = page?.BindingContext;
+            var shown = text == null ? name : name + " " + text;
+            // A command named without its "Command" (tap Send) gives way to what the screen shows so named, as a finger taps it.
             var property = model?.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase)
-                ?? model?.GetType().GetProperty(name + "Command", BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
+                ?? (model?.GetType().GetProperty(name + "Command", BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase) is PropertyInfo suffixed
+                    && Find(OnScreen(page), page, name, shown) == null ? suffixed : null);
             if (property != null && property.GetValue(model) is ICommand command)
             {
                 var type = command.GetType();
                 var argumentType = type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
                 var argument = text == null ? null
-                    : argumentType == typeof(object) ? Argument(page == null ? new List<View>() : Views(page), model, command, text)
+                    : argumentType == typeof(object) ? Argument(OnScreen(page), model, command, text)
                     : Simple(argumentType) ? ConvertTo(text, argumentType) : Item(model, text, argumentType);
                 if (!command.CanExecute(argument))
                 {
@@ -183,14 +218,29 @@ namespace PowerSnap.Host
                 command.Execute(argument);
                 return;
             }
-            // A button or a tappable view on screen (a row of a list too), by its x:Name or its text (which may have several
-            // words; an enabled one first), else the innermost one holding a label of that text, else by its AutomationId.
-            var views = page == null ? new List<View>() : Views(page);
-            var shown = text == null ? name : name + " " + text;
-            var view = (page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name)) as View
-                ?? views.OrderBy(v => !v.IsEnabled).FirstOrDefault(v => (v is Button || Tappable(v)) && Same(Describe(v), shown))
-                ?? views.LastOrDefault(v => (v is Button || Tappable(v)) && v.GetVisualTreeDescendants().OfType<Label>().Any(l => Same(l.Text, shown)))
-                ?? views.FirstOrDefault(v => (v is Button || Tappable(v)) && v.AutomationId == name);
+            // A tab of the shell's tab bar, by its title: the bar proposes it to the shell (whose navigating handler may cancel).
+            var tab = Tabs(page).FirstOrDefault(t => Same(t.Title, shown));
+            if (tab != null)
+            {
+                ((IShellItemController)Shell.Current.CurrentItem).ProposeSection(tab);
+                return;
+            }
+            // What the screen shows so named, else, of several alike, the one named by the first words in the row or under
+            // the heading that shows the rest.
+            var views = OnScreen(page);
+            var view = Find(views, page, name, shown) ?? Alike(views, shown);
+            // A switch or check box turns over and a radio button is picked, as under a finger, unless disabled.
+            if (Toggle(view))
+            {
+                if (view.IsEnabled && view is Switch toggle)
+                    toggle.IsToggled = !toggle.IsToggled;
+                else if (view.IsEnabled && view is CheckBox box)
+                    box.IsChecked = !box.IsChecked;
+                else if (view.IsEnabled)
+                    ((RadioButton)view).IsChecked = true;
+                Phone.Print($"tap: {State(view).Value.Kind} [{Names(view).FirstOrDefault()}] {State(view).Value.State}{(view.IsEnabled ? "" : " (disabled)")}");
+                return;
+            }
             if (view is IButtonController button)
             {
                 button.SendPressed();
@@ -208,6 +258,21 @@ namespace PowerSnap.Host
             Phone.Print($"tap: no command or button {name}");
         }
 
+        /// <summary>
+        /// A button, switch, check box, radio button or tappable view that the screen shows (a row of a list too), by its
+        /// x:Name or its text or label (which may have several words; an enabled one first), else the innermost one holding a
+        /// label of that text, else the tap target without text beside such a label, else by its AutomationId.
+        /// </summary>
+        private static View Find(List<View> views, Page page, string name, string shown)
+        {
+            var named = page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name) as View;
+            return (views.Contains(named) ? named : null)
+                ?? views.OrderBy(v => !v.IsEnabled).FirstOrDefault(v => Target(v) && Named(v, shown))
+                ?? views.LastOrDefault(v => Target(v) && v.GetVisualTreeDescendants().OfType<Label>().Any(l => Same(l.Text, shown)))
+                ?? Beside(views, shown)
+                ?? views.FirstOrDefault(v => Target(v) && v.AutomationId == name);
+        }
+
         /// <summary>A text as page prints it: an icon font's glyph (a private-use character) as its code, \uf00c.</summary>
         private static string Readable(string text)
         {
@@ -217,6 +282,73 @@ namespace PowerSnap.Host
         private static bool Tappable(View view)
         {
             return view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+        }
+
+        /// <summary>Whether a finger's tap works a view: a button, a tappable view, a switch, check box or radio button.</summary>
+        private static bool Target(View view)
+        {
+            return view is Button || Toggle(view) || Tappable(view);
+        }
+
+        private static bool Toggle(View view)
+        {
+            return view is Switch or CheckBox or RadioButton;
+        }
+
+        /// <summary>Whether a view is known by a text: its description, or for a switch, check box or radio button its label.</summary>
+        private static bool Named(View view, string text)
+        {
+            return Same(Describe(view), text) || (Toggle(view) && Names(view).Any(n => Same(n, text)));
+        }
+
+        /// <summary>
+        /// The tap target holding no text beside a label of a text (a clear view laid over a row, which takes the finger's tap
+        /// there): in the nearest of the label's three closest holders that has one.
+        /// </summary>
+        private static View Beside(List<View> views, string text)
+        {
+            return views.OfType<Label>().Where(l => Same(l.Text, text))
+                .SelectMany(l => Holders(l).Select(h => h.GetVisualTreeDescendants().OfType<View>()
+                    .FirstOrDefault(v => Tappable(v) && views.Contains(v) && !v.GetVisualTreeDescendants().OfType<Label>().Any())))
+                .FirstOrDefault(v => v != null);
+        }
+
+        /// <summary>
+        /// Of several alike (an icon in each row of a list, a switch under each heading), the one that the first words of a
+        /// line name, in the row or under the heading that shows the rest: the one whose nearest holder shows that text, the
+        /// closest after it first.
+        /// </summary>
+        private static View Alike(List<View> views, string line)
+        {
+            foreach (var space in Regex.Matches(line, " ").Reverse())
+            {
+                var (name, row) = (line.Substring(0, space.Index), line.Substring(space.Index + 1));
+                var texts = views.OfType<Label>().Where(l => Same(l.Text, row)).ToList();
+                var alike = views.Where(v => Target(v) && (Named(v, name) || v.GetVisualTreeDescendants().OfType<Label>().Any(l => Same(l.Text, name)))).ToList();
+                int Depth(View view)
+                {
+                    var depth = 0;
+                    for (Element e = view; e is View holder; e = e.Parent, depth++)
+                    {
+                        var inside = holder.GetVisualTreeDescendants();
+                        if (texts.Any(inside.Contains))
+                            return depth;
+                    }
+                    return -1;
+                }
+                int After(View view)
+                {
+                    var at = views.IndexOf(view);
+                    var text = texts.Select(t => views.IndexOf(t)).Where(i => i < at).DefaultIfEmpty(-1).Max();
+                    return text < 0 ? int.MaxValue : at - text;
+                }
+                var found = alike.Where(v => !alike.Any(a => a != v && v.GetVisualTreeDescendants().Contains(a)))
+                    .Select(v => (View: v, Depth: Depth(v), After: After(v))).Where(v => v.Depth >= 0)
+                    .OrderBy(v => v.Depth).ThenBy(v => v.After).FirstOrDefault().View;
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         /// <summary>A button's text, else a view's x:Name, else the first text inside it.</summary>
@@ -376,6 +508,12 @@ namespace PowerSnap.Host
             return views;
         }
 
+        /// <summary>The views that the screen shows (the page's and the rows of its lists that are visible).</summary>
+        private static List<View> OnScreen(Page page)
+        {
+            return page == null ? new List<View>() : Views(page).Where(Visible).ToList();
+        }
+
         /// <summary>Whether a view and all that hold it are visible.</summary>
         private static bool Visible(Element element)
         {
@@ -388,22 +526,29 @@ namespace PowerSnap.Host
         }
 
         /// <summary>
-        /// The names a user knows a field by: its placeholder or title, the label by it (in the nearest of its three
-        /// closest holders that has a text: the last text before the field, else the first), its AutomationId and its x:Name.
+        /// The names a user knows a field by: its placeholder or title (a radio button's text), the label by it (in the nearest
+        /// of its three closest holders that has a word: the last before the field, else the first), its AutomationId and its
+        /// x:Name.
         /// </summary>
         private static IEnumerable<string> Names(View field)
         {
-            var holders = new List<Element>();
-            for (var e = field.Parent; e is View && holders.Count < 3; e = e.Parent)
-                holders.Add(e);
-            var label = holders.Select(h =>
+            var label = Holders(field).Select(h =>
             {
                 var around = h.GetVisualTreeDescendants().ToList();
-                var labels = around.OfType<Label>().Where(l => l.Text != null && l.Text.Any(char.IsLetterOrDigit)).ToList();
+                var labels = around.OfType<Label>().Where(l => l.Text != null && l.Text.Any(char.IsLetter)).ToList();
                 return (labels.LastOrDefault(l => around.IndexOf(l) < around.IndexOf(field)) ?? labels.FirstOrDefault())?.Text;
             }).FirstOrDefault(t => t != null);
-            var names = new[] { (field as InputView)?.Placeholder, (field as Picker)?.Title, label, field.AutomationId, field.StyleId };
+            var names = new[] { (field as InputView)?.Placeholder, (field as Picker)?.Title, (field as RadioButton)?.Content as string, label, field.AutomationId, field.StyleId };
             return names.Where(n => !string.IsNullOrWhiteSpace(n)).Select(n => Regex.Replace(n, @"\s+", " ").Trim().TrimEnd('*', ':', ' '));
+        }
+
+        /// <summary>The three closest holders of a view.</summary>
+        private static List<Element> Holders(View view)
+        {
+            var holders = new List<Element>();
+            for (var e = view.Parent; e is View && holders.Count < 3; e = e.Parent)
+                holders.Add(e);
+            return holders;
         }
 
         /// <summary>The visible field of a type whose name starts the line (the longest), and the rest of the line.</summary>
@@ -459,6 +604,21 @@ namespace PowerSnap.Host
             picker.SelectedItem = item;
             ((IView)picker).IsFocused = false;
             Phone.Print($"choose: {Names(picker).First()} = {picker.SelectedItem}");
+        }
+
+        /// <summary>Moves a slider to a value as a finger drags it there: the drag starts, the value changes, the drag ends.</summary>
+        private static void Slide(string line)
+        {
+            var (slider, text) = Field<Slider>(line);
+            if (slider == null || !double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
+            {
+                Phone.Print($"slide: no slider on screen starts \"{line}\" and a number follows");
+                return;
+            }
+            ((ISlider)slider).DragStarted();
+            slider.Value = value;
+            ((ISlider)slider).DragCompleted();
+            Phone.Print($"slide: {Names(slider).First()} = {slider.Value.ToString(CultureInfo.InvariantCulture)}");
         }
 
         private static IEnumerable<string> Choices(Picker picker)
