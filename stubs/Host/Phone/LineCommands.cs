@@ -266,7 +266,7 @@ namespace PowerSnap.Host
         private static View Find(List<View> views, Page page, string name, string shown)
         {
             var named = page == null ? null : Microsoft.Maui.Controls.Internals.NameScope.GetNameScope(page)?.FindByName(name) as View;
-            return (views.Contains(named) ? named : null)
+            return (views.Contains(named) && Target(named) ? named : null)
                 ?? views.OrderBy(v => !v.IsEnabled).FirstOrDefault(v => Target(v) && Named(v, shown))
                 ?? views.LastOrDefault(v => Target(v) && v.GetVisualTreeDescendants().OfType<Label>().Any(l => Same(l.Text, shown)))
                 ?? Beside(views, shown)
