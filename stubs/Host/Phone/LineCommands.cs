@@ -199,16 +199,18 @@ namespace PowerSnap.Host
             var page = CurrentPage();
             var model = page?.BindingContext;
             var shown = text == null ? name : name + " " + text;
+            // The views on screen, their rows built once, when first looked at.
+            var onScreen = new Lazy<List<View>>(() => OnScreen(page));
             // A command named without its "Command" (tap Send) gives way to what the screen shows so named, as a finger taps it.
             var property = model?.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase)
                 ?? (model?.GetType().GetProperty(name + "Command", BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase) is PropertyInfo suffixed
-                    && Find(OnScreen(page), page, name, shown) == null ? suffixed : null);
+                    && Find(onScreen.Value, page, name, shown) == null ? suffixed : null);
             if (property != null && property.GetValue(model) is ICommand command)
             {
                 var type = command.GetType();
                 var argumentType = type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
                 var argument = text == null ? null
-                    : argumentType == typeof(object) ? Argument(OnScreen(page), model, command, text)
+                    : argumentType == typeof(object) ? Argument(onScreen.Value, model, command, text)
                     : Simple(argumentType) ? ConvertTo(text, argumentType) : Item(model, text, argumentType);
                 if (!command.CanExecute(argument))
                 {
@@ -227,7 +229,7 @@ namespace PowerSnap.Host
             }
             // What the screen shows so named, else, of several alike, the one named by the first words in the row or under
             // the heading that shows the rest.
-            var views = OnScreen(page);
+            var views = onScreen.Value;
             var view = Find(views, page, name, shown) ?? Alike(views, shown);
             // A switch or check box turns over and a radio button is picked, as under a finger, unless disabled.
             if (Toggle(view))
