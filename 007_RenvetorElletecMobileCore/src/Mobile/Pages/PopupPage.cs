@@ -94,6 +94,14 @@ namespace Renvetor.ELLETEC.Mobile.Core.Pages
             return CloseWhenBackgroundIsClicked;
         }
 
+        /// <summary>
+        /// The phone's back leaves a popup shown: it is closed by its own buttons, which also end what opened it.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return true;
+        }
+
         internal Task AppearingAnimation()
         {
             return IsAnimationEnabled ? Animation?.Appearing(Content, this) ?? Task.CompletedTask : Task.CompletedTask;

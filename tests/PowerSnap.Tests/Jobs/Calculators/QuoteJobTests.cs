@@ -34,6 +34,14 @@ public class QuoteJobTests
         {
             Assert.Contains($"button: [{calculator}]", menu);
         }
+
+        // The phone's back leaves a popup shown; once its own cross closes it, the menu opens again.
+        session.Do("back");
+        Assert.Contains("MultipleInputSectionPopup", session.Do("page"));
+        session.Do("tap \\uf00d");
+        Assert.DoesNotContain("MultipleInputSectionPopup", session.Do("page"));
+        session.Do("tap ViewCalculatorCommand");
+        Assert.Contains("MultipleInputSectionPopup", session.Do("page"));
     }
 
     [Fact]
