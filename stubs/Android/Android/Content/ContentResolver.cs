@@ -22,19 +22,18 @@ namespace Android.Content
 
             // Each row of the phone or email table is one number or address of a contact; "data1" holds it.
             var rows = AddressBook.Value
-                .Select((contact, index) => (contact, id: index + 1))
-                .Where(entry => !string.IsNullOrEmpty(isPhone ? entry.contact.Phone : entry.contact.Email));
+                .SelectMany((contact, index) => (isPhone ? contact.Phones : contact.Emails).Select(data => (contact, id: index + 1, data)));
             if (sortOrder != null && sortOrder.StartsWith(ContactsContract.Contacts.InterfaceConsts.DisplayNamePrimary))
                 rows = rows.OrderBy(entry => entry.contact.Name, StringComparer.OrdinalIgnoreCase);
 
             var cursor = new MatrixCursor(projection);
-            foreach (var (contact, id) in rows)
+            foreach (var (contact, id, data) in rows)
             {
                 cursor.AddRow(projection.Select(column => column switch
                 {
                     "contact_id" => (object)id,
                     "display_name" => contact.Name,
-                    "data1" => isPhone ? contact.Phone : contact.Email,
+                    "data1" => data,
                     "data2" => isPhone ? TypeMobile : TypeHome,
                     _ => null
                 }).ToArray());
@@ -52,9 +51,9 @@ namespace Android.Content
         {
             public string Name { get; set; }
 
-            public string Phone { get; set; }
+            public List<string> Phones { get; set; } = new List<string>();
 
-            public string Email { get; set; }
+            public List<string> Emails { get; set; } = new List<string>();
         }
     }
 }
