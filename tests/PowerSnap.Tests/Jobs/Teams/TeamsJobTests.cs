@@ -25,6 +25,9 @@ public class TeamsJobTests
         OpenTeams(s);
         Choose(s, "CustomHeaderList", "HeaderItemTappedCommand", "FILE LEVEL");
         Assert.Equal("AddTeamMatePage", Expect(s, "tap AddTeamMateButtonTappedCommand"));
+        // The access is one choice: picking one clears the other.
+        Assert.Contains("radio button: [File level: the files chosen below] unchecked", s.Do("tap Full access: every file") + s.Do("page"));
+        Assert.Contains("radio button: [Full access: every file] unchecked", s.Do("tap File level: the files chosen below") + s.Do("page"));
         s.Do("tap FilterTappedCommand");
         s.Do("tap FilterFilesTappedCommand Closed");
         s.Do($"tap {CloseGlyph}");
@@ -46,14 +49,24 @@ public class TeamsJobTests
         Choose(s, "FilteredEmailList", "ContactSelectedCommand", "Alice Moreno");
         s.Do("tap ADD");
         s.Do("tap SaveButtonTappedCommand");
+
+        // A contact with two numbers and two emails is added once one of each is chosen.
+        Tap(s, "AddContactIconTappedCommand");
+        Choose(s, "FilteredEmailList", "ContactSelectedCommand", "David Okafor");
+        s.Do("tap ADD");
+        s.Do("choose Email d.okafor@work.example.com");
+        s.Do("choose Mobile number (737) 555-0199");
+        Tap(s, "SaveButtonTappedCommand");
         Tap(s, "NextButtonTappedCommand");
+        Assert.Contains("text: 88 Oak Park Ave", s.Do("page"));
         Tap(s, "NextButtonTappedCommand");
         Assert.Contains("Invite(s) Sent!", s.Do("page"));
+        Assert.Contains(s.Server.Invites, i => (i.InviteeEmail, i.InviteePhone, i.OrderRefNumber) == ("d.okafor@work.example.com", "(737) 555-0199", "LKT-24017"));
         s.Do("tap Close");
 
         var teams = s.Do("page");
         Assert.Equal("TeamsScreen", s.PageName());
-        Assert.Matches("TeamsFileLevelFilteredList = \\[1\\] FileLevelInfo \\{[^}]*InviteStatus=Pending, OrderRefNum=LKT-24017[^}]*InvitedAgentName=Alice Moreno", teams);
+        Assert.Matches("TeamsFileLevelFilteredList = \\[2\\] FileLevelInfo \\{[^}]*InviteStatus=Pending, OrderRefNum=LKT-24017[^}]*InvitedAgentName=Alice Moreno", teams);
     }
 
     [Fact]
