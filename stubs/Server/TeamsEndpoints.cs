@@ -235,7 +235,10 @@ public static class TeamsEndpoints
         }
         lock (state.Lock)
         {
+            // The same teammate is the same phone and email: an edit of an invite's email or phone (which the app
+            // validates without the invite's id) is another teammate, not the same one invited twice.
             var open = state.Invites.Where(i => i.InviterUserId == Req.Str(inviter, "UserId") && Req.Key(i.InviteePhone) == phone
+                && string.Equals(i.InviteeEmail, Req.Str(teammate, "Email"), StringComparison.OrdinalIgnoreCase)
                 && i.Status is "Pending" or "Accepted").ToList();
             if (open.Any(i => i.IsFullAccess) || (fullAccess ? false : open.Any(i => orderRefs.Contains(i.OrderRefNumber))))
             {

@@ -107,8 +107,24 @@ public class TeamsJobTests
         Choose(s, "SelectionDataList", "SelectionCommand", "Edit Contact");
         Assert.Equal("TeamsEditContactView", s.PageName());
         s.Do("set EditContactNameText Robert Tester");
+        s.Do("set EditContactEmailText robert@example.com");
         s.Do("tap Save");
         Assert.Contains("InvitedAgentName=Robert Tester", s.Do("page"));
+        Assert.Equal("robert@example.com", Assert.Single(s.Server.Invites).InviteeEmail);
+
+        // The same teammate (phone and email) invited again is refused.
+        Assert.Equal("AddTeamMatePage", Expect(s, "tap AddTeamMateButtonTappedCommand"));
+        s.Do("tap NextButtonTappedCommand");
+        s.Do("tap CreateTeamMateTappedCommand");
+        s.Do("set ContactCardName Robert Tester");
+        s.Do("set ContactCardEmail robert@example.com");
+        s.Do($"set ContactCardContactNumber {Invitee}");
+        s.Do("tap SaveButtonTappedCommand");
+        Assert.Contains("This teammate already has an invite for these files.", s.Do("page"));
+        s.Do("tap Ok");
+        Tap(s, "Back");
+        Tap(s, "Back");
+        Assert.Equal("TeamsScreen", s.PageName());
 
         Choose(s, "TeamsFullAccessFilteredList", "InviteCardPowerButtonTappedCommand", "Robert Tester");
         Choose(s, "SelectionDataList", "SelectionCommand", "Revoke Access");
