@@ -1,5 +1,5 @@
-// Stand-in for the phone: system settings. The stand-in phone keeps its animation scales at their defaults and has a
-// fixed Android id.
+// Stand-in for the phone: system settings. The stand-in phone keeps its animation scales at their defaults; its Android
+// id is made once per phone and kept in the phone's folder beside the app's files, so clearing the app's data keeps it.
 using Android.Content;
 
 namespace Android.Provider
@@ -26,7 +26,12 @@ namespace Android.Provider
 
             public static string GetString(ContentResolver resolver, string name)
             {
-                return name == AndroidId ? "5f3a9c1e2b7d4e60" : null;
+                if (name != AndroidId)
+                    return null;
+                var file = Path.Combine(Path.GetDirectoryName(FileSystem.Current.AppDataDirectory), "android_id");
+                if (!File.Exists(file))
+                    File.WriteAllText(file, Guid.NewGuid().ToString("N").Substring(0, 16));
+                return File.ReadAllText(file);
             }
         }
     }
