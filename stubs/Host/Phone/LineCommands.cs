@@ -3,6 +3,7 @@
 // notification shown; quit ends the host.
 using System.Collections;
 using System.Globalization;
+using System.Net;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
@@ -148,6 +149,12 @@ namespace PowerSnap.Host
                     Phone.Print($"    text: {Readable(label.Text ?? label.FormattedText?.ToString())}");
                 else if (element is InputView input)
                     Phone.Print($"    entry: [{Names(input).FirstOrDefault()}] {input.Text}");
+                else if (element is WebView { Source: UrlWebViewSource web })
+                {
+                    Phone.Print($"    web: {web.Url}");
+                    foreach (var line in WebText(web.Url))
+                        Phone.Print($"      {line}");
+                }
                 else if (element is Picker picker)
                     Phone.Print($"    picker: [{Names(picker).FirstOrDefault()}] {picker.SelectedItem} ({string.Join(" | ", Choices(picker))})");
                 else if (State(element) is (string kind, string state))
@@ -279,6 +286,24 @@ namespace PowerSnap.Host
         private static string Readable(string text)
         {
             return Regex.Replace(text, @"[\uE000-\uF8FF]", m => $"\\u{(int)m.Value[0]:x4}");
+        }
+
+        /// <summary>The text of the web page a web view loads, a line for each block (title, paragraph) as it shows them.</summary>
+        private static IEnumerable<string> WebText(string url)
+        {
+            string html;
+            try
+            {
+                using var client = new HttpClient();
+                html = client.GetStringAsync(url).GetAwaiter().GetResult();
+            }
+            catch (HttpRequestException e)
+            {
+                return new[] { $"(the page can't be loaded: {e.Message})" };
+            }
+            var body = Regex.Replace(html, @"(?s)^.*<body[^>]*>|</body>.*$", "");
+            var text = Regex.Replace(Regex.Replace(body, @"</?(p|h\d|div|li|br|tr)\b[^>]*>", "\n"), "<[^>]*>", "");
+            return text.Split('\n').Select(l => WebUtility.HtmlDecode(l).Trim()).Where(l => l.Length > 0);
         }
 
         private static bool Tappable(View view)
@@ -495,9 +520,17 @@ namespace PowerSnap.Host
             var views = page.GetVisualTreeDescendants().OfType<View>().ToList();
             for (var i = 0; i < views.Count; i++)
             {
-                if (views[i] is not ItemsView list || list.ItemsSource == null || !Visible(list))
+                if (views[i] is not ItemsView list || !Visible(list))
                     continue;
-                foreach (var item in list.ItemsSource.Cast<object>().ToList())
+                var items = list.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+                // A list without items shows its EmptyView (a view, else its text).
+                if (items.Count == 0 && list.EmptyView != null)
+                {
+                    var empty = list.EmptyView as View ?? new Label { Text = list.EmptyView.ToString() };
+                    empty.Parent ??= list;
+                    views.AddRange(empty.GetVisualTreeDescendants().OfType<View>());
+                }
+                foreach (var item in items)
                 {
                     var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
                     var row = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };

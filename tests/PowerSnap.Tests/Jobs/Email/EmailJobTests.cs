@@ -84,6 +84,9 @@ public class EmailJobTests
     private static void Address(JobSession session, string message)
     {
         session.Do("tap OpenContactCommand");
+        session.Do("type Search Contact zzz");
+        Assert.Contains("text: No Contacts", session.Do("page"));
+        session.Do("type Search Contact Alice");
         PickContact("Alice Moreno");
         session.Do("tap ADD");
         session.Do("set ChipText not-an-address");

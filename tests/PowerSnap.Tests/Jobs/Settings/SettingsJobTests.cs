@@ -160,11 +160,11 @@ public class SettingsJobTests
         session.Do("tap Privacy Policy");
         var privacy = session.Do("page");
         Assert.Contains("PageTitle = \"Privacy Policy\"", privacy);
-        Assert.Contains($"SourceUrl = \"{Environment.GetEnvironmentVariable("POWERSNAP_SERVER")}/pages/privacy\"", privacy);
+        Assert.Contains($"web: {Environment.GetEnvironmentVariable("POWERSNAP_SERVER")}/pages/privacy\n      Privacy Policy\n      The stand-in server keeps", privacy);
 
         session.Do("tap GoToPreviousPageCommand");
         session.Do("tap Terms of Use");
-        Assert.Contains("/pages/terms\"", session.Do("page"));
+        Assert.Contains("/pages/terms\n      Terms of Use\n", session.Do("page"));
         session.Do("tap GoToPreviousPageCommand");
         session.Do("tap GoToPreviousPageCommand");
         Assert.Equal("DashBoardPage", session.PageName());
