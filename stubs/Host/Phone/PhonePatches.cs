@@ -1,10 +1,13 @@
 // Phone stand-in host: the few platform methods that MAUI can't complete without a platform, answered by the phone:
 // permission checks and requests come back granted, alerts and action sheets go to the line loop, and a picked file
-// opens from the phone's folder; a picked photo is scaled down by SkiaSharp, the phone's image backend.
+// opens from the phone's folder; a picked photo is scaled down by SkiaSharp, the phone's image backend; a view is
+// measured as the platform measures its native view, and what waits for a view to leave the screen runs at once (the
+// stand-in has no native views to wait for).
 using System.Reflection;
 using HarmonyLib;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics.Platform;
+using Microsoft.Maui.Layouts;
 using SkiaSharp;
 
 namespace PowerSnap.Host
@@ -23,6 +26,8 @@ namespace PowerSnap.Host
                 new[] { typeof(string), typeof(string), typeof(string), typeof(FlowDirection), typeof(string[]) }), nameof(ActionSheet));
             Patch(harmony, typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic), nameof(OpenRead));
             Patch(harmony, typeof(PlatformImage).GetMethod(nameof(PlatformImage.Downsize), new[] { typeof(float), typeof(bool) }), nameof(Downsize));
+            Patch(harmony, typeof(IView).Assembly.GetType("Microsoft.Maui.Layouts.LayoutExtensions").GetMethod("ComputeDesiredSize"), nameof(Measure));
+            Patch(harmony, typeof(IView).Assembly.GetType("Microsoft.Maui.Platform.ViewExtensions").GetMethod("OnUnloaded", BindingFlags.Static | BindingFlags.NonPublic), nameof(OnUnloaded));
         }
 
         private static void Patch(Harmony harmony, MethodInfo original, string prefix)
@@ -77,6 +82,49 @@ namespace PowerSnap.Host
             using var image = SKImage.FromBitmap(scaled);
             using var png = image.Encode(SKEncodedImageFormat.Png, 100);
             __result = new PlatformImage(png.ToArray(), Microsoft.Maui.Graphics.ImageFormat.Png);
+            return false;
+        }
+
+        /// <summary>
+        /// What runs once a view is off the screen (a popup that a shell navigation leaves lets its handlers go): at once,
+        /// no native view being there to wait for; nothing is left to cancel.
+        /// </summary>
+        private static bool OnUnloaded(Action action, ref IDisposable __result)
+        {
+            action();
+            __result = Stream.Null;
+            return false;
+        }
+
+        /// <summary>
+        /// The size a view without a native one wants, as the platform measures it: its margins and requested, least and
+        /// most sizes, a layout by its layout manager, a text by its letters (about half the font size wide, 1.2 times it
+        /// high, wrapped at the width it has).
+        /// </summary>
+        private static bool Measure(IView view, double widthConstraint, double heightConstraint, ref Size __result)
+        {
+            if (view.Handler != null)
+                return true;
+            var margin = view.Margin;
+            var width = widthConstraint - margin.HorizontalThickness;
+            var height = heightConstraint - margin.VerticalThickness;
+            var size = Size.Zero;
+            if (view is ICrossPlatformLayout layout)
+            {
+                size = layout.CrossPlatformMeasure(LayoutManager.ResolveConstraints(width, view.Width, width, view.MinimumWidth, view.MaximumWidth),
+                    LayoutManager.ResolveConstraints(height, view.Height, height, view.MinimumHeight, view.MaximumHeight));
+            }
+            else if (view is IText text && !string.IsNullOrEmpty(text.Text))
+            {
+                var font = text.Font.Size > 0 ? text.Font.Size : 14;
+                var padding = view is IPadding { Padding.IsNaN: false } padded ? padded.Padding : Thickness.Zero;
+                var line = text.Text.Length * font / 2;
+                var room = Math.Max(font, width - padding.HorizontalThickness);
+                size = new Size(Math.Min(line, room) + padding.HorizontalThickness,
+                    Math.Max(1, Math.Ceiling(line / room)) * font * 1.2 + padding.VerticalThickness);
+            }
+            __result = new Size(LayoutManager.ResolveConstraints(width, view.Width, size.Width, view.MinimumWidth, view.MaximumWidth) + margin.HorizontalThickness,
+                LayoutManager.ResolveConstraints(height, view.Height, size.Height, view.MinimumHeight, view.MaximumHeight) + margin.VerticalThickness);
             return false;
         }
     }
