@@ -96,8 +96,8 @@ public sealed class JobSession : IAsyncDisposable
 
     /// <summary>
     /// Signs a new user up from the first screen as a user does (J1-J3): the mobile number, the code the server sent, the
-    /// profile, the company; leaves the app on the dashboard and returns what it shows there. The default number is the
-    /// one the server's seeded files belong to.
+    /// profile, the company, closing the dashboard's first-use tips; leaves the app on the dashboard and returns what it
+    /// shows there. The default number is the one the server's seeded files belong to.
     /// </summary>
     public string SignUp(string phone = "5552345678", string company = "Lakeshore Title")
     {
@@ -106,9 +106,20 @@ public sealed class JobSession : IAsyncDisposable
         Expect("ProfilePage", $"set Otp {Code(phone)}", "tap OtpEntryCommand", "tap VerifyOtpCommand");
         Expect("CompanyListPage", "set FirstName Ada", "set LastName Byron", $"set Email ada{phone}@example.com",
             "tap EmailUnfocusedCommand", "tap SaveUpdateUserCommand");
-        Expect("DashBoardPage", $"tap SelectedCompanyCommand {company}", "tap CompanySelectCommand");
+        Do($"tap SelectedCompanyCommand {company}");
+        Do("tap CompanySelectCommand");
+        // The dashboard's first-use tips, each closed by its "Got it!".
+        Tips = string.Empty;
+        while (PageName().EndsWith("ToolTipView"))
+        {
+            Tips += Do("page") + Do("tap Got it!");
+        }
+        Expect("DashBoardPage");
         return Do("page");
     }
+
+    /// <summary>What the first-use tips that SignUp closed showed.</summary>
+    public string Tips { get; private set; }
 
     /// <summary>Runs the lines, then fails with what the phone printed unless the page is the one expected.</summary>
     private void Expect(string page, params string[] lines)

@@ -223,6 +223,11 @@ public class FilesJobTests
     public async Task DocumentsAreDownloadedEmailedAndSharedWithTheProgress()
     {
         await using var session = await SignedInAsync();
+        // Leaving the dashboard signed in shows the More menu's tip once: closed over the profile tab (shown while the
+        // Shell pushes the file's page, it would lie beneath that page in this build).
+        session.Do("tap PROFILE");
+        session.Do("tap Got it!");
+        session.Do("tap DASHBOARD");
         session.Do("tap FetchFileDetailCommand LKT-24001");
         session.Do("tap HeaderItemTappedCommand Documents");
 

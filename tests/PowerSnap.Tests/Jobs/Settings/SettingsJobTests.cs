@@ -19,7 +19,9 @@ public class SettingsJobTests
         // The settings are for users signed in to their files; leaving the dashboard for the profile tab.
         session.Do("tap LoginButtonClickCommand");
         session.Do("tap ConfirmButtonClickCommand");
-        session.Do("go //roottab/profile/profilepage");
+        session.Do("tap PROFILE");
+        // Leaving the dashboard signed in shows the More menu's tip once.
+        session.Do("tap Got it!");
 
         session.Do("tap ProfilePageMoreTappedCommand");
         session.Do("tap Notification Settings");

@@ -1,9 +1,13 @@
+using System.Text.RegularExpressions;
 using PowerSnap.Host;
 using Xunit;
 
 namespace PowerSnap.Tests.Jobs.SignUp;
 
-/// <summary>J1-J4 and J21 from the app's start: launch, the SMS code, sign-up, change of company, profile edits.</summary>
+/// <summary>
+/// J1-J4 and J21 from the app's start: launch, the SMS code, sign-up and the first dashboard's tips, change of company,
+/// profile edits.
+/// </summary>
 [Collection("POWERSNAP_SERVER")]
 public class SignUpJobTests
 {
@@ -19,6 +23,34 @@ public class SignUpJobTests
 
         Assert.Contains("CompanyName = \"Summit Settlement Services\"", dashboard);
         Assert.Equal("#003300", global::PowerSnap.Host.Phone.Run(() => Application.Current.Resources["backgroundColorString"]));
+    }
+
+    [Fact]
+    public async Task TheFirstDashboardShowsTheStartOrderTipOnceAsAPopupThatItsGotItCloses()
+    {
+        var console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            await using var session = await JobSession.StartAsync();
+            session.SignUp();
+            Assert.Single(Regex.Matches(session.Tips, "page: "));
+            Assert.Contains("page: StartOrderToolTipView (popup)", session.Tips);
+            Assert.Contains("text: Click here to Submit an Order", session.Tips);
+
+            // The next visits, from another tab and after a new start, show no tip.
+            session.Do("tap PROFILE");
+            session.Do("tap DASHBOARD");
+            Assert.Equal("DashBoardPage", session.PageName());
+            session.Relaunch();
+            Assert.Equal("DashBoardPage", session.PageName());
+            Assert.DoesNotContain("NullReferenceException", log.ToString());
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
     }
 
     [Fact]
