@@ -44,6 +44,11 @@ public class SignUpJobTests
             session.Do("tap DASHBOARD");
             Assert.Equal("DashBoardPage", session.PageName());
             session.Relaunch();
+            // The launch page gives way to the dashboard after its splash.
+            for (var tries = 0; session.PageName() == "LoginPage" && tries < 30; tries++)
+            {
+                Thread.Sleep(500);
+            }
             Assert.Equal("DashBoardPage", session.PageName());
             Assert.DoesNotContain("NullReferenceException", log.ToString());
         }
