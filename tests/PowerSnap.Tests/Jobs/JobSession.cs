@@ -121,6 +121,16 @@ public sealed class JobSession : IAsyncDisposable
     /// <summary>What the first-use tips that SignUp closed showed.</summary>
     public string Tips { get; private set; }
 
+    /// <summary>Waits (up to 15 seconds) until the phone shows what is looked for, as a user waits out a splash or a timer.</summary>
+    public static void WaitFor(Func<bool> shown)
+    {
+        for (var tries = 0; !shown(); tries++)
+        {
+            Xunit.Assert.True(tries < 30, "not shown after 15 seconds");
+            Thread.Sleep(500);
+        }
+    }
+
     /// <summary>Runs the lines, then fails with what the phone printed unless the page is the one expected.</summary>
     private void Expect(string page, params string[] lines)
     {

@@ -63,7 +63,7 @@ public class SettingsJobTests
         // A week (the first survey's interval) after the first use, a calculator's output asks for a score.
         AgeKeptSurveyDate(8);
         session.Relaunch();
-        WaitFor(() => session.PageName() == "DashBoardPage");
+        JobSession.WaitFor(() => session.PageName() == "DashBoardPage");
         session.Do("tap ViewCalculatorCommand");
         session.Do("tap Buyer Estimate");
         Calculators.QuoteJobTests.Pick("State", "Illinois");
@@ -97,9 +97,9 @@ public class SettingsJobTests
         Console.SetOut(TextWriter.Synchronized(printed));
         try
         {
-            WaitFor(() => session.Do("page").Contains("Do you like PowerSnap!?"));
+            JobSession.WaitFor(() => session.Do("page").Contains("Do you like PowerSnap!?"));
             session.Do("tap Yes");
-            WaitFor(() => printed.ToString().Contains("StoreReview stand-in: no app store here, no review requested."));
+            JobSession.WaitFor(() => printed.ToString().Contains("StoreReview stand-in: no app store here, no review requested."));
         }
         finally
         {
@@ -120,7 +120,7 @@ public class SettingsJobTests
         }
         session.SignUp();
 
-        WaitFor(() => session.Do("page").Contains("Do you like PowerSnap!?"));
+        JobSession.WaitFor(() => session.Do("page").Contains("Do you like PowerSnap!?"));
         session.Do("tap No");
         Assert.Equal("SendUsFeedbackPage", session.PageName());
     }
@@ -138,15 +138,6 @@ public class SettingsJobTests
     /// Waits for what the app shows after a pause of its own (the like question and the review wait five seconds, a
     /// relaunch reaches the dashboard after the launch page).
     /// </summary>
-    private static void WaitFor(Func<bool> shown)
-    {
-        for (var tries = 0; !shown(); tries++)
-        {
-            Assert.True(tries < 30, "not shown after 15 seconds");
-            Thread.Sleep(500);
-        }
-    }
-
     [Fact]
     public async Task AboutShowsTheVersionAndOpensThePrivacyPolicyAndTermsFromTheSettings()
     {

@@ -45,11 +45,7 @@ public class SignUpJobTests
             Assert.Equal("DashBoardPage", session.PageName());
             session.Relaunch();
             // The launch page gives way to the dashboard after its splash.
-            for (var tries = 0; session.PageName() == "LoginPage" && tries < 30; tries++)
-            {
-                Thread.Sleep(500);
-            }
-            Assert.Equal("DashBoardPage", session.PageName());
+            JobSession.WaitFor(() => session.PageName() == "DashBoardPage");
             Assert.DoesNotContain("NullReferenceException", log.ToString());
         }
         finally

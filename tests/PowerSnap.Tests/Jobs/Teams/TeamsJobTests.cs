@@ -36,11 +36,7 @@ public class TeamsJobTests
         s.Do("tap NextButtonTappedCommand");
 
         // Inviting yourself is refused.
-        s.Do("tap CreateTeamMateTappedCommand");
-        s.Do("set ContactCardName Myself");
-        s.Do("set ContactCardEmail me@example.com");
-        s.Do($"set ContactCardContactNumber {Inviter}");
-        s.Do("tap SaveButtonTappedCommand");
+        CreateTeammate(s, "Myself", "me@example.com", Inviter);
         Assert.Contains("Self invitations not allowed", s.Do("page"));
         s.Do("tap Ok");
         s.Do("tap DiscardButtonTappedCommand");
@@ -77,11 +73,7 @@ public class TeamsJobTests
         OpenTeams(s);
         Assert.Equal("AddTeamMatePage", Expect(s, "tap AddTeamMateButtonTappedCommand"));
         s.Do("tap NextButtonTappedCommand");
-        s.Do("tap CreateTeamMateTappedCommand");
-        s.Do("set ContactCardName Bob Tester");
-        s.Do("set ContactCardEmail bob@example.com");
-        s.Do($"set ContactCardContactNumber {Invitee}");
-        s.Do("tap SaveButtonTappedCommand");
+        CreateTeammate(s, "Bob Tester", "bob@example.com", Invitee);
         Tap(s, "NextButtonTappedCommand");
         Tap(s, "NextButtonTappedCommand");
         s.Do("tap Close");
@@ -115,11 +107,7 @@ public class TeamsJobTests
         // The same teammate (phone and email) invited again is refused.
         Assert.Equal("AddTeamMatePage", Expect(s, "tap AddTeamMateButtonTappedCommand"));
         s.Do("tap NextButtonTappedCommand");
-        s.Do("tap CreateTeamMateTappedCommand");
-        s.Do("set ContactCardName Robert Tester");
-        s.Do("set ContactCardEmail robert@example.com");
-        s.Do($"set ContactCardContactNumber {Invitee}");
-        s.Do("tap SaveButtonTappedCommand");
+        CreateTeammate(s, "Robert Tester", "robert@example.com", Invitee);
         Assert.Contains("This teammate already has an invite for these files.", s.Do("page"));
         s.Do("tap Ok");
         Tap(s, "Back");
@@ -208,6 +196,16 @@ public class TeamsJobTests
         s.Do("tap DashBoardMoreTappedCommand");
         Choose(s, "SelectionDataList", "SelectionCommand", "Teams");
         Assert.Equal("TeamsScreen", s.PageName());
+    }
+
+    /// <summary>Types a new teammate's name, email and number on the add-teammate page and saves the card.</summary>
+    private static void CreateTeammate(JobSession s, string name, string email, string phone)
+    {
+        s.Do("tap CreateTeamMateTappedCommand");
+        s.Do($"set ContactCardName {name}");
+        s.Do($"set ContactCardEmail {email}");
+        s.Do($"set ContactCardContactNumber {phone}");
+        s.Do("tap SaveButtonTappedCommand");
     }
 
     private static string Expect(JobSession s, string line)
