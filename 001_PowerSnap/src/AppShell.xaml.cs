@@ -31,8 +31,7 @@ namespace PowerSnap
         }
         public void OnShellNavigating(object sender, ShellNavigatingEventArgs e)
         {
-            // A popup pushed during a navigation stays in the location ("D_FAULT_..."): the page left is the one beneath.
-            var currentroute = e?.Current?.Location?.OriginalString?.Split('/').LastOrDefault(r => !r.StartsWith("D_FAULT_", StringComparison.Ordinal));
+            var currentroute = e?.Current?.Location?.OriginalString?.Split('/').LastOrDefault();
 
             PreviousRoute = e?.Current?.Location?.OriginalString;
             currentroute = currentroute == "auth" ? "loginpage" : currentroute;

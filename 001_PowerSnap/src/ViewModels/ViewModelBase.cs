@@ -218,8 +218,6 @@ public abstract class ViewModelBase : INotifyPropertyChanged
         WeakReferenceMessenger.Default.Register<ViewModelBase, ShellNavigatingEventArgs, string>(this, $"{route}OnShellNavigatingIn",
             async (vm, args) =>
             {
-                if (IsPopupChange(args.Current, args.Target))
-                    return;
                 CurrentViewModelType = vm.GetType();
                 // A value handed on for this page (GoToAsync<T>, SetInitialiser) is set before the page's own steps.
                 AppInitialiserService?.Initialise(vm);
@@ -228,28 +226,13 @@ public abstract class ViewModelBase : INotifyPropertyChanged
         WeakReferenceMessenger.Default.Register<ViewModelBase, ShellNavigatingEventArgs, string>(this, $"{route}OnShellNavigatingOut",
             async (vm, args) =>
             {
-                if (!IsPopupChange(args.Current, args.Target))
-                    await vm.RunNavigationHook(() => vm.OnShellNavigatingOut(route, args));
+                await vm.RunNavigationHook(() => vm.OnShellNavigatingOut(route, args));
             });
         WeakReferenceMessenger.Default.Register<ViewModelBase, ShellNavigatedEventArgs, string>(this, $"{route}OnShellNavigated",
             async (vm, args) =>
             {
-                if (!IsPopupChange(args.Previous, args.Current))
-                    await vm.RunNavigationHook(() => vm.OnShellNavigated(route, args));
+                await vm.RunNavigationHook(() => vm.OnShellNavigated(route, args));
             });
-    }
-
-    /// <summary>
-    /// True when a navigation only opens a popup, or closes one back to the page beneath. Popups are pages on the window's
-    /// modal stack in this build, pushed without a route of their own ("D_FAULT_..."), so the shell reports them; on the
-    /// phone a popup lies over the page, which is neither left nor entered again.
-    /// </summary>
-    private static bool IsPopupChange(ShellNavigationState from, ShellNavigationState to)
-    {
-        static bool IsPopup(string route) => route.Split('/').Last().StartsWith("D_FAULT_", StringComparison.Ordinal);
-        var fromRoute = from?.Location?.OriginalString ?? string.Empty;
-        var toRoute = to?.Location?.OriginalString ?? string.Empty;
-        return IsPopup(toRoute) || (IsPopup(fromRoute) && fromRoute.Substring(0, Math.Max(0, fromRoute.LastIndexOf('/'))) == toRoute);
     }
 
     private async Task RunNavigationHook(Func<Task> hook)

@@ -13,7 +13,7 @@ public partial class AddTeamMatePage : BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        if (!IsPopupChange && BindingContext is AddTeamMatePageViewModel vm)
+        if (BindingContext is AddTeamMatePageViewModel vm)
         {
             vm.OnScrollToTop = animated => ScrollVw.ScrollToAsync(0, 0, animated);
             vm.OnPageLoad();

@@ -28,8 +28,7 @@ public partial class CalculatorOutputPage: BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        if (!IsPopupChange)
-            _vm.OnPageLoad("CalculatorOutputPage");
+        _vm.OnPageLoad("CalculatorOutputPage");
     }
 
     protected override void OnDisappearing()

@@ -13,7 +13,6 @@ public partial class FileCardOutputPage : BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        if (!IsPopupChange)
-            (BindingContext as FileCardOutputPageViewModel)?.OnPageLoad();
+        (BindingContext as FileCardOutputPageViewModel)?.OnPageLoad();
     }
 }

@@ -13,7 +13,7 @@ public partial class FileCardSharePage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        if (Viewmodel == null || IsPopupChange)
+        if (Viewmodel == null)
             return;
 
         Viewmodel.OnScrollToBottom = animated => ScrollVw.ScrollToAsync(0, ScrollVw.ContentSize.Height, animated);

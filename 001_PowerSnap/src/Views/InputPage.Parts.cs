@@ -24,7 +24,7 @@ namespace PowerSnap.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            if (!IsPopupChange && BindingContext is InputPageViewModel vm)
+            if (BindingContext is InputPageViewModel vm)
             {
                 vm.OnScrollToBottom = animated => scrollVw.ScrollToAsync(LastStack, ScrollToPosition.End, animated);
                 vm.OnScrollToPropertyAddress = animated => scrollVw.ScrollToAsync(ViewStack, ScrollToPosition.Start, animated);

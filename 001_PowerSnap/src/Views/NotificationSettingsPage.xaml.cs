@@ -13,14 +13,12 @@ public partial class NotificationSettingsPage : BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        if (!IsPopupChange)
-            (BindingContext as NotificationSettingsPageViewModel)?.OnPageLoad();
+        (BindingContext as NotificationSettingsPageViewModel)?.OnPageLoad();
     }
 
     protected override void OnDisappearing()
     {
         base.OnDisappearing();
-        if (!IsPopupChange)
-            (BindingContext as NotificationSettingsPageViewModel)?.OnPageUnLoad();
+        (BindingContext as NotificationSettingsPageViewModel)?.OnPageUnLoad();
     }
 }

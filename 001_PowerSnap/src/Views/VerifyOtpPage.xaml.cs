@@ -13,7 +13,6 @@ public partial class VerifyOtpPage : BaseContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        if (!IsPopupChange)
-            (BindingContext as VerifyOtpPageViewModel)?.OnPageLoad();
+        (BindingContext as VerifyOtpPageViewModel)?.OnPageLoad();
     }
 }

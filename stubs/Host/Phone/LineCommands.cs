@@ -66,8 +66,9 @@ namespace PowerSnap.Host
                         Watch(Shell.Current.GoToAsync(name), "go " + name);
                         break;
                     case "back":
+                        // The popups' layer lies over the window and takes the back first.
                         var window = Application.Current.Windows.FirstOrDefault();
-                        if (!(((IWindow)window)?.BackButtonClicked() ?? false))
+                        if (!(Popups.LastOrDefault()?.SendBackButtonPressed() ?? ((IWindow)window)?.BackButtonClicked() ?? false))
                             Phone.Print("back: nothing to go back to; the phone would leave the app");
                         break;
                     default:
@@ -86,20 +87,23 @@ namespace PowerSnap.Host
             }
         }
 
-        /// <summary>The page on screen: the top modal page or popup first, else the page the shell or navigation shows.</summary>
+        /// <summary>The popups shown in their layer over the window, the top one last.</summary>
+        private static IReadOnlyList<Page> Popups => Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack;
+
+        /// <summary>The page on screen: the top popup first, then the top modal page, else the page the shell or navigation shows.</summary>
         private static Page CurrentPage()
         {
             var window = Application.Current?.Windows.FirstOrDefault();
             var root = window?.Page;
             if (root == null)
                 return null;
-            var modal = window.Navigation.ModalStack.LastOrDefault() ?? root.Navigation.ModalStack.LastOrDefault();
+            var modal = Popups.LastOrDefault() ?? window.Navigation.ModalStack.LastOrDefault() ?? root.Navigation.ModalStack.LastOrDefault();
             return Shown(modal ?? root);
         }
 
         private static bool Modal(Page page)
         {
-            return page.Navigation.ModalStack.Contains(page) || Application.Current.Windows[0].Navigation.ModalStack.Contains(page);
+            return Popups.Contains(page) || page.Navigation.ModalStack.Contains(page) || Application.Current.Windows[0].Navigation.ModalStack.Contains(page);
         }
 
         private static Page Shown(Page page)

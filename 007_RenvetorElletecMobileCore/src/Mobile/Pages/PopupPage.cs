@@ -4,7 +4,7 @@ using Renvetor.ELLETEC.Mobile.Core.Services;
 namespace Renvetor.ELLETEC.Mobile.Core.Pages
 {
     /// <summary>
-    /// A page shown over the current page by <see cref="MopupService"/>: a modal page with a see-through background.
+    /// A page shown over the current page by <see cref="MopupService"/>, with a see-through background.
     /// </summary>
     public class PopupPage : ContentPage
     {

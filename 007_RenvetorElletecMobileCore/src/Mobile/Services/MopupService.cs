@@ -3,7 +3,8 @@ using Renvetor.ELLETEC.Mobile.Core.Pages;
 namespace Renvetor.ELLETEC.Mobile.Core.Services
 {
     /// <summary>
-    /// Shows <see cref="PopupPage"/>s on the modal stack of the app's window and keeps its own list of the popups shown.
+    /// Shows <see cref="PopupPage"/>s in a layer of their own over the app's window: the pages beneath stay shown, and a
+    /// page the Shell goes to while a popup shows goes beneath the popup.
     /// </summary>
     public class MopupService
     {
@@ -29,22 +30,10 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
             {
                 throw new InvalidOperationException("The popup is already shown.");
             }
+            // The window holds the popup, so the popup finds the app's resources and services and tells the app it appears.
+            page.Parent = Application.Current?.Windows.FirstOrDefault() ?? throw new InvalidOperationException("The app has no window to show a popup on.");
             _popupStack.Add(page);
-            try
-            {
-                await GetNavigation().PushModalAsync(page, false);
-            }
-            catch
-            {
-                _popupStack.Remove(page);
-                throw;
-            }
-            if (!_popupStack.Contains(page))
-            {
-                // Removed while it was being pushed: take it off now that it is on the modal stack.
-                await RemoveModalAsync(page);
-                return;
-            }
+            ((IPageController)page).SendAppearing();
             if (animate)
             {
                 await page.AppearingAnimation();
@@ -66,47 +55,15 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
             {
                 throw new InvalidOperationException("The popup is not shown.");
             }
+            ((IPageController)page).SendDisappearing();
             if (animate)
             {
                 await page.DisappearingAnimation();
             }
-            await RemoveModalAsync(page);
-        }
-
-        private static async Task RemoveModalAsync(PopupPage page)
-        {
-            var navigation = GetNavigation();
-            if (!navigation.ModalStack.Contains(page))
+            if (!_popupStack.Contains(page))
             {
-                // Still being pushed: PushAsync takes it off.
-                return;
+                page.Parent = null;
             }
-            // Pages above it are taken off and put back, since a modal page can only be popped from the top.
-            var above = new Stack<Page>();
-            while (navigation.ModalStack.Count > 0 && navigation.ModalStack[navigation.ModalStack.Count - 1] != page)
-            {
-                above.Push(await navigation.PopModalAsync(false));
-            }
-            if (navigation.ModalStack.Count > 0)
-            {
-                await navigation.PopModalAsync(false);
-            }
-            while (above.Count > 0)
-            {
-                await navigation.PushModalAsync(above.Pop(), false);
-            }
-        }
-
-        private static INavigation GetNavigation()
-        {
-            // The window's own modal stack: popups are no shell navigation (the shell would route to them by name, and
-            // a popup shown over another one could not be taken off).
-            var window = Application.Current?.Windows.FirstOrDefault();
-            if (window?.Page == null)
-            {
-                throw new InvalidOperationException("The app has no window to show a popup on.");
-            }
-            return window.Navigation;
         }
     }
 }

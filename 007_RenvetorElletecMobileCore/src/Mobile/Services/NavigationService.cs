@@ -1,5 +1,4 @@
 using Renvetor.ELLETEC.Mobile.Core.Interfaces;
-using Renvetor.ELLETEC.Mobile.Core.Pages;
 
 namespace Renvetor.ELLETEC.Mobile.Core.Services
 {
@@ -21,18 +20,18 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
         {
             if (parameters == null)
             {
-                await BeneathPopups(route, () => Shell.Current.GoToAsync(route, animate));
+                await Shell.Current.GoToAsync(route, animate);
             }
             else
             {
-                await BeneathPopups(route, () => Shell.Current.GoToAsync(route, animate, new Dictionary<string, object>(parameters)));
+                await Shell.Current.GoToAsync(route, animate, new Dictionary<string, object>(parameters));
             }
             InitialiseCurrentPage();
         }
 
         public async Task GoToAsync(string route, bool animate = false)
         {
-            await BeneathPopups(route, () => Shell.Current.GoToAsync(route, animate));
+            await Shell.Current.GoToAsync(route, animate);
             InitialiseCurrentPage();
         }
 
@@ -73,47 +72,15 @@ namespace Renvetor.ELLETEC.Mobile.Core.Services
         }
 
         /// <summary>
-        /// Leaves the page on top, named by the caller (beneath the popups shown, as a move to "..").
+        /// Leaves the page on top, named by the caller.
         /// </summary>
         public async Task PopAsync(string pageName)
         {
             if (Shell.Current.Navigation.NavigationStack.Count > 1)
             {
-                await BeneathPopups("..", () => Shell.Current.Navigation.PopAsync(false));
+                await Shell.Current.Navigation.PopAsync(false);
             }
             InitialiseCurrentPage();
-        }
-
-        /// <summary>
-        /// Popups lie over the pages and are no part of the Shell's route: for a move relative to the page shown (a page
-        /// pushed, ".."), those on top of the window's modal stack are taken off while the Shell moves, and those still
-        /// shown are put back over the page it shows. A move to an absolute route leaves every modal page by itself. They
-        /// go through the window's modal stack, as MopupService shows them: through the Shell the page beneath took their
-        /// removal for its own leaving ("..").
-        /// </summary>
-        private static async Task BeneathPopups(string route, Func<Task> move)
-        {
-            var navigation = Shell.Current.Window.Navigation;
-            var popups = new Stack<Page>();
-            while (!route.StartsWith("/") && navigation.ModalStack.Count > 0 && navigation.ModalStack[navigation.ModalStack.Count - 1] is PopupPage)
-            {
-                popups.Push(await navigation.PopModalAsync(false));
-            }
-            try
-            {
-                await move();
-            }
-            finally
-            {
-                while (popups.Count > 0)
-                {
-                    var popup = popups.Pop();
-                    if (MopupService.Instance.PopupStack.Contains(popup))
-                    {
-                        await navigation.PushModalAsync(popup, false);
-                    }
-                }
-            }
         }
 
         private void InitialiseCurrentPage()

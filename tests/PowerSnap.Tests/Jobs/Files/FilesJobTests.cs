@@ -7,7 +7,8 @@ namespace PowerSnap.Tests.Jobs.Files;
 
 /// <summary>
 /// Issue 14: signing in for the Files tab, browsing the files, a file's details, its messages; one app run a job, from
-/// sign-up on a new phone (the server's seeded files belong to the number SignUp uses).
+/// sign-up on a new phone (the server's seeded files belong to the number SignUp uses). The first leave of the dashboard
+/// signed in shows the More menu's tip over the page reached, closed by its Got it!.
 /// </summary>
 [Collection("POWERSNAP_SERVER")]
 public class FilesJobTests
@@ -30,7 +31,7 @@ public class FilesJobTests
     {
         Phone.Run(() =>
         {
-            var page = Application.Current.Windows[0].Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
+            var page = Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage;
             var model = page.BindingContext;
             var items = (System.Collections.IEnumerable)model.GetType().GetProperty(list).GetValue(model);
             ((ICommand)model.GetType().GetProperty(command).GetValue(model)).Execute(items.Cast<object>().First(row));
@@ -40,7 +41,7 @@ public class FilesJobTests
 
     private static object Model()
     {
-        return Phone.Run(() => (Application.Current.Windows[0].Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage).BindingContext);
+        return Phone.Run(() => (Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage).BindingContext);
     }
 
     [Fact]
@@ -72,6 +73,7 @@ public class FilesJobTests
         }
 
         session.Do("tap FetchFileDetailCommand LKT-24001");
+        session.Do("tap Got it!");
         Assert.Equal("LoginConfirmationPage", session.PageName());
         session.Do("tap BiometricToggleCommand");
         Assert.Contains("Biometric sign-in is not set up on this device.", session.Do("page"));
@@ -164,6 +166,11 @@ public class FilesJobTests
             new PowerSnap.Platforms.FirebaseMessagingService().OnMessageReceived(new Firebase.Messaging.RemoteMessage(push));
             Android.App.NotificationManager.FromContext(null).GetActiveNotifications().Last().Notification.ContentIntent.Send();
         });
+        // The push leaves the dashboard twice before the tip is closed, and each leave shows it.
+        while (session.PageName() == "MoreMenuToolTipView")
+        {
+            session.Do("tap Got it!");
+        }
 
         var file = session.Do("page");
         Assert.Equal("FileCardOutputPage", session.PageName());
@@ -176,6 +183,7 @@ public class FilesJobTests
     {
         await using var session = await SignedInAsync();
         session.Do("tap FetchFileDetailCommand LKT-24001");
+        session.Do("tap Got it!");
         Assert.Equal("FileCardOutputPage", session.PageName());
 
         session.Do("tap HeaderItemTappedCommand Documents");
@@ -198,6 +206,7 @@ public class FilesJobTests
     {
         await using var session = await SignedInAsync();
         session.Do("tap FetchFileDetailCommand LKT-24001");
+        session.Do("tap Got it!");
         session.Do("tap HeaderItemTappedCommand Messages");
 
         TapRow("ContactSelectedCommand", "MsgContactList", c => ((Renvetor.ElneLia.Mobile.Models.Models.MessageContact)c).Name == "Dana Whitfield");
@@ -205,7 +214,7 @@ public class FilesJobTests
         session.Do("set CurrentMessage The buyer asks to close on Friday.");
         Phone.Run(() =>
         {
-            var page = Application.Current.Windows[0].Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage;
+            var page = Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage;
             var send = page.GetVisualTreeDescendants().OfType<Button>().First(b => b.AutomationId == "MessageSendButton");
             ((IButtonController)send).SendPressed();
             ((IButtonController)send).SendReleased();
@@ -223,12 +232,12 @@ public class FilesJobTests
     public async Task DocumentsAreDownloadedEmailedAndSharedWithTheProgress()
     {
         await using var session = await SignedInAsync();
-        // Leaving the dashboard signed in shows the More menu's tip once: closed over the profile tab (shown while the
-        // Shell pushes the file's page, it would lie beneath that page in this build).
-        session.Do("tap PROFILE");
-        session.Do("tap Got it!");
-        session.Do("tap DASHBOARD");
+        // The first leave of the dashboard: the More menu's tip lies over the file's page, on the Shell's stack beneath it.
         session.Do("tap FetchFileDetailCommand LKT-24001");
+        var tip = session.Do("page");
+        Assert.Contains("page: MoreMenuToolTipView (popup)", tip);
+        Assert.Contains("route: //roottab/dashboard/dashboardpage/FileCardOutputPage\n", tip);
+        session.Do("tap Got it!");
         session.Do("tap HeaderItemTappedCommand Documents");
 
         var opened = session.Do("tap DownloadDocumentCommand Closing Disclosure");
@@ -239,17 +248,19 @@ public class FilesJobTests
         session.Do("tap DocumentMenuTappedCommand Title Commitment");
         session.Do("tap Email");
         Assert.Equal("FileCardSharePage", session.PageName());
-        session.Do("set ChipText buyer@example.com");
-        session.Do("tap EmailIdEnterUnfocusedCommand");
-        session.Do("set MessageValue The title commitment, as promised.");
-        session.Do("tap SendButtonTappedCommand");
+        session.Do("type To buyer@example.com");
+        session.Do("type To seller@example.com");
+        session.Do("type Brief Message The title commitment, as promised.");
+        session.Do("tap SEND");
         Assert.Contains("Your email has been sent.", session.Do("page"));
         session.Do("tap OK");
+        Assert.Equal("FileCardOutputPage", session.PageName());
 
         session.Do("tap FileCardPowerButtonTappedCommand");
         session.Do("tap Share Progress and Documents");
         session.Do("tap AttachTappedCommand");
-        session.Do("tap BoxView");
+        session.Do("tap Closing Disclosure");
+        session.Do("tap Title Commitment");
         session.Do("tap ATTACH");
         session.Do("tap OpenContactCommand");
         Phone.Run(() =>
@@ -267,10 +278,10 @@ public class FilesJobTests
 
         Assert.Equal("FileCardOutputPage", session.PageName());
         var mails = session.Server.FileMails;
-        Assert.Equal("buyer@example.com", mails[0]["Email"].GetValue<string>());
+        Assert.Equal("seller@example.com;buyer@example.com", mails[0]["Email"].GetValue<string>());
         Assert.EndsWith("/api/documents/LKT-24001/0", mails[0]["DocumentUrl"].GetValue<string>());
         Assert.Equal("dana.whitfield@lakeshore-title.test", mails[1]["Email"].GetValue<string>());
-        Assert.Equal(new[] { "Closing Disclosure" }, mails[1]["Documents"].AsArray().Select(d => d["Name"].GetValue<string>()));
+        Assert.Equal(new[] { "Closing Disclosure", "Title Commitment" }, mails[1]["Documents"].AsArray().Select(d => d["Name"].GetValue<string>()));
         Assert.Equal(new[] { "Order received", "Title search", "Closing scheduled" }, mails[1]["Tasks"].AsArray().Select(t => t["TaskName"].GetValue<string>()));
     }
 }

@@ -16,28 +16,29 @@ public class SettingsJobTests
     {
         await using var session = await JobSession.StartAsync();
         session.SignUp();
-        // The settings are for users signed in to their files; leaving the dashboard for the profile tab.
+        // The settings are for users signed in to their files. The first leave of the dashboard signed in shows the More
+        // menu's tip over the settings page.
         session.Do("tap LoginButtonClickCommand");
         session.Do("tap ConfirmButtonClickCommand");
-        session.Do("tap PROFILE");
-        // Leaving the dashboard signed in shows the More menu's tip once.
-        session.Do("tap Got it!");
-
-        session.Do("tap ProfilePageMoreTappedCommand");
+        session.Do("tap \uf141");
         session.Do("tap Notification Settings");
+        var tip = session.Do("page");
+        Assert.Contains("page: MoreMenuToolTipView (popup)", tip);
+        Assert.Contains("route: //roottab/dashboard/dashboardpage/NotificationSettingsPage\n", tip);
+        session.Do("tap Got it!");
         var defaults = session.Do("page");
         Assert.Contains("DocumentPush = True", defaults);
         Assert.Contains("MessagePush = True", defaults);
         Assert.Contains("MessageEmail = False", defaults);
 
-        session.Do("set MessagePush false");
-        session.Do("set DocumentEmail true");
+        session.Do("tap Push Messages");
+        session.Do("tap Email Documents");
         session.Do("back");
         var saved = await SavedPreferences("1001");
         Assert.Equal("0", saved["Messaging"]["PushEnabled"].GetValue<string>());
         Assert.Equal("1", saved["Document"]["EmailEnabled"].GetValue<string>());
 
-        session.Do("tap ProfilePageMoreTappedCommand");
+        session.Do("tap \uf141");
         session.Do("tap Notification Settings");
         var reopened = session.Do("page");
         Assert.Contains("MessageAll = False", reopened);

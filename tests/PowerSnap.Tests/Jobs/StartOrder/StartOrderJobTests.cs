@@ -16,7 +16,7 @@ namespace PowerSnap.Tests.Jobs.StartOrder;
 [Collection("POWERSNAP_SERVER")]
 public class StartOrderJobTests
 {
-    private static Page Popup() => Application.Current.Windows[0].Navigation.ModalStack.LastOrDefault();
+    private static Page Popup() => Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault();
 
     private static ChatBotPageViewModel Chat() => Popup()?.BindingContext as ChatBotPageViewModel;
 

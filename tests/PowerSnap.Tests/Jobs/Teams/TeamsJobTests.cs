@@ -195,6 +195,9 @@ public class TeamsJobTests
     {
         s.Do("tap DashBoardMoreTappedCommand");
         Choose(s, "SelectionDataList", "SelectionCommand", "Teams");
+        // The first leave of the dashboard signed in shows the More menu's tip over the page reached.
+        Assert.Equal("MoreMenuToolTipView", s.PageName());
+        s.Do("tap Got it!");
         Assert.Equal("TeamsScreen", s.PageName());
     }
 
@@ -229,8 +232,7 @@ public class TeamsJobTests
         var shown = s.Do("page");
         Phone.Run(() =>
         {
-            var window = Application.Current.Windows[0];
-            var model = (window.Navigation.ModalStack.LastOrDefault() ?? Shell.Current.CurrentPage).BindingContext;
+            var model = (Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage).BindingContext;
             var items = ((IEnumerable)model.GetType().GetProperty(list).GetValue(model)).Cast<object>();
             var item = items.FirstOrDefault(i => i.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
                 .Any(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0 && (string)p.GetValue(i) == text))
