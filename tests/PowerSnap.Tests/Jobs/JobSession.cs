@@ -141,6 +141,12 @@ public sealed class JobSession : IAsyncDisposable
         }
     }
 
+    /// <summary>The page on screen, on the phone's main thread: the top popup, else the Shell's page.</summary>
+    public static Page ShownPage()
+    {
+        return MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage;
+    }
+
     /// <summary>The name of the page shown now (the top popup first).</summary>
     public string PageName()
     {

@@ -31,7 +31,7 @@ public class FilesJobTests
     {
         Phone.Run(() =>
         {
-            var page = Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage;
+            var page = JobSession.ShownPage();
             var model = page.BindingContext;
             var items = (System.Collections.IEnumerable)model.GetType().GetProperty(list).GetValue(model);
             ((ICommand)model.GetType().GetProperty(command).GetValue(model)).Execute(items.Cast<object>().First(row));
@@ -41,7 +41,7 @@ public class FilesJobTests
 
     private static object Model()
     {
-        return Phone.Run(() => (Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage).BindingContext);
+        return Phone.Run(() => JobSession.ShownPage().BindingContext);
     }
 
     [Fact]
@@ -214,7 +214,7 @@ public class FilesJobTests
         session.Do("set CurrentMessage The buyer asks to close on Friday.");
         Phone.Run(() =>
         {
-            var page = Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage;
+            var page = JobSession.ShownPage();
             var send = page.GetVisualTreeDescendants().OfType<Button>().First(b => b.AutomationId == "MessageSendButton");
             ((IButtonController)send).SendPressed();
             ((IButtonController)send).SendReleased();

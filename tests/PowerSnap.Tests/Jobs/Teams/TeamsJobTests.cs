@@ -232,7 +232,7 @@ public class TeamsJobTests
         var shown = s.Do("page");
         Phone.Run(() =>
         {
-            var model = (Renvetor.ELLETEC.Mobile.Core.Services.MopupService.Instance.PopupStack.LastOrDefault() ?? Shell.Current.CurrentPage).BindingContext;
+            var model = JobSession.ShownPage().BindingContext;
             var items = ((IEnumerable)model.GetType().GetProperty(list).GetValue(model)).Cast<object>();
             var item = items.FirstOrDefault(i => i.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
                 .Any(p => p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0 && (string)p.GetValue(i) == text))
