@@ -124,7 +124,7 @@ namespace PowerSnap
                     return;
 
                 if (!(AndroidX.Core.View.ViewCompat.GetAccessibilityDelegate(platformView) is TestDelegate))
-                    AndroidX.Core.View.ViewCompat.SetAccessibilityDelegate(platformView, new TestDelegate());
+                    AndroidX.Core.View.ViewCompat.SetAccessibilityDelegate(platformView, new TestDelegate { AutomationId = view.AutomationId });
                 else if (AndroidX.Core.View.ViewCompat.GetAccessibilityDelegate(platformView) is TestDelegate testDelegate)
                     testDelegate.AutomationId = view.AutomationId;
 #pragma warning restore CS0618
