@@ -13,7 +13,7 @@ public partial class CustomEditorPage : ContentView
     /// <summary>
     /// Labels placeholder  | Bindable Property
     /// </summary>
-    private static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(BorderlessMaterialEntry), null, BindingMode.OneWay,
+    public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(BorderlessMaterialEntry), null, BindingMode.OneWay,
         propertyChanged: (sender, oldValue, newValue) =>
         {
             // The match is ordinal, so only "Phone" with a capital P counts. Each time a matching
