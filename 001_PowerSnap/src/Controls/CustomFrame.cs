@@ -19,7 +19,7 @@ public class CustomFrame : Frame
 	/// <summary>
 	/// BindableProperty for the corner radius.
 	/// </summary>
-	public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create("CustomFrame", typeof(CornerRadius), typeof(CustomFrame), null);
+	public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(CornerRadius), typeof(CustomFrame), null);
 
 	/// <summary>
 	/// Gets or sets the corner radius.
