@@ -344,12 +344,12 @@ public partial class CustomSegmentControl : ContentView
         {
             var absoluteX = view.X;
             var absoluteY = view.Y;
-            var parent = (VisualElement)view.Parent;
+            var parent = view.Parent as VisualElement;
             while (parent is not null && !(parent is DashBoardPage))
             {
                 absoluteX += parent.X;
                 absoluteY += parent.Y;
-                parent = (VisualElement)parent.Parent;
+                parent = parent.Parent as VisualElement;
             }
             if (parent is DashBoardPage myPage)
             {

@@ -24,28 +24,28 @@ namespace PowerSnap.Controls
 
         public string Title
         {
-            get => _title;
+            get => (string)GetValue(TitleProperty);
             set
             {
-                if (string.Equals(_title, value, StringComparison.Ordinal))
+                if (string.Equals(Title, value, StringComparison.Ordinal))
                 {
                     return;
                 }
                 _title = value;
-                OnPropertyChanged(nameof(Title));
+                SetValue(TitleProperty, value);
             }
         }
 
         public string Image
         {
-            get => _image; set
+            get => (string)GetValue(ImageProperty); set
             {
-                if (string.Equals(_image, value, StringComparison.Ordinal))
+                if (string.Equals(Image, value, StringComparison.Ordinal))
                 {
                     return;
                 }
                 _image = value;
-                OnPropertyChanged(nameof(Image));
+                SetValue(ImageProperty, value);
             }
         }
 
@@ -76,7 +76,7 @@ namespace PowerSnap.Controls
             try
             {
                 var customInputView = (CustomStartOrder)bindable;
-                customInputView.title.Text = newValue.ToString();
+                customInputView.title.Text = newValue?.ToString();
             }
             catch
             {
@@ -88,7 +88,7 @@ namespace PowerSnap.Controls
             try
             {
                 var customInputView = (CustomStartOrder)bindable;
-                customInputView.image.Text = newValue.ToString();
+                customInputView.image.Text = newValue?.ToString();
             }
             catch
             {
@@ -101,14 +101,14 @@ namespace PowerSnap.Controls
             {
                 double x = view.X;
                 double y = view.Y;
-                var parent = (VisualElement)view.Parent;
+                var parent = view.Parent as VisualElement;
 
 
                 while (parent != null && !(parent is DashBoardPage))
                 {
                     x += parent.X;
                     y += parent.Y;
-                    parent = (VisualElement)parent.Parent;
+                    parent = parent.Parent as VisualElement;
                 }
                 if (parent is DashBoardPage)
                 {
