@@ -43,6 +43,8 @@ public static class BiometricHelper
 
             ThreadingHelpers.InvokeOnMainThread(async () =>
             {
+                try
+                {
                 var result = await CrossFingerprint.Current.AuthenticateAsync(authentication);
 
                 if (result.Authenticated && result.Status == FingerprintAuthenticationResultStatus.Succeeded)
@@ -65,6 +67,11 @@ public static class BiometricHelper
                 }
 
                 tcs.SetResult(biometricResult);
+                }
+                catch
+                {
+                    tcs.TrySetResult(false);
+                }
             });
             var result = await tcs.Task;
             return result;
