@@ -36,7 +36,7 @@ public static class PermissionHelper
             TaskCompletionSource<PermissionStatus> tcs = new TaskCompletionSource<PermissionStatus>();
 
             var status = await Permissions.CheckStatusAsync<Permissions.Photos>();
-            if (status == PermissionStatus.Unknown)
+            if (status != PermissionStatus.Granted)
             {
                 status = await Permissions.RequestAsync<Permissions.Photos>();
             }
