@@ -250,7 +250,8 @@ namespace PowerSnap
                     intent.HasExtra(PowerSnapConstants.TabPageRequired))
                     SetOneSignalValuesInPreference(intent.Extras);
 
-                return;
+                if (!string.Equals(intent.Action, Android.Content.Intent.ActionView))
+                    return;
             }
 
             await CheckClipboard();
