@@ -54,7 +54,8 @@ namespace PowerSnap
                 {
                     WeakReferenceMessenger.Default.Register<string, string>("", "OrientationPortrait", (sender, arg) =>
                     {
-                        RequestedOrientation = ScreenOrientation.Portrait;
+                        if (Instance != null)
+                            Instance.RequestedOrientation = ScreenOrientation.Portrait;
                     });
 
                 }
@@ -104,9 +105,18 @@ namespace PowerSnap
                 }
                 App.OnCreateComplete = true;
             }
-            catch
+            catch (System.Exception ex)
             {
+                Log.Error(Tag, ex.ToString());
+                LogUnhandledException(ex);
             }
+        }
+        protected override void OnDestroy()
+        {
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
+            System.Threading.Tasks.TaskScheduler.UnobservedTaskException -= TaskSchedulerOnUnobservedTaskException;
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironmentOnUnhandledException;
+            base.OnDestroy();
         }
         private bool CheckSystemAnimation()
         {
@@ -159,7 +169,7 @@ namespace PowerSnap
             try
             {
                 if (isTerminating)
-                    System.Threading.Tasks.Task.Run(() => Helpers.ServiceHelper.GetService<Renvetor.ElneLia.Mobile.Core.Interfaces.IAppCacheService<Renvetor.ElneLia.Mobile.Core.Services.Infrastructure.ClientState>>().Save());
+                    System.Threading.Tasks.Task.Run(() => Helpers.ServiceHelper.GetService<Renvetor.ElneLia.Mobile.Core.Interfaces.IAppCacheService<Renvetor.ElneLia.Mobile.Core.Services.Infrastructure.ClientState>>().Save()).Wait();
                 //Record Exception
                 System.Exception innerException = Renvetor.ELLETEC.Core.Common.Helpers.ExceptionHelpers.GetInnermostException(ex);
                 Helpers.ServiceHelper.GetService<Renvetor.ELLETEC.Mobile.Core.Interfaces.IErrorService>()
@@ -237,7 +247,7 @@ namespace PowerSnap
                 config.FontScale = 1f;
                 var defaultDisplayMetrics = new DisplayMetrics();
                 defaultDisplayMetrics.ScaledDensity = config.FontScale * defaultDisplayMetrics.Density;
-                config.DensityDpi = (int)@base.Resources.DisplayMetrics.Xdpi;
+                config.DensityDpi = (int)@base.Resources.DisplayMetrics.DensityDpi;
                 var context = @base.CreateConfigurationContext(config);
                 base.AttachBaseContext(context);
             }

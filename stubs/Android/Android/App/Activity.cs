@@ -21,6 +21,10 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnDestroy()
+        {
+        }
+
         public void Finish()
         {
             // The stand-in phone has nothing to close.

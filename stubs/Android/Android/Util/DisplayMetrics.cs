@@ -8,11 +8,15 @@ namespace Android.Util
 
         public float ScaledDensity { get; set; }
 
-        public float Xdpi { get; set; }
+        public DisplayMetricsDensity DensityDpi { get; set; }
 
         internal static DisplayMetrics StandInPhone()
         {
-            return new DisplayMetrics { Density = 2.625f, ScaledDensity = 2.625f, Xdpi = 420f };
+            return new DisplayMetrics { Density = 2.625f, ScaledDensity = 2.625f, DensityDpi = (DisplayMetricsDensity)420 };
         }
+    }
+
+    public enum DisplayMetricsDensity
+    {
     }
 }
