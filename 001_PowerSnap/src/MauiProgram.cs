@@ -63,7 +63,8 @@ namespace PowerSnap
 #if ANDROID
             Microsoft.Maui.Handlers.DatePickerHandler.Mapper.AppendToMapping("CustomDatePicker", (handler, view) =>
             {
-                var datepicker = view as PowerSnap.Controls.CustomDatePicker;
+                if (view is not PowerSnap.Controls.CustomDatePicker datepicker)
+                    return;
                 datepicker.DateSelected += (sender, arg) =>
                 {
                     datepicker.DateSelectedCommand.Execute(datepicker.Date.ToShortDateString());
