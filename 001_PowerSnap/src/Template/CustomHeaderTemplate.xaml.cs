@@ -70,7 +70,7 @@ public partial class CustomHeaderTemplate : ContentView
             if (newValue != oldValue && newValue != null)
             {
                 (bindable as CustomHeaderTemplate).ParentContentView = newValue;
-                (bindable as CustomHeaderTemplate).VisibleProperty(newValue.ToString(), string.Empty);
+                (bindable as CustomHeaderTemplate).VisibleProperty(newValue.ToString(), (bindable as CustomHeaderTemplate).HeaderTitle?.ToString() ?? string.Empty);
             }
         }
         catch
@@ -103,7 +103,7 @@ public partial class CustomHeaderTemplate : ContentView
             if (newValue != oldValue && newValue != null)
             {
                 (bindable as CustomHeaderTemplate).HeaderTitle = newValue;
-                (bindable as CustomHeaderTemplate).VisibleProperty(string.Empty, newValue.ToString());
+                (bindable as CustomHeaderTemplate).VisibleProperty((bindable as CustomHeaderTemplate).ParentContentView?.ToString() ?? string.Empty, newValue.ToString());
             }
         }
         catch
@@ -112,6 +112,10 @@ public partial class CustomHeaderTemplate : ContentView
     }    
     public void VisibleProperty(string newValue,string titleText)
     {
+        DashBoardHeader.IsVisible = false;
+        ProfileHeader.IsVisible = false;
+        TitleHeader.IsVisible = false;
+        CalculatororFileOutput.IsVisible = false;
         if (!string.IsNullOrEmpty(newValue))
         {
             HeadTitle = newValue;
