@@ -50,7 +50,7 @@ public partial class FileCardMessageDetailPage : ContentView
         }
         catch (Exception ex)
         {
-            ex.ToString();
+            ViewModelBase.AppLogger.LogException(ex);
         }
     }
     void MessageEditor_TextChanged(object sender, TextChangedEventArgs e)
