@@ -26,5 +26,6 @@ public partial class FileLevelView : ContentView
 	/// </summary>
 	public FileLevelView()
 	{
+		InitializeComponent();
 	}
 }
