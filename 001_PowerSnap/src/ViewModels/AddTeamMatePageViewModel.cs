@@ -1071,12 +1071,13 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
         CurrentUriStr = string.Join("/", currentUri).ToLower();
         var searchString = "filecardoutputpage";
 
-        if (CurrentUriStr.Length > searchString.Length)
+        var uriTail = CurrentUriStr;
+        if (uriTail.Length > searchString.Length)
         {
-            CurrentUriStr = CurrentUriStr[^searchString.Length..];
+            uriTail = uriTail[^searchString.Length..];
         }
 
-        if (CurrentUriStr.Contains(searchString))
+        if (uriTail.Contains(searchString))
         {
             NextButtonEnabled = !string.IsNullOrEmpty(AddteamMateLastScreen) && AddteamMateLastScreen == "StepIII";
             NextButtonColor();
@@ -1167,8 +1168,8 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             SelectedTeamMateDatesValue = _services.AppCache.State.SelectedTeamMateDatesValue;
 
             // selecting slice from db
-            TeamMateFilterFileList.First(x => x.FilterValue == _services.AppCache.State.SelectedTeamMateFilesValue).IsSelected = true;
-            TeamMateFilterDateList.First(x => x.FilterValue == _services.AppCache.State.SelectedTeamMateDatesValue).IsSelected = true;
+            TeamMateFilterFileList.FirstOrDefault(x => x.FilterValue == _services.AppCache.State.SelectedTeamMateFilesValue)?.IsSelected = true;
+            TeamMateFilterDateList.FirstOrDefault(x => x.FilterValue == _services.AppCache.State.SelectedTeamMateDatesValue)?.IsSelected = true;
 
             var isClosed = new object();
 
@@ -1293,8 +1294,8 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                                                                  , TeamMateFilterDateList[1].FilterValue);
         }
 
-        FileChipText = TeamMateFilterFileList.First(x => x.FilterValue == _services.AppCache.State.SelectedTeamMateFilesValue).FilterText;
-        DateChipText = TeamMateFilterDateList.First(x => x.FilterValue == _services.AppCache.State.SelectedTeamMateDatesValue).FilterText;
+        FileChipText = TeamMateFilterFileList.FirstOrDefault(x => x.FilterValue == _services.AppCache.State.SelectedTeamMateFilesValue)?.FilterText;
+        DateChipText = TeamMateFilterDateList.FirstOrDefault(x => x.FilterValue == _services.AppCache.State.SelectedTeamMateDatesValue)?.FilterText;
     }
 
     private Task FilterFilesTapped(object obj)
@@ -1450,6 +1451,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
         }
 
         PropertyCountErrorVisible = false;
+        CollectionListCount = 0;
 
         if (CollectionList.Count > 0)
         {
@@ -1990,7 +1992,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             // below logiv will forcefully dismiss keyboard on addingcontact if entry is focused - its quick fix
             ThreadingHelpers.InvokeOnMainThread(() => { App.CurrentEntry?.Unfocus(); });
         }
-        if (ContactCount < 2)
+        if (ContactCount < 3)
         {
             await LoadContacts();
         }
@@ -2191,7 +2193,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
     {
         for (var i = 0; i < item.PhoneNumbers?.Length; i++)
         {
-            if (string.IsNullOrEmpty(item.PhoneNumbers[i])) { return; }
+            if (string.IsNullOrEmpty(item.PhoneNumbers[i])) { continue; }
             EmailContactModel emailContactNumber = new()
             {
                 Name = item.Name
@@ -2217,7 +2219,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
 
         foreach (var email in item.Emails ?? Array.Empty<string>())
         {
-            if (string.IsNullOrEmpty(email)) { return; }
+            if (string.IsNullOrEmpty(email)) { continue; }
             EmailContactModel emailContactEmail = new()
             {
                 Name = item.Name,
@@ -2407,17 +2409,13 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                 return;
             }
             AppSpinner.HideLoading();
-            //Support Edit here
-            if (_isEditContact)
-            {
-                index = InviteContactList.FindIndex(x => x.Name == _deleteitem.Name && x.Email == _deleteitem.Email && x.ContactNumber == _deleteitem.ContactNumber);
-                InviteContactList.Remove(_deleteitem);
-                _isEditContact = false;
-                ContactCount--;
-            }
             //To check if duplicated contact is added
             foreach (var con in InviteContactList ?? new())
             {
+                if (_isEditContact && Equals(con, _deleteitem))
+                {
+                    continue;
+                }
                 if ((InviteContact.Email.ToLower()).Equals(con?.Email.ToLower()))
                 {
                     if (InviteContact.ContactNumber.Equals(con?.ContactNumber))
@@ -2427,6 +2425,14 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
                     }
                 }
             }
+            //Support Edit here
+            if (_isEditContact)
+            {
+                index = InviteContactList.FindIndex(x => x.Name == _deleteitem.Name && x.Email == _deleteitem.Email && x.ContactNumber == _deleteitem.ContactNumber);
+                InviteContactList.Remove(_deleteitem);
+                _isEditContact = false;
+                ContactCount--;
+            }
 
             InviteContactList.Insert(index, InviteContact);
             ContactCount++;
@@ -2434,7 +2440,7 @@ public class AddTeamMatePageViewModel : ViewModelBase, IQueryAttributable
             ContactsListRefresh = true;
             NextButtonEnabled = true;
             CreateTeamMateButtonEnabled = ContactCount < 3;
-            CreateTeamMateColor = CustomTernaryOperator((ContactCount < 3), Color.FromArgb(Application.Current.Resources["backgroundColorString"].ToString()), (Color)Application.Current.Resources["AppDisabledColor"]);
+            CreateTeamMateColor = (ContactCount < 3) ? Color.FromArgb(Application.Current.Resources["backgroundColorString"].ToString()) : (Color)Application.Current.Resources["AppDisabledColor"];
 
             await DiscardButtonTapped();
         }

@@ -270,6 +270,7 @@ namespace PowerSnap.ViewModels
                 UpdateFileListBadge(val, null);
 
                 this.CollectionList = new ObservableCollection<FileCardListResponse>(FileList.Take(collectionsize).ToList());   
+                this.CollectionListCount = 0;
                 if(this.CollectionList.Count > 0)
                 {
                     foreach (var item in this.CollectionList)

@@ -36,6 +36,7 @@ namespace PowerSnap.ViewModels
                 await Task.Delay(10);
                 IsCollectionViewVisible = true;
                 await Task.Delay(10);
+                CollectionListCount = 0;
                 if (this.CollectionList.Count > 0)
                 {
 

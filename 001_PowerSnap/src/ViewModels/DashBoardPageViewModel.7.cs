@@ -60,6 +60,7 @@ namespace PowerSnap.ViewModels
                         await Task.Delay(10);
                         IsCollectionViewVisible = true;
                         await Task.Delay(10);
+                        CollectionListCount = 0;
                         CollectionList.ForEach(item => item.AutomationId = (CollectionListCount++).ToString());
                         SwitchToFilesTab();
 

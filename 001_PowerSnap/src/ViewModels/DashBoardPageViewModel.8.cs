@@ -197,6 +197,7 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
                 await Task.Delay(10);
                 IsCollectionViewVisible = true;
                 await Task.Delay(10);
+                CollectionListCount = 0;
 
                 if (CollectionList.Count > 0)
                 {
