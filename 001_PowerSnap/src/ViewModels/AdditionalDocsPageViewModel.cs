@@ -490,7 +490,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
             SubjectValue = string.Empty;
             MessageValue = string.Empty;
             IsChipVisible = false;
-            Documents?.Clear();
+            Documents = null;
             AttachDocuments?.Clear();
             _selectedContactList.Clear();
             _selectedEnteredEmailList.Clear();
@@ -640,11 +640,11 @@ public class AdditionalDocsPageViewModel : ViewModelBase
             SelectedContactList = new List<EmailContactModel>();
             _emailConcatList = new List<EmailContactModel>();
             SelectedContactList = totalEmailList;
-            _emailConcatList = SelectedContactList;
+            _emailConcatList = new List<EmailContactModel>(SelectedContactList);
         }
         else
         {
-            SelectedContactList = _emailConcatList.Count == 0 ? _selectedEnteredEmailList : _emailConcatList;
+            SelectedContactList = new List<EmailContactModel>(_emailConcatList.Count == 0 ? _selectedEnteredEmailList : _emailConcatList);
             await AppPopupInputService.ShowMessageOkAlertPopup("Alert", "Limit ten emails only", "OK", isAnimationEnabled: true);
         }
 
@@ -722,6 +722,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
             var totalEmailList = _selectedEnteredEmailList.Concat(selectedEmails).ToList();
 
             SelectedContactList = await TotalEmailList(totalEmailList);
+            EmailIdValue = string.Empty;
             var emails = string.Empty;
             emails = SingleContact(emails, SelectedContactList);
             EmailIdValues(emails);
@@ -743,6 +744,8 @@ public class AdditionalDocsPageViewModel : ViewModelBase
         {
             ThreadingHelpers.InvokeOnMainThread(async () =>
             {
+                try
+                {
                 if (DeviceInfo.Platform == DevicePlatform.iOS)
                 {
                     App.CurrentEntry?.Unfocus();
@@ -765,6 +768,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                         }
                     }
                     DisplayNosysPopUp();
+                    IsClickedOnLoadContacts = false;
                     return;
                 }
                 
@@ -783,6 +787,13 @@ public class AdditionalDocsPageViewModel : ViewModelBase
                 EmailContactList = new List<EmailContactModel>();
                 IsClickedOnLoadContacts = false;
                 await ShowContact();
+                }
+                catch (Exception ex)
+                {
+                    AppSpinner.HideLoading();
+                    IsClickedOnLoadContacts = false;
+                    AppLogger.LogException(ex);
+                }
             });
         }
         catch (TaskCanceledException ex)
@@ -909,7 +920,7 @@ public class AdditionalDocsPageViewModel : ViewModelBase
             {
                 if (!string.IsNullOrEmpty(item))
                 {
-                    if (!Regex.IsMatch(item.Trim(), @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$", RegexOptions.Compiled | RegexOptions.CultureInvariant, TimeSpan.FromMilliseconds(100)))
+                    if (!Regex.IsMatch(item.Trim(), @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$", RegexOptions.Compiled | RegexOptions.CultureInvariant, TimeSpan.FromMilliseconds(100)))
                     {
                         IsMailToValid = false;
                         await AppPopupInputService.ShowMessageOkAlertPopup("Alert",

@@ -1428,7 +1428,7 @@ namespace PowerSnap.ViewModels
             return true;
         }
 
-        [GeneratedRegex("^([a-zA-Z0-9_\\-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([a-zA-Z0-9\\-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$", RegexOptions.Compiled | RegexOptions.CultureInvariant)]
+        [GeneratedRegex("^([a-zA-Z0-9_\\-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([a-zA-Z0-9\\-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$", RegexOptions.Compiled | RegexOptions.CultureInvariant)]
         private static partial Regex EmailRegX();
 
         #endregion

@@ -13,7 +13,7 @@ namespace Renvetor.ELLETEC.Core.Common.Helpers
         public static bool IsValidEmail(string email)
         {
             return !string.IsNullOrWhiteSpace(email)
-                && Regex.IsMatch(email.Trim(), @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$", RegexOptions.CultureInvariant, _timeout);
+                && Regex.IsMatch(email.Trim(), @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$", RegexOptions.CultureInvariant, _timeout);
         }
 
         /// <summary>
