@@ -210,6 +210,10 @@ public class AppRatingViewModel : ViewModelBase
 
                 App.AppRatingConfigDetail.AppScore.CreatedDate = GetEstDateTime().ToString();
             }
+            else
+            {
+                return;
+            }
 
 
             if (string.IsNullOrEmpty(FeedbackText))
@@ -280,6 +284,9 @@ public class AppRatingViewModel : ViewModelBase
         {
             rateIndex.Color = disableColor;
             rateIndex.ScoreSize = 20;
+            LikelyColor = backgroundColor;
+            ExLikelyColor = disableColor;
+            IsSendButtonEnabled = false;
         }
         ScoreRange = scoreRange;
     }
