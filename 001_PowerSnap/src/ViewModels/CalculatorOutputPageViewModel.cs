@@ -688,9 +688,9 @@ public class CalculatorOutputPageViewModel : ViewModelBase, IQueryAttributable
         var automationId = 0;
         for (var i = 0; i < CalculatorOutputResponse.OutputData.Count; i++)
         {
-            for (var j = 0; j < CalculatorOutputResponse.OutputData[i].SectionItems.SubItems.Count; j++)
+            for (var j = 0; j < (CalculatorOutputResponse.OutputData[i].SectionItems.SubItems?.Count ?? 0); j++)
             {
-                for (var k = 0; k < CalculatorOutputResponse.OutputData[i].SectionItems.SubItems[j].SubItems.Count; k++)
+                for (var k = 0; k < (CalculatorOutputResponse.OutputData[i].SectionItems.SubItems[j].SubItems?.Count ?? 0); k++)
                 {
                     var isContains =
                         ListOfCompareHeader.Any(x => x.ItemName == CalculatorOutputResponse.OutputData[i].SectionItems.SubItems[j].DisplayName);
