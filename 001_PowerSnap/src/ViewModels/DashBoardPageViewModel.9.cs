@@ -81,7 +81,7 @@ namespace PowerSnap.ViewModels
                         TrackEventDetails("file_card", "Redirected to file information page", "file_number", fileNumber);
                         response.Data.Item1.FileDetailInfo.FileNumber = fileNumber;
 
-                        SelectedFileItem.FileDetailViewedTime = DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt");
+                        SelectedFileItem.FileDetailViewedTime = DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
 
                         var navigationParameter = new Dictionary<string, object>
                     {

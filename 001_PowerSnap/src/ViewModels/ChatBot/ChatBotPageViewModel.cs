@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -687,10 +688,10 @@ public class ChatBotPageViewModel : ViewModelBase
 
             if (activities.Any())
             {
-                // Needs at least two messages. With only one, index - 1 is -1, and the throw lands
-                // in the catch below, which drops the whole batch.
+                // With only one message there is no previous message, so none of the choices
+                // below match.
                 var index = msgs.IndexOf(msgs[^1]);
-                var previousMsg = msgs[index - 1].Content;
+                var previousMsg = index > 0 ? msgs[index - 1].Content : string.Empty;
                 if (previousMsg.Equals("Listing") || previousMsg.Equals("Selling") || previousMsg.Equals("Both"))
                 {
                     IsEnableEntry = false;
@@ -814,9 +815,9 @@ public class ChatBotPageViewModel : ViewModelBase
                     IsEnableGridEntry = true;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                // ignored
+                AppLogger.LogException(ex);
             }
         });
     }
@@ -941,7 +942,7 @@ public class ChatBotPageViewModel : ViewModelBase
                 CurrentMessage = "Send via E-mail";
                 // In a custom format, "/" is the culture's date separator. The replace turns a "-"
                 // separator back into "/".
-                EmailCopiedDateTime = DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt");
+                EmailCopiedDateTime = DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt", CultureInfo.InvariantCulture);
                 EmailCopiedDateTime = EmailCopiedDateTime.Replace("-", "/");
                 await SendMessage();
             }
@@ -1086,6 +1087,7 @@ public class ChatBotPageViewModel : ViewModelBase
             IsFileUploaded = true;
             if (filePickerResult.FileName.EndsWith("pdf", StringComparison.OrdinalIgnoreCase))
             {
+                StreamValue?.Dispose();
                 StreamValue = await filePickerResult.OpenReadAsync();
             }
             ProcessStream();
@@ -1233,6 +1235,7 @@ public class ChatBotPageViewModel : ViewModelBase
                 IsFileUploaded = true;
                 if (result.FileName.EndsWith("pdf", StringComparison.OrdinalIgnoreCase))
                 {
+                    StreamValue?.Dispose();
                     StreamValue = await result.OpenReadAsync();
                 }
                 ProcessStream();
@@ -1286,7 +1289,7 @@ public class ChatBotPageViewModel : ViewModelBase
                 var state = string.Empty;
                 var stateCode = string.Empty;
                 state = RemoveSpecialChars(stateName.StateName);
-                var stateCodeFromList = _services.AppCache.State.StatesList.Find(s => state.Contains(s.StateName));
+                var stateCodeFromList = _services.AppCache.State.StatesList.Find(s => string.Equals(s.StateName, stateName.StateName, StringComparison.Ordinal));
                 if (stateCodeFromList != null)
                 {
                     stateCode = stateCodeFromList.StateCode;
