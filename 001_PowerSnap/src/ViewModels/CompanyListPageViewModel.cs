@@ -620,6 +620,12 @@ namespace PowerSnap.ViewModels
             {
                 // save info in cache
                 var responseGet = await _services.UserService.GetUserAsync(App.DeviceDensity, App.DeviceType, _services.AppCache.State.UserInfo.CompanyGUID, _services.AppCache.State.UserInfo.CompanyCode, _services.AppCache.State.UserInfo.UserId, _services.AppCache.State.UserInfo.UserCode);
+                if (responseGet.IsOK() is false || responseGet.Data.Item1?.UserInfo == null)
+                {
+                    AppErrorService.AddError(responseGet.ErrorMessage ?? "Problem in getting user information", ViewModelError.ErrorAction.None, ViewModelError.ErrorSeverity.AppExit);
+                    await AppErrorService.ProcessErrors();
+                    return;
+                }
                 _services.AppCache.State.UserInfo.UserId = responseGet.Data.Item1.UserInfo.UserId;
                 _services.AppCache.State.UserInfo.CompanyCode = responseGet.Data.Item1.UserInfo.CompanyCode;
                 _services.AppCache.State.UserInfo.CompanyGUID = responseGet.Data.Item1.UserInfo.CompanyGUID;

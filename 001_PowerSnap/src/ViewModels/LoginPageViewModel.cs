@@ -247,6 +247,12 @@ public class LoginPageViewModel : ViewModelBase
                 var resGetUser = await _services.UserService.GetUserAsync(App.DeviceDensity, App.DeviceType,
                     _services.AppCache.State.UserInfo.CompanyGUID, _services.AppCache.State.UserInfo.CompanyCode,
                     _services.AppCache.State.UserInfo.UserId, _services.AppCache.State.UserInfo.UserCode);
+                if (resGetUser.IsOK() is false || resGetUser.Data.Item1?.UserInfo == null)
+                {
+                    AppErrorService.AddError(resGetUser.ErrorMessage ?? "Problem in getting user information", ViewModelError.ErrorAction.None, ViewModelError.ErrorSeverity.AppExit);
+                    await AppErrorService.ProcessErrors();
+                    return;
+                }
                 _services.AppCache.State.UserInfo.UserId = resGetUser.Data.Item1.UserInfo.UserId;
                 _services.AppCache.State.UserInfo.CompanyCode = resGetUser.Data.Item1.UserInfo.CompanyCode;
                 _services.AppCache.State.UserInfo.CompanyGUID = resGetUser.Data.Item1.UserInfo.CompanyGUID;
