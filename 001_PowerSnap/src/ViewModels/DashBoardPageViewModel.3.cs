@@ -431,7 +431,7 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
                     _services.AppCache.State.UserInfo);
 
                 SelectedFileItem = response.Data.Item1;
-                if (SelectedFileItem != null)
+                if (SelectedFileItem?.FileDetailInfo != null)
                 {
                     UpdateFileDetailBadge(SelectedFileItem);
                     UpdateFileDetailsHeader();

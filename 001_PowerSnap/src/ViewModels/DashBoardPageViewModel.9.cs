@@ -65,7 +65,7 @@ namespace PowerSnap.ViewModels
                     AppSpinner.ShowLoading();
                     var response = await _services.FileService.GetFileCardDetail(fileNumber, requestorType, _services.AppCache.State.AuthInfo.AccessToken, _services.AppCache.State.CurrentTenantDetails.TenantType, App.DeviceDensity, App.DeviceType, _services.AppCache.State.UserInfo);
                     SelectedFileItem = response.Data.Item1;
-                    if (SelectedFileItem is not null)
+                    if (SelectedFileItem?.FileDetailInfo is not null)
                     {
                         UpdateFileDetailBadge(SelectedFileItem);
 
