@@ -49,6 +49,10 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
                 await AppStorageHelper.SaveLoginandBiometricInfo(_services, null, null, null, false, false);
                 await FilesTabTapped();
             }
+            else if (response.ErrorMessage != null)
+            {
+                await AppPopupInputService.ShowMessageOkAlertPopup("Alert", response.ErrorMessage, "OK", null, true);
+            }
         }
         catch (Exception ex)
         {
