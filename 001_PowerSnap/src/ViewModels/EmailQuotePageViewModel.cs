@@ -950,6 +950,10 @@ namespace PowerSnap.ViewModels
             var tempSelectedContacts = _selectedEnteredEmailList.Concat(lisOfEmailContactModelSelected).ToList();
             if (tempSelectedContacts.Count <= 10)
             {
+                SelectedContactList.Where(x => x.IsSelected && !lisOfEmailContactModelSelected.Any(s => s.EmailId == x.EmailId)).ToList().ForEach(contact =>
+                {
+                    EmailIdValue = EmailIdValue?.ReplaceLast(contact.EmailId.Split(new string[] { ": " }, StringSplitOptions.None).LastOrDefault() + ";", string.Empty);
+                });
                 SelectedContactList = new List<EmailContactModel>();
                 _emailConcatList = new List<EmailContactModel>();
                 SelectedContactList = tempSelectedContacts;
@@ -979,7 +983,7 @@ namespace PowerSnap.ViewModels
             if (!string.IsNullOrEmpty(EmailIdValue))
             {
                 var text = EmailIdValue.Trim();
-                var lastIndex = EmailIdValue.Length - 1;
+                var lastIndex = Math.Max(text.Length - 1, 0);
                 if (text.Substring(lastIndex, text.Length - lastIndex).Equals(";"))
                 {
                     EmailIdValue += emailIds;
@@ -1029,6 +1033,7 @@ namespace PowerSnap.ViewModels
                     if (!status)
                     {
                         await PermissionDenied();
+                        IsClickedOnLoadContacts = false;
                         return;
                     }
                     
@@ -1080,6 +1085,8 @@ namespace PowerSnap.ViewModels
             catch (Exception ex)
             {
                 AppLogger.LogException(ex);
+                AppSpinner.HideLoading();
+                IsClickedOnLoadContacts = false;
             }
         }
         private void UpdateEmailSelection(EmailContactModel contactList)
