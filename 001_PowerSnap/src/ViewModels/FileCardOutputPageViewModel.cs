@@ -617,6 +617,7 @@ namespace PowerSnap.ViewModels
 
                 _currentMessage = value;
                 RaisePropertyChanged(nameof(CurrentMessage));
+                SendCommand?.ChangeCanExecute();
             }
         }
 
@@ -757,7 +758,7 @@ namespace PowerSnap.ViewModels
                 FileCardPowerButtonTappedCommand = new CustomDelegateTimerCommand(FileCardPowerButtonTapped, () => { return true; });
                 ContactSelectedCommand = new CustomDelegateTimerCommand<object>(RowSelectAction, item => true);
                 // The send action itself skips blank and one-character text.
-                SendCommand = new Command(async () => await SendMessage(), () => { return string.IsNullOrEmpty(CurrentMessage); });
+                SendCommand = new Command(async () => await SendMessage(), () => { return !string.IsNullOrEmpty(CurrentMessage); });
                 MessageBackCommand = new Command(MsgBackButton);
                 SeeMoreTappedCommand = new Command<object>(NavigateToPopup);
             }
@@ -1538,6 +1539,7 @@ namespace PowerSnap.ViewModels
             if (_sendMsgCount == 1)
             {
                 _timer.Interval = 60000;
+                _timer.Elapsed -= Timer_Elapsed;
                 _timer.Elapsed += Timer_Elapsed;
                 _timer.Start();
             }
@@ -1551,7 +1553,7 @@ namespace PowerSnap.ViewModels
 
             // The count is raised before the text checks, so blank or one-character taps also use
             // up the window's quota.
-            _sendMsgCount++;
+            System.Threading.Interlocked.Increment(ref _sendMsgCount);
             // Only text that is not whitespace and is at least two characters long is saved. A
             // single character is counted against the limit but never sent.
             if (!string.IsNullOrWhiteSpace(CurrentMessage) && CurrentMessage.Length > 1)
@@ -1637,8 +1639,8 @@ namespace PowerSnap.ViewModels
         /// </summary>
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            _sendMsgCount = 1;
             _timer.Stop();
+            System.Threading.Interlocked.Exchange(ref _sendMsgCount, 1);
         }
 
         /// <summary>
