@@ -1005,6 +1005,7 @@ namespace PowerSnap.ViewModels
             var totalEmailList = _selectedEnteredEmailList.Concat(emailContactModelList).ToList();
            
             await LimitSelectedContacts(totalEmailList);
+            EmailIdValue = string.Empty;
             SelectedContactList.ForEach(contact =>
             {
                 List<string> splitEmails = contact.EmailId.Split(new string[] { ": " }, StringSplitOptions.None).ToList();
@@ -1197,12 +1198,16 @@ namespace PowerSnap.ViewModels
                 // Cancellation is swallowed and other exceptions are only logged, so the user sees
                 // no message either way.
                 Console.WriteLine("Task was cancelled");
+                IsClickedOnLoadContacts = false;
+                AppSpinner.HideLoading();
            
             }
 
             catch (Exception ex)
             {
                 AppLogger.LogException(ex);
+                IsClickedOnLoadContacts = false;
+                AppSpinner.HideLoading();
             }
         }
 
@@ -1369,6 +1374,11 @@ namespace PowerSnap.ViewModels
                             {
                                 await BackButtonTapped();
                             }
+                        }
+                        else
+                        {
+                            AppErrorService.AddError(response.ErrorMessage);
+                            await AppErrorService.ProcessErrors();
                         }
                     }
                     AppSpinner.HideLoading();
