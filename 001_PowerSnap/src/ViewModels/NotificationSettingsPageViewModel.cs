@@ -341,6 +341,7 @@ public class NotificationSettingsPageViewModel : ViewModelBase, IQueryAttributab
     {
         if (!_popupOpened && !_previousState)
         {
+            _popupOpened = true;
             MainThread.BeginInvokeOnMainThread(async () =>
             {
                 string res = await AppPopupInputService.ShowMessageOkCancelAlertPopup("Alert", "Push Notifications are not enabled on your Device.  Please update your settings.", "Settings", "Cancel");
