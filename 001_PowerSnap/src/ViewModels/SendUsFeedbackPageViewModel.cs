@@ -178,7 +178,7 @@ namespace PowerSnap.ViewModels
             IsSendButtonEnabled = false;
             CharacterLimit = 200;
             await GetFeatureList();
-            SelectedItem = FeatureListView.FirstOrDefault();
+            SelectedItem = FeatureListView?.FirstOrDefault();
             RadioButtonSelectedValue = "Yes";
             UserContactDetail = _services.AppCache.State.UserInfo.Email;
             AppLogger.SetScreenAndClassName("SendFeedback Screen", "SendUsFeedbackPageViewModel");
@@ -188,7 +188,19 @@ namespace PowerSnap.ViewModels
         {
             if (!string.IsNullOrEmpty(MessageValue))
             {
-                await ValidateMessage();
+                var deferral = args.GetDeferral();
+                try
+                {
+                    var action = await AppPopupInputService.ShowMessageOkCancelAlertPopup("Alert", "You have made changes, do you wish to navigate away?", "Yes", "No");
+                    if (action == "Yes")
+                        MessageValue = string.Empty;
+                    else
+                        args.Cancel();
+                }
+                finally
+                {
+                    deferral?.Complete();
+                }
             }
             await base.OnShellNavigatingOut(sender, args);
         }
@@ -235,7 +247,7 @@ namespace PowerSnap.ViewModels
         }
         private void EnableDisableSaveButton()
         {
-            if (string.IsNullOrEmpty(MessageValue) || MessageValue.Replace(" ", "").Replace("\n", "").Length < 3 || SelectedItem.Equals("Select"))
+            if (string.IsNullOrEmpty(MessageValue) || MessageValue.Replace(" ", "").Replace("\n", "").Length < 3 || string.IsNullOrEmpty(SelectedItem) || SelectedItem.Equals("Select"))
             {
                 IsSendButtonEnabled = false;
                 CharacterLimit = 200 - (string.IsNullOrEmpty(MessageValue) ? 0 : MessageValue.Length);
@@ -261,7 +273,11 @@ namespace PowerSnap.ViewModels
         }
         private async Task SendButtonTapped()
         {
+            if (Clicked)
+                return;
             await GetValidationMessage();
+            if (!Clicked)
+                return;
             var featureIndex = string.Empty;
             FeatureList.ForEach(item =>
             {
@@ -272,12 +288,13 @@ namespace PowerSnap.ViewModels
             });
 
             TrackEventDetails("send_feedback", "Feedback Submitted", "user_id", _services.AppCache.State.UserInfo.UserId);
-            _ =Task.Run(async () =>
+            try
               {
                   var response = await _services.UserService.SendFeedback(featureIndex, MessageValue, RadioButtonSelectedValue.Equals("Yes") ? "1" : "0", RadioButtonSelectedValue.Equals("Yes") ? UserContactDetail : "", App.DeviceDensity, App.DeviceType, _services.AppCache.State.UserInfo);
                   if (response.Data.Item1.Equals(false))
                   {
-                      AppErrorService.AddError(response.Data.Item2);
+                      Clicked = false;
+                      AppErrorService.AddError(response.Data.Item2 ?? response.ErrorMessage);
                       await AppErrorService.ProcessErrors();
                       TrackEventDetails("send_feedback", "Failure in submitting feedback", "user_id", _services.AppCache.State.UserInfo.UserId);
 
@@ -289,7 +306,11 @@ namespace PowerSnap.ViewModels
                       NavigateToRootPage();
                   }
               }
-              );
+            catch (Exception ex)
+              {
+                  Clicked = false;
+                  HandleUIError(ex);
+              }
         }
         private void NavigateToRootPage()
         {
