@@ -427,6 +427,9 @@ namespace PowerSnap.ViewModels
             catch (Exception ex)
             {
                 AppLogger.LogException(ex);
+                AppSpinner.HideLoading();
+                IsRefreshing = false;
+                await AppPopupInputService.ShowMessageOkAlertPopup(ApplicationConstant.Alert, ApplicationConstant.TryAgainLater, ApplicationConstant.OK);
             }
         }
 
@@ -796,6 +799,8 @@ namespace PowerSnap.ViewModels
             catch (Exception ex)
             {
                 AppLogger.LogException(ex);
+                AppSpinner.HideLoading();
+                await AppPopupInputService.ShowMessageOkAlertPopup(ApplicationConstant.Alert, ApplicationConstant.TryAgainLater, ApplicationConstant.OK);
             }
 
             InviteCardPowerMenuTapped = false;
@@ -897,7 +902,7 @@ namespace PowerSnap.ViewModels
                     fileItem = item as FileLevelInfo;
                 }
 
-                if ((fullInviteTapped ? fullItem.ReSendCount : fileItem.ReSendCount) == MaxResendCount)
+                if ((fullInviteTapped ? fullItem.ReSendCount : fileItem.ReSendCount) >= MaxResendCount)
                 {
                     var popupResponse = await AppPopupInputService.ShowMessageOkAlertPopup("Alert", ApplicationConstant.ResendInvitelimitReached, ApplicationConstant.OK);
                     if (popupResponse == null || popupResponse.Equals(ApplicationConstant.OK))
@@ -970,7 +975,7 @@ namespace PowerSnap.ViewModels
 
         private async Task HandleResendInvite(ServiceResponse<(TeamsInviteResponse, Error)> actionResponse, bool fullInviteTapped, FullAccessInfo fullItem, FileLevelInfo fileItem)
         {
-            if (actionResponse.Data.Item1.Status.Equals(ApplicationConstant.Success))
+            if (actionResponse.Data.Item1 != null && actionResponse.Data.Item1.Status.Equals(ApplicationConstant.Success))
             {
                 var popupResponse = await AppPopupInputService.ShowMessageOkAlertPopup(TeamsScreenConstant.ResendSuccessTitle, TeamsScreenConstant.ResendSuccessMessage, TeamsScreenConstant.Close);
                 if (popupResponse == null || popupResponse.Equals(TeamsScreenConstant.Close))
