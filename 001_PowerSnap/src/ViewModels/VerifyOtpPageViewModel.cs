@@ -505,7 +505,7 @@ namespace PowerSnap.ViewModels
                         {
                             ShowError(EmailResponse.Data.Item2.ErrorDescription);
                         }
-                        TrackEventDetails(EmailResponse.Data.Item2.ErrorDescription, "user_id", _services.AppCache.State.UserInfo?.UserId, null);
+                        TrackEventDetails("verify_button", EmailResponse.Data.Item2.ErrorDescription, "user_id", _services.AppCache.State.UserInfo?.UserId);
                     }
                     else if (EmailResponse.Data.Item1 == null)
                     {
@@ -607,6 +607,10 @@ namespace PowerSnap.ViewModels
                                 WeakReferenceMessenger.Default.Send(true.ToString(), "DisablePhoneEntry");
                             }
                         }
+                        else
+                        {
+                            ShowError("Your 6 digit one time password is not valid, please try again or choose Resend now to receive a new code.");
+                        }
                     }
                     else
                     {
@@ -630,6 +634,10 @@ namespace PowerSnap.ViewModels
                 ShowError("Your 6 digit one time password is not valid, please try again or choose Resend now to receive a new code.");
                 AppSpinner.HideLoading();
                 AppLogger.LogException(e);
+            }
+            finally
+            {
+                AppSpinner.HideLoading();
             }
         }
 
