@@ -86,6 +86,7 @@ public class WelcomeLaunchPageViewModel : ViewModelBase
 
             return;
         }
+        _services.AppCache.State.UserInfo ??= new Renvetor.ElneLia.Mobile.Models.User();
         _services.AppCache.State.UserInfo.Phone = MobileNumber;
         var navigationParameter = new Dictionary<string, object>
         {
