@@ -45,8 +45,8 @@ namespace PowerSnap.Views
                 _croppedBitmap = _photoCropper?.CroppedBitmap;
                 if (_croppedBitmap != null)
                 {
-                    var image = SKImage.FromBitmap(_croppedBitmap);
-                    var encodedImage = image.Encode();
+                    using var image = SKImage.FromBitmap(_croppedBitmap);
+                    using var encodedImage = image.Encode();
                     var imageStream = encodedImage.AsStream();
 
                     await _vm.CropSelectedImage(imageStream);
@@ -55,6 +55,10 @@ namespace PowerSnap.Views
             catch (Exception ex)
             {
                 ex.ToString();
+            }
+            finally
+            {
+                _isExecuting = false;
             }
         }
 
