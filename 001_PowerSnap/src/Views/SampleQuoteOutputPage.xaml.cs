@@ -5,6 +5,7 @@ using Microsoft.Maui.Devices;
 using Renvetor.ELLETEC.Mobile.Core.Helpers;
 using Microsoft.Maui.Controls;
 using System;
+using System.Linq;
 
 namespace PowerSnap.Views;
 
@@ -28,7 +29,8 @@ public partial class SampleQuoteOutputPage : BaseContentPage
         {
             ThreadingHelpers.InvokeOnMainThreadAsync(async () =>
             {
-                await Shell.Current.GoToAsync("..");
+                if (Navigation.NavigationStack.Contains(this))
+                    await Shell.Current.GoToAsync("..");
             });
 
         }
