@@ -290,7 +290,8 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
 
         private static void UpdatedDropdownAffectedControl(string impactedControlItem, CalculatorControl control)
         {
-            CalculatorControl affectedControl = controlList.ToList().Find(x => x.ControlId == impactedControlItem);
+            CalculatorControl affectedControl = controlList.ToList().Find(x => x.ControlId == impactedControlItem)
+                ?? addControlList.ToList().Find(x => x.ControlId == impactedControlItem);
             ValidValues validValue = JsonSerializer.Deserialize<ValidValues>(affectedControl.ValidValues.ToString());
             if (validValue.LookupKey.Count == 1)
             {
@@ -298,7 +299,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
                 affectedControl.ControlValues = new ObservableCollection<String>();
                 if (affectedItem != null)
                     affectedControl.ControlValues = JsonSerializer.Deserialize<ObservableCollection<String>>(affectedItem.ValueList.ToString());
-                affectedControl.DefaultValue = affectedControl.ControlValues.Any(x => x == "Select") ? "Select" : affectedControl.ControlValues[0];
+                affectedControl.DefaultValue = affectedControl.ControlValues.Any(x => x == "Select") ? "Select" : affectedControl.ControlValues.FirstOrDefault();
             }
             else
             {
@@ -322,7 +323,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
                 else
                     affectedControl.ControlValues = new ObservableCollection<String>();
 
-                affectedControl.DefaultValue = affectedControl.ControlValues.Any(x => x == "Select") ? "Select" : affectedControl.ControlValues[0];
+                affectedControl.DefaultValue = affectedControl.ControlValues.Any(x => x == "Select") ? "Select" : affectedControl.ControlValues.FirstOrDefault();
             }
         }
 
@@ -481,6 +482,8 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
                 bracesValue = symbol + "(" + RemoveSymbol(strValue, true) + ")";
             else if (symbol == "%")
                 bracesValue = "(" + RemoveSymbol(strValue, true) + ")" + symbol;
+            else
+                bracesValue = "(" + strValue + ")";
 
             return bracesValue;
         }
