@@ -74,6 +74,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
 
             closingFeeCtrl.IsVisible = false;
             hudoPropCtrl.IsVisible = false;
+            purorRefiCtrl.IsVisible = true;
 
             if (stateCtrl.DefaultValue.Equals("Utah"))
             {
