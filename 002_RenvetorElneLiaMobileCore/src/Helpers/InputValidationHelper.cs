@@ -46,7 +46,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
             }
             catch
             {
-
+                _errorMessege = "Please enter valid input.";
             }
             return _errorMessege;
         }
@@ -72,7 +72,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Helpers
             }
             else if (!input.AllowAlphaNumeric)
             {
-                double value = Convert.ToDouble(System.Text.RegularExpressions.Regex.Replace(input.DefaultValue, "[^.0-9]", "", System.Text.RegularExpressions.RegexOptions.None, TimeSpan.FromMilliseconds(100)));
+                double value = Convert.ToDouble(System.Text.RegularExpressions.Regex.Replace(input.DefaultValue, "[^.0-9-]", "", System.Text.RegularExpressions.RegexOptions.None, TimeSpan.FromMilliseconds(100)));
                 if (input.MaxAllowedValue != -1 && value > input.MaxAllowedValue)
                 {
                     _errorMessege = input.AboveLimitErrorMsg;
