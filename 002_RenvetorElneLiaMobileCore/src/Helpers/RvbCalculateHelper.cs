@@ -448,6 +448,10 @@ public static class RvbCalculateHelper
             {
                 taxSavings = normalInterest * federalTaxRate;
             }
+            else
+            {
+                taxSavings = 0;
+            }
 
             if (Math.Round(prepaidBeginningBalance) == 0)
             {
@@ -551,8 +555,8 @@ public static class RvbCalculateHelper
         //First Term
         for (int i = 0; i < firstTerm; i++)
         {
-            payments[i] = monthlyPi;
-            rates[i] = monthlyRate;
+            payments.Add(monthlyPi);
+            rates.Add(monthlyRate);
             loanBalance = loanBalance - (monthlyPi - (monthlyRate * loanBalance));
         }
 
@@ -580,12 +584,12 @@ public static class RvbCalculateHelper
             }
 
             newScheduleTerm = scheduleTerm - lastPosition - 1;
-            monthlyPi = GetMonthlyPayment(newScheduleTerm, monthlyRate * 1200, loanBalance);
+            monthlyPi = GetMonthlyPayment(newScheduleTerm, monthlyRate * 12, loanBalance);
             for (int i = 0; i < recurringTerm; i++)
             {
                 lastPosition++;
-                payments[firstTerm + i] = monthlyPi;
-                rates[firstTerm + i] = monthlyRate;
+                payments.Add(monthlyPi);
+                rates.Add(monthlyRate);
                 loanBalance = loanBalance - (monthlyPi - (monthlyRate * loanBalance));
                 if ((loanBalance < 0) || (loanBalance == 0))
                 {
