@@ -73,7 +73,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
 
                 if (response.IsOK() && !string.IsNullOrEmpty(response.StringData))
                 {
-                    string decodedJson = response.StringData.Replace("\\", string.Empty);
+                    string decodedJson = response.StringData.TrimStart().StartsWith("\"") ? JsonSerializer.Deserialize<string>(response.StringData) ?? string.Empty : response.StringData;
                     var deserializedResult = JsonSerializer.Deserialize<ResponseInfo<AppRatingConfigDetails>>(decodedJson);
                     return new ServiceResponse<AppRatingConfigDetails>(ServiceStatus.OK, "", "", null, 0, 0,
                     deserializedResult.Message.Body);
