@@ -118,7 +118,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
             {
                 return new ServiceResponse<(List<ChatBotDataResponse>, Error)>
                 {
-                    Status = ServiceStatus.Success,
+                    Status = ServiceStatus.Error,
                     Data = new(new List<ChatBotDataResponse>(), null)
                 };
             }
