@@ -66,10 +66,10 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     }
                     else
                     {
-                        if (serviceResponse.StringData.Contains("Error"))
+                        var error = serviceResponse.StringData.Contains("Error") ? TryGetError(serviceResponse.StringData) : null;
+                        if (error != null)
                         {
-                            var error = JsonSerializer.Deserialize<ResponseInfo<Error>>(serviceResponse.StringData);
-                            return new ServiceResponse<(List<FileCardListResponse>?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error!.Message.Error), null, ServiceErrorType.None, string.Empty);
+                            return new ServiceResponse<(List<FileCardListResponse>?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error), null, ServiceErrorType.None, string.Empty);
                         }
                         else
                         {
@@ -128,10 +128,10 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     }
                     else
                     {
-                        if (serviceResponse.StringData.Contains("Error"))
+                        var error = serviceResponse.StringData.Contains("Error") ? TryGetError(serviceResponse.StringData) : null;
+                        if (error != null)
                         {
-                            var error = JsonSerializer.Deserialize<ResponseInfo<Error>>(serviceResponse.StringData);
-                            return new ServiceResponse<(FileCardDetailResponse?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error!.Message.Error), null, ServiceErrorType.None, string.Empty);
+                            return new ServiceResponse<(FileCardDetailResponse?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error), null, ServiceErrorType.None, string.Empty);
                         }
                         else
                         {
@@ -292,11 +292,10 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     }
                     else
                     {
-                        if (serviceResponse.StringData.Contains("Error"))
+                        var error = serviceResponse.StringData.Contains("Error") ? TryGetError(serviceResponse.StringData) : null;
+                        if (error != null)
                         {
-                            var error = JsonSerializer.Deserialize<ResponseInfo<Error>>(serviceResponse.StringData);
-
-                            return new ServiceResponse<(IndividualMessageResponse?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error!.Message.Error), null, ServiceErrorType.None, string.Empty);
+                            return new ServiceResponse<(IndividualMessageResponse?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error), null, ServiceErrorType.None, string.Empty);
                         }
                         else if (serviceResponse.StringData.Contains("No Data"))
                         {
@@ -432,5 +431,17 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
         }
 
         #endregion
+
+        private static Error? TryGetError(string data)
+        {
+            try
+            {
+                return JsonSerializer.Deserialize<ResponseInfo<Error>>(data)?.Message?.Error;
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
+        }
     }
 }
