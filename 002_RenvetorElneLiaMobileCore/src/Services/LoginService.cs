@@ -32,7 +32,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
         {
             try
             {
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 string redirectUrl = appSettings.RedirectUri + ":/callback";
                 var requestBody = new List<KeyValuePair<string, string>>
                 {
@@ -43,7 +43,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                              new KeyValuePair<string, string>("client_id",tenantDetails.ClientId)
                 };
                 var content = new FormUrlEncodedContent(requestBody);
-                var response = await client.PostAsync(tenantDetails.OrgUri + "/oauth2/" + tenantDetails.AuthorizationServerId + "/v1/token", content);
+                using var response = await client.PostAsync(tenantDetails.OrgUri + "/oauth2/" + tenantDetails.AuthorizationServerId + "/v1/token", content);
 
                 if (response.IsSuccessStatusCode)
                 {
