@@ -201,6 +201,8 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
 
                 if (response == null || !response.IsOK() || string.IsNullOrEmpty(response.StringData))
                 {
+                    if (response == null || string.IsNullOrEmpty(response.StringData))
+                        return new ServiceResponse<(OtpResponse, Models.Models.Error)>(Status: ServiceStatus.Failure, "", Message: $"Problem in sending one time password. Please confirm your mobile phone number and try again.", Body: (null, null));
                     var errorResponse = JsonSerializer.Deserialize<ResponseInfo<Models.Models.Error>>(response.StringData);
                     return new ServiceResponse<(OtpResponse, Models.Models.Error)>(Status: ServiceStatus.Failure, "", Message: $"{errorResponse.Message.Error.ErrorDescription}", Body: (null, null));
                 }
@@ -331,6 +333,8 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
 
                 if (response == null || !response.IsOK() || string.IsNullOrEmpty(response.StringData))
                 {
+                    if (response == null || string.IsNullOrEmpty(response.StringData))
+                        return new ServiceResponse<(TeamsOtpResponse, Models.Models.Error)>(Status: ServiceStatus.Failure, "", Message: $"Your 6 digit one time password is not valid, please try again or choose Resend now to receive a new code.");
                     var errorResponse = JsonSerializer.Deserialize<ResponseInfo<Models.Models.Error>>(response.StringData);
                     return new ServiceResponse<(TeamsOtpResponse, Models.Models.Error)>(Status: ServiceStatus.Failure, "", Message: $"{errorResponse.Message.Error.ErrorDescription}");
                 }
