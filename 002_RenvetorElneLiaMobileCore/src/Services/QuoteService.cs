@@ -52,7 +52,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                         "Problem in retrieving Quotes Data");
                 }
                 string responseString = result.StringData;
-                responseString = responseString.Substring(1, responseString.Length - 1 - 1).Replace("\\", "");
+                responseString = System.Text.Json.JsonSerializer.Deserialize<string>(responseString) ?? "";
 
                 if (responseString.Contains("SYSERROR:"))
                 {
@@ -123,7 +123,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     "Problem in saving Quotes Data");
                 }
                 string responseString = result.StringData;
-                responseString = responseString.Substring(1, responseString.Length - 1 - 1).Replace("\\", "");
+                responseString = System.Text.Json.JsonSerializer.Deserialize<string>(responseString) ?? "";
 
                 if (responseString.Contains("SYSERROR:"))
                 {
@@ -178,7 +178,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                 }
 
                 string responseString = result.StringData;
-                responseString = responseString.Substring(1, responseString.Length - 1 - 1).Replace("\\", "");
+                responseString = System.Text.Json.JsonSerializer.Deserialize<string>(responseString) ?? "";
 
                 if (responseString.Contains("SYSERROR:"))
                 {
