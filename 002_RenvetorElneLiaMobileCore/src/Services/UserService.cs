@@ -718,7 +718,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                 ServiceResponse<string> response = await _restClient.ExecuteAsync<string>(HttpVerb.GET, operationName: "GetMelissaToken", baseUrl: AppSettings.ApiEndpoint ?? "");
                 if (!(response.IsOK() && !string.IsNullOrEmpty(response.StringData)) || response.StatusCode.Equals("500"))
                 {
-                    return new ServiceResponse<string>(ServiceStatus.Failure, "", "Couldn't receive melissa token", null, 0, 0, "Failed", null, ServiceErrorType.None, "").ToString();
+                    return null;
                 }
                 else
                 {
@@ -873,7 +873,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                 ServiceResponse<string> response = await _restClient.ExecuteAsync<string>(HttpVerb.GET, operationName: "GetChatBotConfig", baseUrl: AppSettings.ApiEndpoint ?? "");
                 if (!(response.IsOK() && !string.IsNullOrEmpty(response.StringData)) || response.StatusCode.Equals("500"))
                 {
-                    return new ServiceResponse<string>(ServiceStatus.Failure, "", "Couldn't receive melissa token", null, 0, 0, "Failed", null, ServiceErrorType.None, "").ToString();
+                    return null;
                 }
                 else
                 {
