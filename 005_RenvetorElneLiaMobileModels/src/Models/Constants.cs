@@ -79,7 +79,7 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
         public const string AppRatingShow = "AppRating_Show";
         public const string AppRatingDismissed = "AppRating_Dismissed";
         public const string AppRatingSubmited = "AppRating_Submited";
-        public const string AppFeedBackSubmited = "AppRating_Submited";
+        public const string AppFeedBackSubmited = "AppFeedBack_Submited";
         public const string DoyouLikePowerSnapShow = "DoyouLikePowerSnap_Show";
         public const string DoyouLikeYesResponse = "DoyouLikeYesResponse";
         public const string DoyouLikeNoResponse = "DoyouLikeNoResponse";
