@@ -1691,7 +1691,7 @@ namespace PowerSnap.ViewModels
                                 LastMessage = item.LastMessage,
                                 Name = item.RecipientName,
                                 FirstName = item.RecipientName?.Split(' ')[0],
-                                SecondName = item.RecipientName.Split(' ').Length > 1 ? item.RecipientName?.Split(' ')[1] : "",
+                                SecondName = item.RecipientName?.Split(' ').Length > 1 ? item.RecipientName?.Split(' ')[1] : "",
                                 EmailId = item.RecipientEmail,
                                 ConversationId = item.ConversationId
                             }

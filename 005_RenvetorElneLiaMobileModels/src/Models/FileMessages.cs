@@ -20,7 +20,7 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
         /// <summary>
         /// String containing first letter of both Fname and SName concatenated.
         /// </summary>
-        public string FNAndSN { get { return (FirstName[0].ToString().ToUpper() + SecondName[0].ToString().ToUpper()).ToString(); } }
+        public string FNAndSN { get { return ((string.IsNullOrEmpty(FirstName) ? string.Empty : FirstName[0].ToString().ToUpper()) + (string.IsNullOrEmpty(SecondName) ? string.Empty : SecondName[0].ToString().ToUpper())).ToString(); } }
 
         /// <summary>
         /// Most recent message in conversation.
