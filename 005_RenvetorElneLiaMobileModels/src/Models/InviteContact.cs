@@ -9,7 +9,7 @@ namespace Renvetor.ElneLia.Mobile.Models.Models
     /// Each setter raises PropertyChanged with its own property name, supplied by CallerMemberName,
     /// even when the value is unchanged. Id raises nothing.
     /// </summary>
-    public class InviteContact
+    public class InviteContact : INotifyPropertyChanged
     {
         public string Id { get; set; }
         private string _name;
