@@ -74,15 +74,15 @@ public partial class ChatBotAutoPopulateTemplate : ContentView
     {
         InitializeComponent();       
 
-        WeakReferenceMessenger.Default.Register<string, string>("", "Unfocus", (sender, arg) =>
+        WeakReferenceMessenger.Default.Register<string, string>(this, "Unfocus", (sender, arg) =>
         {
-            SearchTextBox.Unfocus();
+            ((ChatBotAutoPopulateTemplate)sender).SearchTextBox.Unfocus();
         });
         DropdownListView.IsVisible = false;
         AddressGridView.IsVisible = false;
-        WeakReferenceMessenger.Default.Register<string, string>("", "PropAddressDropdownVisible", (senders, arg) =>
+        WeakReferenceMessenger.Default.Register<string, string>(this, "PropAddressDropdownVisible", (senders, arg) =>
         {
-            PropertyAddressCount = int.Parse(arg);
+            ((ChatBotAutoPopulateTemplate)senders).PropertyAddressCount = int.Parse(arg);
         });
     }
     public object ParentContext
