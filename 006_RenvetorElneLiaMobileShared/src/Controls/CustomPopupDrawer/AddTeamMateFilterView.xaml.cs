@@ -19,6 +19,7 @@ public partial class AddTeamMateFilterView : PopupPage
             WeakReferenceMessenger.Default.Register<Application, string>(Application.Current, "CloseFilterPopup", (r, v) =>
             {
                 CloseButtonEventHandler?.Invoke(this, e);
+                WeakReferenceMessenger.Default.Unregister<Application, string>(Application.Current, "CloseFilterPopup");
             });
         }
         Subscribe = false;
