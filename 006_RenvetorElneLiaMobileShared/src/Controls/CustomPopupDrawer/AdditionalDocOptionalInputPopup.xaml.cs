@@ -61,21 +61,24 @@ public partial class AdditionalDocOptionalInputPopup : PopupPage
         try
         {
             InitializeComponent();
-            errorMsg.IsVisible = false;
-            BackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb("#80000000");
-            BindingContext = this;
-            OptionSelectCommand = new CustomDelegateTimerCommand<object>(SelectAction);
-            AddOptionalItemCommand = new CustomDelegateTimerCommand(AddAction);
-            Documents = selectionDataList as List<DocInfo>;
-            LblHeader.Text = headerText;
-            ParentContext = bindingContext.ToString().Split('.').LastOrDefault();
         }
         catch (Microsoft.Maui.Controls.Xaml.XamlParseException ex) 
         {
             if (!ex.Message.Contains("StaticResource not found for key"))
                 throw;
         }
-        this.BtnAdd.Command = AddOptionalItemCommand;
+        if (errorMsg != null)
+            errorMsg.IsVisible = false;
+        BackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb("#80000000");
+        BindingContext = this;
+        OptionSelectCommand = new CustomDelegateTimerCommand<object>(SelectAction);
+        AddOptionalItemCommand = new CustomDelegateTimerCommand(AddAction);
+        Documents = selectionDataList as List<DocInfo>;
+        if (LblHeader != null)
+            LblHeader.Text = headerText;
+        ParentContext = bindingContext.ToString().Split('.').LastOrDefault();
+        if (BtnAdd != null)
+            this.BtnAdd.Command = AddOptionalItemCommand;
         ShouldAddBtnEnable = Documents.Exists(l => l.IsSelected);
         WeakReferenceMessenger.Default.Register<Microsoft.Maui.Controls.Application, string>(Microsoft.Maui.Controls.Application.Current, "CloseAdditionalPopup", (p, s) =>
         {
