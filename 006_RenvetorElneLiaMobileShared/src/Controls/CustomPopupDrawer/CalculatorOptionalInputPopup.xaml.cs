@@ -56,8 +56,11 @@ public partial class CalculatorOptionalInputPopup
             }
         }
 
-        BtnAdd.Command = AddOptionalItemCommand;
-        ShouldAddBtnEnable = SelectionDataList.Exists(l => l.IsVisible && l.IsNestedControlVisible);
+        if (BtnAdd != null)
+        {
+            BtnAdd.Command = AddOptionalItemCommand;
+        }
+        ShouldAddBtnEnable = SelectionDataList?.Exists(l => l.IsVisible && l.IsNestedControlVisible) == true;
     }
     
     protected override void OnDisappearing()
