@@ -18,6 +18,7 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls.CustomPopupDrawer
                 WeakReferenceMessenger.Default.Register<Application, string>(Application.Current, "CloseFilterPopup", (sender, arg) =>
                 {
                     CloseButtonEventHandler?.Invoke(this, e);
+                    WeakReferenceMessenger.Default.Unregister<Application, string>(Application.Current, "CloseFilterPopup");
                 });
             Subscribe = false;
         }
