@@ -38,6 +38,7 @@ public class PopupInputService : IPopupInputService
             else
             {
                 ((InputTextOkCancelView)sender).IsValidationLabelVisible = true;
+                return;
             }
             IsShowing = false;
         };
@@ -78,6 +79,7 @@ public class PopupInputService : IPopupInputService
             else
             {
                 ((SaveQuotePopupView)sender).IsValidationLabelVisible = true;
+                return;
             }
             IsShowing = false;
         };
@@ -462,6 +464,8 @@ public class PopupInputService : IPopupInputService
             inputView.MinimizeButtonEventHandler += Minimize_button;
             async void Exit_button(object? sender, EventArgs args)
             {
+                if (clicked) return;
+                clicked = true;
                 UnSubscribingEvents();
                 await MopupService.Instance.PopAsync();
                 page.PageClosingTaskCompletionSource.SetResult("Exit");
@@ -488,12 +492,15 @@ public class PopupInputService : IPopupInputService
             var inputView = new ChatBotPDFViewer();
 
             await MopupService.Instance.PushAsync(inputView);
+            var clicked = false;
             inputView.OKButtonEventHandler += Ok_button;
             inputView.CancelButtonEventHandler += Cancel_button;
             inputView.CloseButtonEventHandler += Close_button;
 
             async void Ok_button(object? sender, EventArgs args)
             {
+                if (clicked) return;
+                clicked = true;
                 Constants.IsfileDisplay = true;
                 WeakReferenceMessenger.Default.Send("", "DisplayPdf");
                 await MopupService.Instance.PopAsync();
@@ -502,12 +509,16 @@ public class PopupInputService : IPopupInputService
 
             async void Cancel_button(object? sender, EventArgs args)
             {
+                if (clicked) return;
+                clicked = true;
                 await MopupService.Instance.PopAsync();
                 page.PageClosingTaskCompletionSource.SetResult("Exit");
             }
 
             async void Close_button(object? sender, EventArgs args)
             {
+                if (clicked) return;
+                clicked = true;
                 page.PageClosingTaskCompletionSource.SetResult("Close");
                 Constants.IsFilePicker = true;
                 await MopupService.Instance.PopAsync();
