@@ -60,6 +60,10 @@ public class ProgressSpinner : IProgressSpinner
                 _spinnerPageInstance = null;
                 _isSpinning = false;
             }
+            else
+            {
+                await MainThread.InvokeOnMainThreadAsync(CloseLoading);
+            }
         }
         catch
         {
