@@ -185,6 +185,11 @@ public class QuoteJobTests
         Assert.Contains("text: Delete Quote?", session.Do("page"));
         session.Do("tap Delete");
         Assert.Empty(SavedQuotes());
+
+        // A name with quotation marks is listed as it was typed.
+        CalculateBuyerEstimate(session);
+        Save(session, "The \"North\" lot");
+        Assert.Equal(new[] { "The \"North\" lot" }, SavedQuotes().Select(q => q.QuoteName));
     }
 
     internal static void CalculateBuyerEstimate(JobSession session)

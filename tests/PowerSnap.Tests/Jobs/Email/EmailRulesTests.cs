@@ -56,6 +56,7 @@ public class EmailRulesTests
     [InlineData("buyer@example.com;", " ", "Hello", "Please enter a subject.")]
     [InlineData("buyer@example.com;", "Courtesy of Ada Byron", "", "Please enter a brief message.")]
     [InlineData("buyer@example.com,\r\nalice.moreno@example.com;", "Courtesy of Ada Byron", "Hello", null)]
+    [InlineData("buyer@example.travel;", "Courtesy of Ada Byron", "Hello", null)]
     public async Task QuoteEmailIsRefusedWithoutValidRecipientsASubjectOrAMessage(string to, string subject, string message, string expected)
     {
         var alerts = DispatchProxy.Create<IPopupInputService, Alerts>();

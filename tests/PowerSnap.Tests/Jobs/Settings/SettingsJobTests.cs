@@ -186,6 +186,14 @@ public class SettingsJobTests
 
         session.Do("set SelectedItem Saved Quotes");
         session.Do("set MessageValue Saved quotes load fast.");
+
+        // A contact that is neither a phone number nor an email is refused, and nothing is sent.
+        session.Do("set UserContactDetail abc");
+        session.Do("tap Send");
+        Assert.Contains("Enter valid Contact Details", session.Do("page"));
+        session.Do("tap OK");
+        Assert.DoesNotContain("Your feedback has been sent.", session.Do("page"));
+        session.Do("set UserContactDetail ada@example.com");
         session.Do("tap Send");
         var thanks = session.Do("page");
         Assert.Contains("Your feedback has been sent.", thanks);
