@@ -431,7 +431,7 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
                     _services.AppCache.State.UserInfo);
 
                 SelectedFileItem = response.Data.Item1;
-                if (SelectedFileItem != null)
+                if (SelectedFileItem?.FileDetailInfo != null)
                 {
                     UpdateFileDetailBadge(SelectedFileItem);
                     UpdateFileDetailsHeader();
@@ -442,7 +442,7 @@ public partial class DashBoardPageViewModel : ViewModelBase, IQueryAttributable
                     TrackEventDetails("file_card", "Redirected to file information page", "file_number", fileNumber);
 
                     response.Data.Item1.FileDetailInfo.FileNumber = fileNumber;
-                    SelectedFileItem.FileDetailViewedTime = DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt");
+                    SelectedFileItem.FileDetailViewedTime = DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
                     var navigationParameter = new Dictionary<string, object>();
                     await ThreadingHelpers.InvokeOnMainThreadAsync(async () =>
                     {

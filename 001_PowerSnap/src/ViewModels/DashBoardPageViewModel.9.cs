@@ -65,7 +65,7 @@ namespace PowerSnap.ViewModels
                     AppSpinner.ShowLoading();
                     var response = await _services.FileService.GetFileCardDetail(fileNumber, requestorType, _services.AppCache.State.AuthInfo.AccessToken, _services.AppCache.State.CurrentTenantDetails.TenantType, App.DeviceDensity, App.DeviceType, _services.AppCache.State.UserInfo);
                     SelectedFileItem = response.Data.Item1;
-                    if (SelectedFileItem is not null)
+                    if (SelectedFileItem?.FileDetailInfo is not null)
                     {
                         UpdateFileDetailBadge(SelectedFileItem);
 
@@ -81,7 +81,7 @@ namespace PowerSnap.ViewModels
                         TrackEventDetails("file_card", "Redirected to file information page", "file_number", fileNumber);
                         response.Data.Item1.FileDetailInfo.FileNumber = fileNumber;
 
-                        SelectedFileItem.FileDetailViewedTime = DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt");
+                        SelectedFileItem.FileDetailViewedTime = DateTime.UtcNow.ToString("MM/dd/yyyy hh:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture);
 
                         var navigationParameter = new Dictionary<string, object>
                     {

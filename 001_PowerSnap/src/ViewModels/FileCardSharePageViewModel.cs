@@ -1005,6 +1005,7 @@ namespace PowerSnap.ViewModels
             var totalEmailList = _selectedEnteredEmailList.Concat(emailContactModelList).ToList();
            
             await LimitSelectedContacts(totalEmailList);
+            EmailIdValue = string.Empty;
             SelectedContactList.ForEach(contact =>
             {
                 List<string> splitEmails = contact.EmailId.Split(new string[] { ": " }, StringSplitOptions.None).ToList();
@@ -1197,12 +1198,16 @@ namespace PowerSnap.ViewModels
                 // Cancellation is swallowed and other exceptions are only logged, so the user sees
                 // no message either way.
                 Console.WriteLine("Task was cancelled");
+                IsClickedOnLoadContacts = false;
+                AppSpinner.HideLoading();
            
             }
 
             catch (Exception ex)
             {
                 AppLogger.LogException(ex);
+                IsClickedOnLoadContacts = false;
+                AppSpinner.HideLoading();
             }
         }
 
@@ -1370,6 +1375,11 @@ namespace PowerSnap.ViewModels
                                 await BackButtonTapped();
                             }
                         }
+                        else
+                        {
+                            AppErrorService.AddError(response.ErrorMessage);
+                            await AppErrorService.ProcessErrors();
+                        }
                     }
                     AppSpinner.HideLoading();
                 }
@@ -1428,7 +1438,7 @@ namespace PowerSnap.ViewModels
             return true;
         }
 
-        [GeneratedRegex("^([a-zA-Z0-9_\\-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([a-zA-Z0-9\\-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$", RegexOptions.Compiled | RegexOptions.CultureInvariant)]
+        [GeneratedRegex("^([a-zA-Z0-9_\\-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([a-zA-Z0-9\\-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$", RegexOptions.Compiled | RegexOptions.CultureInvariant)]
         private static partial Regex EmailRegX();
 
         #endregion
