@@ -6,7 +6,7 @@ using Xunit;
 namespace PowerSnap.Tests.Jobs.Files;
 
 /// <summary>
-/// Issue 14: signing in for the Files tab, browsing the files, a file's details, its messages; one app run a job, from
+/// Signing in for the Files tab, browsing the files, a file's details, its messages; one app run a job, from
 /// sign-up on a new phone (the server's seeded files belong to the number SignUp uses). The first leave of the dashboard
 /// signed in shows the More menu's tip over the page reached, closed by its Got it!.
 /// </summary>
