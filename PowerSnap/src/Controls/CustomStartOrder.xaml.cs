@@ -18,8 +18,6 @@ namespace PowerSnap.Controls
             BindableProperty.Create("Image", typeof(string), typeof(CustomStartOrder),
                  propertyChanged: ImagePropertyChanged, defaultBindingMode: BindingMode.OneWay);
 
-        private string _title;
-        private string _image;
         private System.Drawing.Rectangle _rect;
 
         public string Title
@@ -31,7 +29,6 @@ namespace PowerSnap.Controls
                 {
                     return;
                 }
-                _title = value;
                 SetValue(TitleProperty, value);
             }
         }
@@ -44,7 +41,6 @@ namespace PowerSnap.Controls
                 {
                     return;
                 }
-                _image = value;
                 SetValue(ImageProperty, value);
             }
         }
