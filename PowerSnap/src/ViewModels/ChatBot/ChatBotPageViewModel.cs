@@ -1286,14 +1286,7 @@ public class ChatBotPageViewModel : ViewModelBase
             var buttonCollection = new List<ButtonClass>();
             foreach (var stateName in _services.AppCache.State.StatesList)
             {
-                var state = string.Empty;
-                var stateCode = string.Empty;
-                state = RemoveSpecialChars(stateName.StateName);
-                var stateCodeFromList = _services.AppCache.State.StatesList.Find(s => string.Equals(s.StateName, stateName.StateName, StringComparison.Ordinal));
-                if (stateCodeFromList != null)
-                {
-                    stateCode = stateCodeFromList.StateCode;
-                }
+                var stateCode = stateName.StateCode;
                 buttonCollection.Add(new ButtonClass { ButtonText = stateCode, IsEnable = true, AutomationId = "Button" + (BotConnectorService.ButtonAutomationId++).ToString() });
             }
             BotMessages.Add(new BotMessageModel { ActivityId = "", Content = "What state is the subject property address in?", Time = DateTime.Now, ISent = false, ContentType = "Button", ButtonCollection = buttonCollection, AutomationId = (BotConnectorService.MessageAutomationId++).ToString() });
