@@ -66,7 +66,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     }
                     else
                     {
-                        var error = serviceResponse.StringData.Contains("Error") ? TryGetError(serviceResponse.StringData) : null;
+                        var error = TryGetError(serviceResponse.StringData);
                         if (error != null)
                         {
                             return new ServiceResponse<(List<FileCardListResponse>?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error), null, ServiceErrorType.None, string.Empty);
@@ -128,7 +128,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     }
                     else
                     {
-                        var error = serviceResponse.StringData.Contains("Error") ? TryGetError(serviceResponse.StringData) : null;
+                        var error = TryGetError(serviceResponse.StringData);
                         if (error != null)
                         {
                             return new ServiceResponse<(FileCardDetailResponse?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error), null, ServiceErrorType.None, string.Empty);
@@ -292,7 +292,7 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
                     }
                     else
                     {
-                        var error = serviceResponse.StringData.Contains("Error") ? TryGetError(serviceResponse.StringData) : null;
+                        var error = TryGetError(serviceResponse.StringData);
                         if (error != null)
                         {
                             return new ServiceResponse<(IndividualMessageResponse?, Error?)>(ServiceStatus.Success, string.Empty, string.Empty, null, 0, 0, (null, error), null, ServiceErrorType.None, string.Empty);
@@ -434,6 +434,10 @@ namespace Renvetor.ElneLia.Mobile.Core.Services
 
         private static Error? TryGetError(string data)
         {
+            if (!data.Contains("Error"))
+            {
+                return null;
+            }
             try
             {
                 return JsonSerializer.Deserialize<ResponseInfo<Error>>(data)?.Message?.Error;
