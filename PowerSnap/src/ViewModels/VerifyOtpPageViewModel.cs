@@ -632,7 +632,6 @@ namespace PowerSnap.ViewModels
             {
                 Otp = string.Empty;
                 ShowError("Your 6 digit one time password is not valid, please try again or choose Resend now to receive a new code.");
-                AppSpinner.HideLoading();
                 AppLogger.LogException(e);
             }
             finally
