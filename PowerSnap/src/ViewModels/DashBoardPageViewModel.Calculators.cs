@@ -23,11 +23,11 @@ namespace PowerSnap.ViewModels
             {
                 AppSpinner.ShowLoading();                
                 ServiceResponse<(List<CalculatorControl> calculatorInputsResponse, List<CalculatorControl> additionalInputsResponse, List<States> stateResponse)> response = await _services.CalculatorService.GetCalculatorDetails(CompanyGuid, CompanyCode, calcType.ToString(), App.DeviceDensity, App.DeviceType, _services.AppCache.State.UserInfo.UserCode, _services.AppCache.State.UserInfo.UserId);
-                var calcControlList = new ObservableCollection<CalculatorControl>(response.Data.calculatorInputsResponse);
-                var addCalcControlList = new ObservableCollection<CalculatorControl>(response.Data.additionalInputsResponse);
 
                 if (response.Status == ServiceStatus.Success)
                 {
+                    var calcControlList = new ObservableCollection<CalculatorControl>(response.Data.calculatorInputsResponse);
+                    var addCalcControlList = new ObservableCollection<CalculatorControl>(response.Data.additionalInputsResponse);
                     (calcControlList, addCalcControlList) = await AssignCommissionValueinList(calcControlList, addCalcControlList);
 
                     int j = 0;
