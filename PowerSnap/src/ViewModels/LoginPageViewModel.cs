@@ -23,16 +23,16 @@ public class LoginPageViewModel : ViewModelBase
         {
             WeakReferenceMessenger.Default.Register<object, string, string>(this, "TerminateApp",
                 async (sender, arg) => { await TerminateAppPopup(); });
-            WeakReferenceMessenger.Default.Unregister<string, string>(this, "TerminateApp");
             WeakReferenceMessenger.Default.Register<object, string, string>(this, "LoginApp",
                 async (sender, arg) =>
                 {
+                    // Later resumes leave the user where they are, until Login sends them to the settings again.
+                    App.AccebilitySettingsVisited = false;
                     TrackEventDetails("settings_remove_animations_User_Disabled",
                     "User Disabled Device Remove Animation", "user_id",
                     _services.AppCache.State.UserInfo?.UserId ?? "new_user_login");
                     await LoginNavigation();
                 });
-            WeakReferenceMessenger.Default.Unregister<string, string>(this, "LoginApp");
         }
     }
     protected override async Task OnShellNavigatingIn(string sender, ShellNavigatingEventArgs args)
