@@ -4,13 +4,15 @@ namespace Renvetor.ElneLia.Mobile.Shared.Controls;
 
 public partial class ProgressSpinnerPage : PopupPage
 {
-    private readonly Animation _animation = null;
+    private readonly Animation _animation;
 
     const string SpinnerAnimation = "SpinnerPage";
 
     public ProgressSpinnerPage(bool isCancellable = false)
     {
         InitializeComponent();
+        // One turn of the spinner a run.
+        _animation = new Animation(v => spinnerImage.Rotation = v, 0, 360);
         // A half-transparent black overlay dims the page behind the spinner.
         BackgroundColor = Color.FromArgb("#80000000");
     }
