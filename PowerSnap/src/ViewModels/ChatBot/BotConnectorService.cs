@@ -123,11 +123,11 @@ public class BotConnectorService
 
                         OrderDetail = new OrderDetails
                         {
-                            AgentType = CustomTernaryOperator(dataObject["AgentType"] == string.Empty, null, dataObject["AgentType"]),
-                            ClientDetails = CustomTernaryOperator(dataObject["ClientName"] == string.Empty, null, dataObject["ClientName"]),
-                            PropertyAddress = CustomTernaryOperator(dataObject["PropertyAddress"] == string.Empty, null, dataObject["PropertyAddress"]),
-                            SalesRepresentative = CustomTernaryOperator(dataObject["SalesRepresentativeName"] == string.Empty, null, dataObject["SalesRepresentativeName"]),
-                            AdditionalDetails = CustomTernaryOperator(dataObject["AddtionalInstructions"] == string.Empty, null, dataObject["AddtionalInstructions"])
+                            AgentType = CustomTernaryOperator(dataObject.GetValueOrDefault("AgentType") == string.Empty, null, dataObject.GetValueOrDefault("AgentType")),
+                            ClientDetails = CustomTernaryOperator(dataObject.GetValueOrDefault("ClientName") == string.Empty, null, dataObject.GetValueOrDefault("ClientName")),
+                            PropertyAddress = CustomTernaryOperator(dataObject.GetValueOrDefault("PropertyAddress") == string.Empty, null, dataObject.GetValueOrDefault("PropertyAddress")),
+                            SalesRepresentative = CustomTernaryOperator(dataObject.GetValueOrDefault("SalesRepresentativeName") == string.Empty, null, dataObject.GetValueOrDefault("SalesRepresentativeName")),
+                            AdditionalDetails = CustomTernaryOperator(dataObject.GetValueOrDefault("AddtionalInstructions") == string.Empty, null, dataObject.GetValueOrDefault("AddtionalInstructions"))
                         };
                     }
 
