@@ -989,7 +989,8 @@ public class InputPageViewModel : ViewModelBase, INotifyCollectionChanged, IQuer
             return;
         }
         var stateDetails = _services.AppCache.State.StatesList;
-        var selectedStateDetails = stateDetails.Find(s => selectedState.Contains(s.StateName, StringComparison.OrdinalIgnoreCase));
+        var selectedStateDetails = stateDetails.Find(s => selectedState.Equals(s.StateName, StringComparison.OrdinalIgnoreCase))
+            ?? stateDetails.Find(s => selectedState.Contains(s.StateName, StringComparison.OrdinalIgnoreCase));
         if (selectedStateDetails != null)
         {
             StateCode = selectedStateDetails.StateCode;

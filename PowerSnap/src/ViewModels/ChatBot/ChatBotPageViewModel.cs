@@ -637,9 +637,9 @@ public class ChatBotPageViewModel : ViewModelBase
         if (!string.IsNullOrEmpty(selectedState) || !string.IsNullOrWhiteSpace(selectedState))
         {
             selectedState = RemoveSpecialChars(selectedState);
-            // The first list entry whose name appears in the sanitized text wins, so list order
-            // decides when one name contains another.
-            var state = _services.AppCache.State.StatesList.Find(s => selectedState.Contains(s.StateName, StringComparison.OrdinalIgnoreCase));
+            // A state named exactly wins over one whose name only appears in the text.
+            var state = _services.AppCache.State.StatesList.Find(s => selectedState.Equals(s.StateName, StringComparison.OrdinalIgnoreCase))
+                ?? _services.AppCache.State.StatesList.Find(s => selectedState.Contains(s.StateName, StringComparison.OrdinalIgnoreCase));
             if (state != null)
             {
                 StateCode = state.StateCode;
