@@ -869,7 +869,11 @@ namespace PowerSnap.ViewModels
             if (action.Equals("Ok"))
             {
                 _isVerifyClicked = true;
-                await SaveUpdateUser();
+                if (!await SaveUpdateUser())
+                {
+                    _isVerifyClicked = false;
+                    return;
+                }
                 await SendEmailOtp(NewUser);
 
                 Dictionary<string, object> navigationParameter = new Dictionary<string, object>
@@ -1126,7 +1130,7 @@ namespace PowerSnap.ViewModels
             }
         }
 
-        private async Task SaveUpdateUser()
+        private async Task<bool> SaveUpdateUser()
         {
             try
             {
@@ -1142,7 +1146,7 @@ namespace PowerSnap.ViewModels
                 if (message != null)
                 {
                     await AppPopupInputService.ShowMessageOkAlertPopup("Alert", message, "OK");
-                    return;
+                    return false;
                 }
                 NewUser.FirstName = FirstName;
                 NewUser.LastName = LastName;
@@ -1178,11 +1182,13 @@ namespace PowerSnap.ViewModels
                 _isVerifyClicked = false;
                 AppSpinner.HideLoading();
                 await AppErrorService.ProcessErrors();
+                return true;
             }
             catch (Exception ex)
             {
                 AppSpinner.HideLoading();
                 AppLogger.LogException(ex);
+                return false;
             }
         }
         private async Task NavigateCompanyList()
