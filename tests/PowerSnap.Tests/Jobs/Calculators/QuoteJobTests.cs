@@ -42,12 +42,26 @@ public class QuoteJobTests
         Assert.DoesNotContain("MultipleInputSectionPopup", session.Do("page"));
         session.Do("tap ViewCalculatorCommand");
         Assert.Contains("MultipleInputSectionPopup", session.Do("page"));
+
+        // A calculator that the company has since withdrawn on the server: the server's refusal is shown.
+        lock (session.Server.Lock)
+        {
+            session.Server.Company("LKT")["Calculators"].AsArray().RemoveAt(0);
+        }
+        session.Do("tap Buyer Estimate");
+        Assert.Contains("text: No Data", session.Do("page"));
     }
 
     [Fact]
     public async Task ServerCalculatorRefusesAMissingStateThenComputesEveryScenarioWithTheLookedUpTax()
     {
         await using var session = await JobSession.StartAsync();
+        lock (session.Server.Lock)
+        {
+            var states = session.Server.Company("LKT")["States"].AsArray();
+            states.Add(new System.Text.Json.Nodes.JsonObject { ["StateCode"] = "VA", ["StateName"] = "Virginia" });
+            states.Add(new System.Text.Json.Nodes.JsonObject { ["StateCode"] = "WV", ["StateName"] = "West Virginia" });
+        }
         session.SignUp();
         session.Do("tap ViewCalculatorCommand");
         session.Do("tap Buyer Estimate");
@@ -55,6 +69,11 @@ public class QuoteJobTests
         session.Do("tap DoCalculateCommand");
         Assert.Contains("text: Please select State", session.Do("page"));
         session.Do("tap OK");
+
+        // The address search takes the code of the state chosen, not of one listed before it whose name it contains.
+        Pick("State", "West Virginia");
+        session.Do("set PropertySearchText 100 Main");
+        Assert.Contains("StateCode = \"WV\"", session.Do("page"));
 
         Pick("State", "Illinois");
         session.Do("set PropertySearchText 1200 Lake");

@@ -83,6 +83,67 @@ public class SignUpJobTests
     }
 
     [Fact]
+    public async Task WithAnimationsRemovedTheAppSendsToTheSettingsAndGoesOnWhenResumedWithThemOff()
+    {
+        RemovedAnimations.Patch();
+        RemovedAnimations.On = true;
+        // As the activity's start check finds it: the stand-in shows the first page before that check runs.
+        global::PowerSnap.App.SystemAnimationDisabled = true;
+        try
+        {
+            await using var session = await JobSession.StartAsync();
+            // The start's alert came before the window could show it; the login page's button asks again.
+            session.Do("tap LOGIN");
+            Assert.Contains("text: To launch the app, please disable", session.Do("page"));
+            session.Do("tap Settings");
+
+            // Back from the settings with the animations still removed: the app says so once more before it closes.
+            Resume();
+            JobSession.WaitFor(() => session.Do("page").Contains("text: To launch the app, please disable"));
+            session.Do("tap OK");
+
+            // Back with them off: the start goes on.
+            RemovedAnimations.On = false;
+            Resume();
+            JobSession.WaitFor(() => session.PageName() == "WelcomeLaunchPage");
+        }
+        finally
+        {
+            RemovedAnimations.On = false;
+            global::PowerSnap.App.SystemAnimationDisabled = false;
+            global::PowerSnap.App.AccebilitySettingsVisited = false;
+        }
+    }
+
+    private static void Resume() =>
+        global::PowerSnap.Host.Phone.Run(() => ((IWindow)Application.Current.Windows[0]).Resumed());
+
+    /// <summary>The phone's "Remove animations" setting: while it is on, the animation scales read 0.</summary>
+    private static class RemovedAnimations
+    {
+        private static bool _patched;
+
+        public static bool On { get; set; }
+
+        public static void Patch()
+        {
+            if (_patched)
+                return;
+            new HarmonyLib.Harmony("PowerSnap.Tests.RemovedAnimations").Patch(typeof(Android.Provider.Settings.Global).GetMethod("GetFloat"),
+                prefix: new HarmonyLib.HarmonyMethod(typeof(RemovedAnimations).GetMethod(nameof(Scale), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)));
+            _patched = true;
+        }
+
+        private static bool Scale(ref float __result)
+        {
+            if (!On)
+                return true;
+            __result = 0;
+            return false;
+        }
+    }
+
+    [Fact]
     public async Task OneTimeCodeRefusesABadNumberAndAWrongOrStaleCodeAndTakesTheResentOne()
     {
         await using var session = await JobSession.StartAsync();
@@ -140,6 +201,15 @@ public class SignUpJobTests
         session.Do("tap SaveUpdateUserCommand");
         Assert.Contains("text: Profile updated successfully", session.Do("page"));
         session.Do("tap OK");
+
+        // Verify with an entry that the save refuses: the refusal alone is shown, and the page stays.
+        session.Do("set SellersCommissionValue 2.555");
+        session.Do("tap VerifyEmailTapped");
+        session.Do("tap Ok");
+        Assert.Contains("text: Enter valid Seller's Commission Value", session.Do("page"));
+        session.Do("tap OK");
+        Assert.Equal("ProfilePage", session.PageName());
+        session.Do("set SellersCommissionValue 2.5");
 
         session.Do("tap VerifyEmailTapped");
         session.Do("tap Ok");

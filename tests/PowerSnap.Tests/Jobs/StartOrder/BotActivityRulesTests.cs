@@ -85,5 +85,12 @@ public class BotActivityRulesTests
         BotConnectorService.OrderDetail = new OrderDetails();
         Assert.Equal(("Listing", "Jane Doe", "1 Main St", null, "Call first"),
             (order.AgentType, order.ClientDetails, order.PropertyAddress, order.SalesRepresentative, order.AdditionalDetails));
+
+        // An entity without one of the answers: that answer is none, and the message and the next one are still shown.
+        var shown = Messages("[" + Bot("Shall I submit it?", Buttons("Submit") + entity.Replace("\"SalesRepresentativeName\":\"\",", "")) + "," + Bot("Anything else?") + "]");
+        order = BotConnectorService.OrderDetail;
+        BotConnectorService.OrderDetail = new OrderDetails();
+        Assert.Equal(new[] { "Shall I submit it?", "Anything else?" }, shown.Select(m => m.Content));
+        Assert.Equal(("Listing", null), (order.AgentType, order.SalesRepresentative));
     }
 }
